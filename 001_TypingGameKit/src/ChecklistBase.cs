@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base for the per-scene test panels.
+/// </summary>
+public abstract class ChecklistBase : MonoBehaviour
+{
+}

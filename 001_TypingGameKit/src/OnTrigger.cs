@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class OnTrigger : MonoBehaviour
+{
+    public GameObject enterGameObject;
+    public UnityEvent triggerEvent;
+    public UnityEvent triggerEventExit;
+    public UnityEvent triggerEventStay;
+
+    /// <summary>
+    /// With onlyOnce, entered stays set after exit, so enter fires once. Exit fires only after a
+    /// matching enter.
+    /// </summary>
+    public bool onlyOnce;
+    bool entered;
+
+    void OnTriggerEnter(Collider other)
+    {
+        if(other.gameObject == enterGameObject && !entered)
+        {
+            entered = true;
+            triggerEvent.Invoke();
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject == enterGameObject && entered)
+        {
+            if(!onlyOnce) { entered = false; }
+
+            triggerEventExit.Invoke();
+        }
+    }
+
+    /// <summary>
+    /// Fires every physics step while inside, whatever entered or onlyOnce hold.
+    /// </summary>
+    void OnTriggerStay(Collider other)
+    {
+        if (other.gameObject == enterGameObject)
+        {
+            triggerEventStay.Invoke();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class OnTriggerSub : MonoBehaviour
+{
+    public GameObject enterGameObject;
+    public string subKey;
+    public float subTime = 5f;
+
+    public bool onlyOnce;
+    bool entered;
+
+    void OnTriggerEnter(Collider other)
+    {
+        // Shows the line for subTime on every entry of enterGameObject.
+        if (other.gameObject == enterGameObject)
+        {
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", subKey), subTime);
+            entered = true;
+        }
+    }
+}
