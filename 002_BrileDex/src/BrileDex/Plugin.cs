@@ -46,7 +46,7 @@ namespace BrileDex
             LoadFont("m6x11", "m6x11");
             LoadFont("VCR FONT", "vcr font");
             LoadFont("Pixellari", "Pixellari");
-            Harmony.CreateAndPatchAll(typeof(Plugin));
+            harmony.CreateClassProcessor(typeof(Plugin)).Patch();
         }
 
 

@@ -1,0 +1,20 @@
+// Stand-in for Unity's PlayerPrefs, kept in memory for the run.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void SetString(string key, string value) => values[key] = value;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteAll() => values.Clear();
+        public static void Save() { }
+    }
+}
