@@ -1,5 +1,5 @@
 using System.Linq;
-using TypingGameKit.InputSequence;
+using static TypingGameKit.InputSequence;
 using UnityEngine;
 
 public class AutoTyper : MonoBehaviour

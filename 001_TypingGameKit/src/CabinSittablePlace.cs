@@ -24,7 +24,7 @@ public class CabinSittablePlace : MonoBehaviour, Iinteractable
 	{
 		// Only bed types raycast every frame, and only while the first-person controller is
 		// active, so the prompt stops once the player is seated.
-		if ((this.type == CabinSittablePlace.SitPlaceType.SittingBed || this.type == CabinSittablePlace.SitPlaceType.LayingBed) && this.playerController.firstPersonController.isActiveAndEnabled)
+		if ((this.type == SitPlaceType.SittingBed || this.type == SitPlaceType.LayingBed) && this.playerController.firstPersonController.isActiveAndEnabled)
 		{
 			this.HandleRaycastLogic();
 		}
@@ -38,7 +38,7 @@ public class CabinSittablePlace : MonoBehaviour, Iinteractable
 		{
 			if (raycastHit.collider.gameObject == base.gameObject)
 			{
-				if (this.type == CabinSittablePlace.SitPlaceType.LayingBed)
+				if (this.type == SitPlaceType.LayingBed)
 				{
 					this.playerController.ShowSleepOnBedControlsText();
 					this.controlsTextIsCleared = false;
@@ -47,7 +47,7 @@ public class CabinSittablePlace : MonoBehaviour, Iinteractable
 						this.playerController.SleepOnBed();
 					}
 				}
-				if (this.type == CabinSittablePlace.SitPlaceType.SittingBed)
+				if (this.type == SitPlaceType.SittingBed)
 				{
 					this.playerController.ShowSitOnBedControlsText();
 					this.controlsTextIsCleared = false;
@@ -74,7 +74,7 @@ public class CabinSittablePlace : MonoBehaviour, Iinteractable
 		}
 	}
 
-	public void ChangeType(CabinSittablePlace.SitPlaceType sittablePlaceType)
+	public void ChangeType(SitPlaceType sittablePlaceType)
 	{
 		this.type = sittablePlaceType;
 	}
@@ -88,19 +88,19 @@ public class CabinSittablePlace : MonoBehaviour, Iinteractable
 		{
 			switch (this.type)
 			{
-			case CabinSittablePlace.SitPlaceType.Couch:
+			case SitPlaceType.Couch:
 				this.playerController.MoveToCouch(this.playerSitPoint);
 				return;
-			case CabinSittablePlace.SitPlaceType.DiningTable:
+			case SitPlaceType.DiningTable:
 				this.playerController.MoveToDiningTable(this.playerSitPoint);
 				return;
-			case CabinSittablePlace.SitPlaceType.BasementTable:
+			case SitPlaceType.BasementTable:
 				this.playerController.MoveToBasementTable(this.playerSitPoint);
 				return;
-			case CabinSittablePlace.SitPlaceType.SittingBed:
+			case SitPlaceType.SittingBed:
 				this.playerController.SitOnBed(this.playerSitPoint);
 				return;
-			case CabinSittablePlace.SitPlaceType.LayingBed:
+			case SitPlaceType.LayingBed:
 				this.playerController.SleepOnBed();
 				return;
 			default:
@@ -147,7 +147,7 @@ public class CabinSittablePlace : MonoBehaviour, Iinteractable
 	private bool isInteractable = true;
 
 	[SerializeField]
-	private CabinSittablePlace.SitPlaceType type;
+	private SitPlaceType type;
 
 	[SerializeField]
 	private BoxCollider[] colliders;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// are ignored.
 /// </summary>
 public class CabinTrafficTrigger : MonoBehaviour {
-    [SerializeField] private CabinTrafficController cabinTrafficController;
+    [SerializeField] private TrafficController cabinTrafficController;
     [SerializeField] private GameObject playerTruck; // Reference to the player truck object  
 
     public float carSpeed = 7f;

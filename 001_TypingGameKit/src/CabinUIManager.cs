@@ -1,6 +1,4 @@
 using DG.Tweening;
-using F2FRenderFeatureAndCMVmodifier;
-using NuBox.PropSystem;
 using System.Collections;
 using System.Text.RegularExpressions;
 using TMPro;

@@ -1,5 +1,4 @@
 using System;
-using F2F.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -103,12 +103,12 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
         {
             if (coffeeCup != null && coffeeCup.coffeeItem != ICoffeeSequenceItem.CoffeeItem.HasLid)
             {
-                SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "PutLid"));
+                SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "PutLid"));
 
             }
             else
             {
-                SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "CoffeeReady"));
+                SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "CoffeeReady"));
             }
             return;
         }
@@ -118,7 +118,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
             // checks.
             if (isWaterAdded && isPodAdded && !isCupPlaced)
             {
-                SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
+                SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
                 return;
             }
             HandleClickBasedOnCondition();
@@ -127,7 +127,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
         // Creamer is rejected here; it belongs in the cup, not the machine.
         if (holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsCreamer)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "CreamerCoffeeMachine"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "CreamerCoffeeMachine"));
             return;
         }
         // Tea and lid items show the condition hint, then still fall through to
@@ -152,22 +152,22 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
     {
         if (!isWaterAdded && !isPodAdded)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "randomCoffeeSub"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "randomCoffeeSub"));
             return;
         }
         if (!isPodAdded)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeededCoffeePod"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeededCoffeePod"));
             return;
         }
         if (!isWaterAdded)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeededWater"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeededWater"));
             return;
         }
         if (!isCupPlaced)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
             return;
 
         }
@@ -284,7 +284,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
                         }
                         else
                         {
-                            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeededCoffeePod"));
+                            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeededCoffeePod"));
                         }
                         return;
                     }
@@ -309,7 +309,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
                             return;
                         }
 
-                        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
+                        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
                         return;
                     }
                     break;
@@ -332,7 +332,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
                             return;
                         }
 
-                        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeededWater"));
+                        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeededWater"));
                         return;
                     }
                     if (!isWaterAdded)
@@ -345,7 +345,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
                             StartCoroutine(FillWater(holdable));
                             return;
                         }
-                        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeededWater"));
+                        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeededWater"));
                         return;
 
                     }
@@ -398,7 +398,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
                             isPodAdded = true;
                             return;
                         }
-                        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
+                        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "NeedCup"));
                     }
 
                     break;
@@ -509,7 +509,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
                 {
                     if (coffeeMachineSubs[i].coffeeItemStates[j] == coffeeSequenceItem)
                     {
-                        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", coffeeMachineSubs[i].coffeeMachineSubText));
+                        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", coffeeMachineSubs[i].coffeeMachineSubText));
                         return;
                     }
                 }

@@ -22,7 +22,7 @@ public class CoffeePod : Holdable, Iinteractable, ICoffeeSequenceItem
         // A hand can only hold one object at a time.
         if (playerController.GetHoldingObject() != null)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "HandsFull"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "HandsFull"));
             return;
         }
         playerController.HoldObject(this);

@@ -1,4 +1,3 @@
-using F2F.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

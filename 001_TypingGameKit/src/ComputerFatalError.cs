@@ -63,7 +63,7 @@ public class ComputerFatalError : MonoBehaviour
     private IEnumerator ShowSubAfterSeconds(float subAfterSeconds)
     {
         yield return new WaitForSeconds(subAfterSeconds);
-        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "pcErrorSub"), 5);
+        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "pcErrorSub"), 5);
     }
 
     public void RenderWindowOnTop(Transform transform)

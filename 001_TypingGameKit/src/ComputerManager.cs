@@ -609,7 +609,7 @@ public class ComputerManager : MonoBehaviour
 
     public void ShowOverBudgetSub()
     {
-        SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "OverBudget"), 5);
+        SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "OverBudget"), 5);
     }
 
     IEnumerator CapturePhoto()

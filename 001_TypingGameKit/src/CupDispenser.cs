@@ -15,7 +15,7 @@ public class CupDispenser : MonoBehaviour, Iinteractable
         }
         if (playerController.GetHoldingObject() != null)
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "HandsFull"));
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "HandsFull"));
             return;
         }
         // Wraps the index so it stays within 0..4.

@@ -8,7 +8,7 @@ public class FishingRod : MonoBehaviour
 {
     public CabinGameManager cabinGameManager;
     public CabinUIManager cabinUIManager;
-    public interactableObjectUI interactableObjectUI;
+    public InteractablePhysicsObjectUI interactableObjectUI;
 
     public FirstPersonController firstPersonController;
     public Transform cameraTransform;

@@ -8,7 +8,7 @@ public class InteractablePhysicsObjectUI : MonoBehaviour
     [SerializeField] [Range(0, 10)]
     private float rayLength;
     private Iinteractable lastInteracted;
-    private Image dot;
+    internal Image dot;
 
     public delegate void InteractionEventHandler(Iinteractable interactable);
     public event InteractionEventHandler FoundInteractObject;

@@ -1,9 +1,7 @@
 using UnityEngine;
-using Cabin;
 using DG.Tweening;
 using System.Collections.Generic;
 using System.Collections;
-using static DiningTableSpokenInteraction;
 
     public class JengaController : MonoBehaviour
     {

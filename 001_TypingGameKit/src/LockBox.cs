@@ -64,7 +64,7 @@ public class LockBox : MonoBehaviour, Iinteractable
         }
         else
         {
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "ParkRight"), 5f);
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "ParkRight"), 5f);
         }
     }
 
@@ -251,7 +251,7 @@ public class LockBox : MonoBehaviour, Iinteractable
     /// </summary>
     public void SlideDoor()
     {
-        cabinUIManager.ShowControlsText(CYDARIALocalizedText.GetLocalizedText("ep5_controls", "RMBSpace"));
+        cabinUIManager.ShowControlsText(F2FLocalizedText.GetLocalizedText("ep5_controls", "RMBSpace"));
         sideDoorAS.Play();
         slideDoorCollider.GetComponent<BoxCollider>().enabled = false;
         slideDoor.DOLocalMove(new Vector3(0f, 0f, finalY), 0.3f).SetEase(Ease.InSine);
@@ -306,7 +306,7 @@ public class LockBox : MonoBehaviour, Iinteractable
             // position. Only that second tween releases the opener.
             openerTip.DOLocalMoveZ(0.0007635f, 0.1f).SetEase(Ease.InCirc);
             openerTip.DOLocalMoveZ(0.0008279f, 0.1f).SetDelay(0.2f).onComplete = OpenerStopped;
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "LockBoxCode"), 5f);
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "LockBoxCode"), 5f);
         }
     }
 
@@ -318,7 +318,7 @@ public class LockBox : MonoBehaviour, Iinteractable
     public void OpenMainDoor()
     {
         mainDoor.DOLocalRotate(new Vector3(0, 0, 180), 0.5f).SetEase(Ease.InSine);
-        cabinUIManager.ShowControlsText(CYDARIALocalizedText.GetLocalizedText("ep5_controls", "SpaceGetBack"));
+        cabinUIManager.ShowControlsText(F2FLocalizedText.GetLocalizedText("ep5_controls", "SpaceGetBack"));
     }
 
     public void PointLightSetIntensity(float intensity, float duration)

@@ -232,17 +232,17 @@ public class MarinadeDish : MonoBehaviour, Iinteractable
         {
             Debug.Log("Showing Didnt go there sub");
             Debug.Log("cuz player is currently holding " + playerController.currentHoldingObject.name);
-            SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "DidNotGoThere"), 5f); 
+            SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "DidNotGoThere"), 5f); 
         }
         else if (marinadeIngredientObject == null && !canHold)
         {
             if (!hasAnyIngredient && cabinGameManager.CurrentSequence == SequenceType.Cooking)
             {
-                SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "ThrowInIngredients"), 5f);
+                SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "ThrowInIngredients"), 5f);
             }
             else if (hasAnyIngredient && cabinGameManager.CurrentSequence == SequenceType.Cooking)
             {
-                SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "MissingIngredient"), 5f);
+                SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "MissingIngredient"), 5f);
             }
         }
         else
@@ -250,7 +250,7 @@ public class MarinadeDish : MonoBehaviour, Iinteractable
             if (playerController.currentHoldingObject != null && canHold)
             {
                 Debug.Log("Hands Full sub");
-                SubTextManager.GetInstance().ShowSubText(CYDARIALocalizedText.GetLocalizedText("ep5_subs", "HandsFull"), 5f);
+                SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "HandsFull"), 5f);
             }
             else if (marinadeIngredientObject == null && canHold)
             {

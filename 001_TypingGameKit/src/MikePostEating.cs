@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using Game;
 using PixelCrushers.DialogueSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MultipleObjectsInFrontOfVehicle : MonoBehaviour {
     public TrafficController trafficController;
-    public CabinTrafficController cabinTrafficController;
+    public TrafficController cabinTrafficController;
     [SerializeField] private CarInALoop movingCarScript;
     [SerializeField] private AudioSource honkAS;
 

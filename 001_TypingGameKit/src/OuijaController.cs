@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using static BrowniePoints.BrowniePointsPrefs;
 using DG.Tweening;
 using System.Linq;
 using System;

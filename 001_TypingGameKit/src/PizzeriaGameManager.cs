@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Facepunch.Steamworks;
 using PathCreation;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;

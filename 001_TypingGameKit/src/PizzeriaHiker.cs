@@ -1,4 +1,3 @@
-using DialogueSystemCustom;
 using PixelCrushers.DialogueSystem;
 using System.Collections;
 using System.Collections.Generic;

@@ -23,9 +23,9 @@ public class TrafficController : MonoBehaviour {
             int index = Random.Range(0, cars.Length);
             // instance car
             carInstances[i] = Instantiate(cars[index]);
-            // Gives each car's PlayerInFrontOfVehicle a link back to this controller. Every prefab
+            // Gives each car's MultipleObjectsInFrontOfVehicle a link back to this controller. Every prefab
             // needs that component in its children, or this line throws.
-            carInstances[i].GetComponentInChildren<PlayerInFrontOfVehicle>().trafficController = this;
+            carInstances[i].GetComponentInChildren<MultipleObjectsInFrontOfVehicle>().trafficController = this;
             carInstances[i].gameObject.SetActive(false);    // Ensure they are initially inactive
         }
     }

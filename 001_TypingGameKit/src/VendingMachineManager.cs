@@ -15,7 +15,7 @@ public class VendingMachineManager : MonoBehaviour
 
     [Header("Script References")]
     public FirstPersonController firstPersonController;
-    [SerializeField] private DialogueSystemController dialogueManager;
+    [SerializeField] private PixelCrushers.DialogueSystem.Wrappers.DialogueSystemController dialogueManager;
     [SerializeField] public GameObject dialogueCamera;
     [SerializeField] public Camera playerCamera;
     [SerializeField] private Animator inHandAnimator;

@@ -1,0 +1,6 @@
+public enum BoardGameType
+{
+    Empty,
+    Ouija,
+    Jenga
+}

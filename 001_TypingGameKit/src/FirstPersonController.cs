@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+public class FirstPersonController : MonoBehaviour
+{
+    [Serializable]
+    public class GroundType
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ScratchCardAsset
+{
+    public class ScratchCardManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TypingGameKit
+{
+    public class InputSpeedTimer : MonoBehaviour
+    {
+    }
+}
