@@ -3,7 +3,10 @@ namespace UnityEngine
 {
     public class AudioClip : Object { }
     public class AudioBehaviour : Behaviour { }
-    public class AudioSource : AudioBehaviour { }
+    public class AudioSource : AudioBehaviour
+    {
+        public float volume { get; set; } = 1f;
+    }
     public class AudioListener : AudioBehaviour { }
 }
 

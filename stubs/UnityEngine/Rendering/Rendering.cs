@@ -2,14 +2,26 @@
 namespace UnityEngine
 {
     public class Camera : Behaviour { }
-    public class Light : Behaviour { }
+    public class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+    }
     public class Renderer : Component { }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { }
+    public class SpriteRenderer : Renderer
+    {
+        public Color color { get; set; } = Color.white;
+    }
     public class MeshFilter : Component { }
     public class Mesh : Object { }
-    public class Material : Object { }
+    public class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
+        public void SetColor(string name, Color value) => colors[name] = value;
+    }
     public class Shader : Object { }
     public class Texture : Object { }
     public class Texture2D : Texture { }
