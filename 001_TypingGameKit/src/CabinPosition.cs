@@ -356,7 +356,8 @@ public class CabinPosition : MonoBehaviour
 		Backyard,
 		Kitchen,
 		Basement2,
-		Basement3
+		Basement3,
+		None
 	}
 
 	public enum GeneralPosition

@@ -116,7 +116,7 @@ public class CabinUIManager : UIManager
         // testingMode is None; any other testing mode skips straight to gameplay.
         if (ChecklistAccess.IsGlobalTestingEnabled()) //GT Mode
         {
-            if (!CabinSceneChecklist.GetInstance().DisableIntro && CabinSceneChecklist.GetInstance().testingMode == TestingMode.None) //Game Mode
+            if (!CabinSceneChecklist.GetInstance().DisableIntro && CabinSceneChecklist.GetInstance().testingMode == CabinSceneChecklist.TestingMode.StartAtStart) //Game Mode
             {
                 whiteIntroCanvas.SetActive(true);
                 // The intro text coroutine must finish before the screen fades in and the phone is
@@ -516,7 +516,7 @@ public class CabinUIManager : UIManager
         if (ChecklistAccess.IsGlobalTestingEnabled()) //GT Mode
         {
             Debug.Log("Globale Testing is enabled");
-            if (CabinSceneChecklist.GetInstance() != null && CabinSceneChecklist.GetInstance().testingMode == TestingMode.None)
+            if (CabinSceneChecklist.GetInstance() != null && CabinSceneChecklist.GetInstance().testingMode == CabinSceneChecklist.TestingMode.StartAtStart)
             {
                 Debug.Log("Showing sub After Delay");
                 SubAtStartDelay();

@@ -84,12 +84,6 @@ public class CoffeeCup : Holdable, Iinteractable, ICoffeeSequenceItem
                 break;
             case ICoffeeSequenceItem.CoffeeItem.HasCoffee:
                 break;
-            case ICoffeeSequenceItem.CoffeeItem.IsEmptyCup:
-                break;
-            case ICoffeeSequenceItem.CoffeeItem.IsCupWithWater:
-                break;
-            case ICoffeeSequenceItem.CoffeeItem.IscupWithCoffee:
-                break;
             case ICoffeeSequenceItem.CoffeeItem.IsTea:
                 break;
             case ICoffeeSequenceItem.CoffeeItem.IsCreamer:

@@ -124,7 +124,7 @@ public class Hobo : MonoBehaviour , Iinteractable
     void Iinteractable.Clicked(System.Action removedFromHand)
     {
         //Start Conversation with player, and then make him order
-        if (pizzeriaGameManager.currentPlayerState == global::PizzeriaGameManager.PlayerState.Gameplay && pizzerriaUIManager.inCoversation == false)
+        if (pizzeriaGameManager.currentPlayerState == global::PizzeriaGameManager.PlayerState.Normal && pizzerriaUIManager.inCoversation == false)
         {
             TriggerConversation();
         }

@@ -167,7 +167,7 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
     /// </summary>
     void Iinteractable.Clicked(System.Action removedFromHand)
     {
-        if (pizzeriaGameManager.currentPlayerState == PizzeriaGameManager.PlayerState.Idle && !pizzerriaUIManager.inCoversation)
+        if (pizzeriaGameManager.currentPlayerState == PizzeriaGameManager.PlayerState.Normal && !pizzerriaUIManager.inCoversation)
         {
             if (!hitchHikeConvoDone)
             {

@@ -47,7 +47,7 @@ public class Radio : MonoBehaviour, Iinteractable
 
     void Iinteractable.Clicked(System.Action removedFromHand)
     {
-        if (cabinGameManager.currentPlayerState == CabinGameManager.PlayerCurrentState.FirstPerson)
+        if (cabinGameManager.currentPlayerState == CabinGameManager.PlayerState.Normal)
         {
             if (isStopped)
             {

@@ -8,7 +8,7 @@ using UnityEngine.Animations.Rigging;
 /// </summary>
 public static class RigUtility
 {
-	public static IEnumerator UpdateHeadRig(Rig head, float weight, float duration)
+	public static IEnumerator UpdateHeadRig(Rig head, float weight = 0f, float duration = 1f)
 	{
 		float timer = 0f;
 		float initialWeight = head.weight;

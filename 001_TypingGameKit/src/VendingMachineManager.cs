@@ -100,8 +100,8 @@ public class VendingMachineManager : MonoBehaviour
         currentSceneUIManager.inCoversation = true;
 
         //This snippet disables player controlls text when in an conversation with npc
-        if (currentSceneUIManager is PizzerriaUIManager manager) { manager.DisableControlTextAndItemUse(reset: true); }
-        else if (currentSceneUIManager is OfficeLayoutUIManager officeManager) { officeManager.DisableControlTextAndItemUse(reset: true); }
+        if (currentSceneUIManager is PizzerriaUIManager manager) { manager.DisableControlTextAndItemUse(rememberClearedText: true); }
+        else if (currentSceneUIManager is OfficeLayoutUIManager officeManager) { officeManager.DisableControlTextAndItemUse(rememberClearedText: true); }
 
         machineAudioSource.PlayOneShot(coinSfx);
 
