@@ -1096,7 +1096,7 @@ public class HostEndGame : MonoBehaviour, Iinteractable
         }
         else if (state == State.AtBedroomLookAtPoint2)
         {
-            FaceTarget(lookAtBedroomLookAround1.position, 3f);
+            FaceTarget(lookAtBedroomLookAround2.position, 3f);
 
             if (CabinPosition.instance.playerArea == CabinPosition.instance.hostArea)
             {

@@ -170,7 +170,7 @@ public class InteractableTV : MonoBehaviour, Iinteractable
                 StopPlayingCurrentVideo();
                 break;
             case Type.LivingRoom:
-                TurnOff();
+                TurnOff(false);
                 break;
         }
     }
@@ -190,7 +190,7 @@ public class InteractableTV : MonoBehaviour, Iinteractable
                 StartPlayingCurrentVideo();
                 break;
             case Type.LivingRoom:
-                TurnOn();
+                TurnOn(false);
                 break;
         }
     }
@@ -285,10 +285,8 @@ public class InteractableTV : MonoBehaviour, Iinteractable
     public void SwitchToRandomVideo()
     {
         int tempIndex = currentVideoIndex;
-        // Draws 0..count inclusive. PlayVideo maps count to 0, so index 0 gets two of the count+1
-        // draws. A repeat steps to the next index and wraps after count. For example, with 3 clips
-        // and previous 2, a draw of 2 becomes 3 and then plays clip 0.
-        currentVideoIndex = UnityEngine.Random.Range(0, nonEatingSequenceVideosCount + 1);
+        // A repeat steps to the next index; PlayVideo maps count back to 0.
+        currentVideoIndex = UnityEngine.Random.Range(0, nonEatingSequenceVideosCount);
         if (tempIndex == currentVideoIndex)
         {
             currentVideoIndex++;
@@ -307,7 +305,7 @@ public class InteractableTV : MonoBehaviour, Iinteractable
         int tempIndex = currentVideoIndex;
         // Same scheme over the eating list. The previous index may come from the other list,
         // because both share currentVideoIndex.
-        currentVideoIndex = UnityEngine.Random.Range(0, eatingSequenceVideosCount + 1);
+        currentVideoIndex = UnityEngine.Random.Range(0, eatingSequenceVideosCount);
         if (tempIndex == currentVideoIndex)
         {
             currentVideoIndex++;
@@ -324,7 +322,7 @@ public class InteractableTV : MonoBehaviour, Iinteractable
     {
         if (isTurnedOn)
         {
-            tvLight.SetActive(false);
+            tvLight.SetActive(true);
         }
     }
 

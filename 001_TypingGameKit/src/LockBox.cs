@@ -359,9 +359,7 @@ public class LockBox : MonoBehaviour, Iinteractable
     private System.Collections.IEnumerator OpenLightSetIntensityCoroutine(float intensity, float duration)
     {
         openLight.gameObject.SetActive(true);
-        // The starting value is read from pointLight, not openLight, so the fade begins at the
-        // point light's intensity.
-        float startIntensity = pointLight.intensity;
+        float startIntensity = openLight.intensity;
         float timer = 0f;
 
         while (timer < duration)

@@ -268,35 +268,34 @@ public class MarinadeDish : MonoBehaviour, Iinteractable
         {
             foreach(var x in images)
             {
-                // Color channels run from 0 to 1, so alpha values like 10 or 39 are above 1.
-                x.color = new Color(x.color.r, x.color.g, x.color.b, 10);
+                x.color = new Color(x.color.r, x.color.g, x.color.b, 0.1f);
             }
 
             foreach(var x in texts)
             {
-                x.color = new Color(x.color.r, x.color.g, x.color.b, 10);
+                x.color = new Color(x.color.r, x.color.g, x.color.b, 0.1f);
             }
 
             foreach (var x in cross)
             {
-                x.color = new Color(x.color.r, x.color.g, x.color.b, 10);
+                x.color = new Color(x.color.r, x.color.g, x.color.b, 0.1f);
             }
         }
         else
         {
             foreach (var x in images)
             {
-                x.color = new Color(x.color.r, x.color.g, x.color.b, 39);
+                x.color = new Color(x.color.r, x.color.g, x.color.b, 0.39f);
             }
 
             foreach (var x in texts)
             {
-                x.color = new Color(x.color.r, x.color.g, x.color.b, 39);
+                x.color = new Color(x.color.r, x.color.g, x.color.b, 0.39f);
             }
 
             foreach (var x in cross)
             {
-                x.color = new Color(x.color.r, x.color.g, x.color.b, 66);
+                x.color = new Color(x.color.r, x.color.g, x.color.b, 0.66f);
             }
         }
     }
