@@ -650,8 +650,8 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         // While chopping, any conversation start stops the chopping loop. EndConvoCutVeggies
         // removes this handler again, so it is registered for one round only.
         OnStartConvo += StopAudioSource;
-        transform.SetPositionAndRotation(veggieChopPoint.position, Quaternion.Euler(veggieChopPoint.forward));
-        transform.DORotate(veggieChopPoint.forward, .5f);
+        transform.SetPositionAndRotation(veggieChopPoint.position, veggieChopPoint.rotation);
+        transform.DORotate(veggieChopPoint.eulerAngles, .5f);
         ChangeState(State.ChoppingVeggies);
         StartConvo(currentConvoKey, currentConvoVariable, 4);
         OnMikeSaysAddFishesInCasserole?.Invoke();
@@ -2099,7 +2099,7 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
 
     public void SetPlayerTransform(Transform playerTransform)
     {
-        playerPosition = playerTransform;
+        this.playerTransform = playerTransform;
     }
 
     public void SetConvoIndexToJengaConvo()

@@ -117,10 +117,7 @@ public class NotifSystem : MonoBehaviour
                 {
                     Debug.Log("LoadReplyOneByOne");
                     batch.pendingReply = false;
-                    // Always replays into character 1, using the global batch index i as that
-                    // character's batch number, so the two only line up for character 1's own
-                    // batches when it comes first.
-                    LoadReplyOneByOne(1, i);
+                    LoadReplyOneByOne(characters.IndexOf(character), character.batches.IndexOf(batch));
                 }
 
                 i++;
@@ -255,9 +252,7 @@ public class NotifSystem : MonoBehaviour
             yield return new WaitForSeconds(.5f);
             notif.GetComponent<NewNotif>().senderNameText.text = characters[characterNumber].characterNameString;
             notif.GetComponent<NewNotif>().notificationText.text = characters[characterNumber].batches[batchNumber].numberOfMessages.ToString() + " Text Message";
-            // Messages are always taken from character 0, whatever characterNumber is; only the
-            // labels use characterNumber.
-            foreach (GameObject message in characters[0].batches[batchNumber].message)
+            foreach (GameObject message in characters[characterNumber].batches[batchNumber].message)
             {
                 message.SetActive(true);
             }
@@ -269,8 +264,8 @@ public class NotifSystem : MonoBehaviour
             if (!phone.isPaused)
             {
                 // Marks the batch after this one as pending, so batchNumber + 1 must exist for
-                // character 0.
-                characters[0].batches[batchNumber + 1].pendingReply = true;
+                // that character.
+                characters[characterNumber].batches[batchNumber + 1].pendingReply = true;
             }
         }
     }

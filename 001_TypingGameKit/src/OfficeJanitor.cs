@@ -716,10 +716,7 @@ public class OfficeJanitor : MonoBehaviour, Iinteractable
 
         float timer = 0;
 
-        // The loop bound uses faceTargetRotationSeconds rather than the seconds argument, so a
-        // custom duration only changes the slerp fraction. For example, with seconds 5 and a bound
-        // of 0.4 the fraction reaches about 0.08 before the rotation is snapped to the target.
-        while (timer < faceTargetRotationSeconds)
+        while (timer < seconds)
         {
             transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, timer / seconds);
             timer += Time.deltaTime;

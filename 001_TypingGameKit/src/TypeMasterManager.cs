@@ -702,9 +702,7 @@ private TMP_Text playerInputText;
             wpm = Mathf.RoundToInt((wordsTyped / timeTaken) * 60);
         }
 
-        // Accuracy is measured against the whole generated text, so an unfinished round scores
-        // low: 300 correct of 600 gives 50%.
-        int accuracy = generatedTextLength > 0 ? Mathf.RoundToInt((float)correctCharCount / generatedTextLength * 100) : 0;
+        int accuracy = correctCharCount + incorrectCharCount > 0 ? Mathf.RoundToInt((float)correctCharCount / (correctCharCount + incorrectCharCount) * 100) : 0;
         // Set the UI texts
         wpmText.text = wpm.ToString();
         accuracyText.text = accuracy.ToString() + "%";
