@@ -24,8 +24,8 @@ public class AddRichTags : MonoBehaviour
         if (objectChanged == thisText)
         {
             string originalText = this.thisText.text;
-            // Setting text inside the change handler raises the changed event again, so the tags
-            // are added again on each pass.
+            // Setting text inside the change handler raises the changed event again, so wrapped text is left alone.
+            if (originalText.StartsWith("<font=dogicapixelbold SDF>")) return;
             this.thisText.text = "<font=dogicapixelbold SDF><mark=#00000090>" + originalText + "</mark>";
         }
     }

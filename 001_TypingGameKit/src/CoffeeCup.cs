@@ -187,7 +187,7 @@ public class CoffeeCup : Holdable, Iinteractable, ICoffeeSequenceItem
                  if (tempItem != null && tempItem.coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsCreamer)
                  {
                      holdingObject.GetComponent<Creamer>().SetForUse();
-                     removedFromHand.Invoke();
+                     removedFromHand?.Invoke();
                      coffeeItem = ICoffeeSequenceItem.CoffeeItem.AddedCreamer;
 
                      // The foam size may go negative; the check above reads that as the creamer
@@ -200,7 +200,7 @@ public class CoffeeCup : Holdable, Iinteractable, ICoffeeSequenceItem
                  {
                      source.PlayOneShot(lidClose);
                      holdingObject.GetComponent<Lid>().SetForUse();
-                     removedFromHand.Invoke();
+                     removedFromHand?.Invoke();
                      coffeeItem = ICoffeeSequenceItem.CoffeeItem.HasLid;
                      lid.SetActive(true);
                      // Clearing inUse makes the pickup below possible in a later click, not this

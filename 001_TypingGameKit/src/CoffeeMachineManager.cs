@@ -139,7 +139,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
         }
         // Assumes every held object carries an ICoffeeSequenceItem component; GetComponent returns
         // null otherwise.
-        ProcessCoffeeSequence(holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem, holdableGameObject, () => removedFromHand.Invoke());
+        ProcessCoffeeSequence(holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem, holdableGameObject, () => removedFromHand?.Invoke());
     }
 
     GameObject Iinteractable.gameObject => base.gameObject;

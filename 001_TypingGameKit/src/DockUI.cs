@@ -30,7 +30,10 @@ public class DockUI : MonoBehaviour
     private void Awake()
     {
         phoneWindow = GetComponent<RectTransform>();
+    }
 
+    private void Start()
+    {
         // Runs after OnEnable has set open to true, which is what lets CloseWindow act here.
         if (dockAtStart)
         {

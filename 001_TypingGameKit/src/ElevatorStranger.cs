@@ -73,7 +73,7 @@ public class ElevatorStranger : MonoBehaviour, Iinteractable
     // Start is called before the first frame update
     public void Start()
     {
-        StartCoroutine(LookAtPlayerRandom());
+        StartCoroutine(nameof(LookAtPlayerRandom));
 
         navMeshAgent = GetComponent<NavMeshAgent>();
         animator = GetComponent<Animator>();

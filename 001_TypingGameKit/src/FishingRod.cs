@@ -962,11 +962,11 @@ public class FishingRod : MonoBehaviour
                 {
                     nextCatch = Fish.BlueGill;
                 }
-                else if (random > .5f && random <= .1f)
+                else if (random > .5f && random <= .6f)
                 {
                     nextCatch = Fish.Chub;
                 }
-                else if (random > .1f && random <= .95f)
+                else if (random > .6f && random <= .95f)
                 {
                     nextCatch = Fish.CommonCarp;
                 }

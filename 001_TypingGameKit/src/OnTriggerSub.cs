@@ -11,8 +11,8 @@ public class OnTriggerSub : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Shows the line for subTime on every entry of enterGameObject.
-        if (other.gameObject == enterGameObject)
+        // Shows the line for subTime on every entry of enterGameObject, or on the first only with onlyOnce.
+        if (other.gameObject == enterGameObject && !(onlyOnce && entered))
         {
             SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", subKey), subTime);
             entered = true;
