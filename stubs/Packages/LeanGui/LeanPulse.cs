@@ -1,5 +1,10 @@
-// Stand-in for Lean GUI (Lean.Gui): LeanPulse counts its pulses.
+// Stand-in for Lean GUI (Lean.Gui): nothing is drawn, so LeanPulse counts its pulses (PackageHost.Pulses).
 namespace Lean.Gui
 {
-    public class LeanPulse : UnityEngine.MonoBehaviour { }
+    public class LeanPulse : UnityEngine.MonoBehaviour
+    {
+        internal int pulses;
+
+        public void Pulse() => pulses++;
+    }
 }

@@ -1,5 +1,8 @@
-// Stand-in for NOT_Lonely Weatherade (NOT_Lonely.Weatherade): the particle system component that follows a target.
+// Stand-in for NOT_Lonely Weatherade (NOT_Lonely.Weatherade): the weather particle system keeps the target it follows.
 namespace NOT_Lonely.Weatherade
 {
-    public class SRS_ParticleSystem : UnityEngine.MonoBehaviour { }
+    public class SRS_ParticleSystem : UnityEngine.MonoBehaviour
+    {
+        public UnityEngine.Transform followTarget;
+    }
 }
