@@ -2,7 +2,10 @@ using UnityEngine;
 
 namespace TypingGameKit
 {
-    public class OverlayUI : MonoBehaviour
+    /// <summary>
+    /// Base of the kit's UI overlays.
+    /// </summary>
+    public abstract class OverlayUI : MonoBehaviour
     {
     }
 }
