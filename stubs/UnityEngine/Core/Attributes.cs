@@ -67,6 +67,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.InitSerialized(so);
             so.name = type.Name;
             return so;
         }

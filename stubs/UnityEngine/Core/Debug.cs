@@ -1,4 +1,5 @@
-// Stand-in for Unity's Debug: writes to the console and to the host's log (Engine.Log).
+// Stand-in for Unity's Debug: writes to the console and to the host's log (Engine.Log). Debug.DrawRay and
+// Gizmos draw in the editor only: nothing is drawn here.
 using System;
 
 namespace UnityEngine
@@ -22,5 +23,14 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

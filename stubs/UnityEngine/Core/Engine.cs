@@ -62,6 +62,7 @@ namespace UnityEngine
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;
             ResetScenes();
+            ResetAssets();
             OnReset?.Invoke();
         }
 
@@ -77,6 +78,8 @@ namespace UnityEngine
                 SendToAll("FixedUpdate");
                 ResumeCoroutines(WaitKind.Fixed);
             }
+            foreach (Component c in liveComponents.ToArray())
+                if (c is IBeforeUpdate t && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) Guard(t.BeforeUpdate);
             SendToAll("Update");
             ResumeCoroutines(WaitKind.Frame);
             RunInvokes();
@@ -533,6 +536,41 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Fills the null serialized fields of a new component or asset as Unity's serializer does:
+        /// strings empty, arrays and lists empty, serializable classes (UnityEvent...) created; references stay null.</summary>
+        internal static void InitSerialized(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+                    object value = NewSerialized(f.FieldType, depth);
+                    if (value != null) f.SetValue(target, value);
+                }
+            }
+        }
+
+        static object NewSerialized(Type type, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray)
+                return type.GetArrayRank() == 1 && IsSerializable(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return IsSerializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
+            if (!IsSerializableClass(type)) return null;
+            object value = Activator.CreateInstance(type, true);
+            InitSerialized(value, depth + 1);
+            return value;
+        }
+
+        static bool IsSerializable(Type type) => type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || IsSerializableClass(type);
+
+        static bool IsSerializableClass(Type type) => type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
+            && !typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
+            && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null;
+
         static object CopyValue(object value, Dictionary<object, object> map)
         {
             switch (value)
@@ -571,6 +609,12 @@ namespace UnityEngine
     internal interface ITickable
     {
         void Tick();
+    }
+
+    /// <summary>A built-in behaviour that takes the frame's input before the Update messages, as Unity's event system does.</summary>
+    internal interface IBeforeUpdate
+    {
+        void BeforeUpdate();
     }
 
     internal enum WaitKind { Frame, Fixed, EndOfFrame }

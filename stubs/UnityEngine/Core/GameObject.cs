@@ -73,6 +73,7 @@ namespace UnityEngine
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = (Component)Activator.CreateInstance(type, true);
+            Engine.InitSerialized(c);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;

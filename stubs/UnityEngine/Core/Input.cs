@@ -46,6 +46,10 @@ namespace UnityEngine
             return name.Length == 1 ? (KeyCode)char.ToLowerInvariant(name[0]) : KeyCode.None;
         }
 
+        /// <summary>The key event of this frame, as IMGUI reports it: a key that went down, else one that went up.</summary>
+        internal static (EventType type, KeyCode key) KeyEvent()
+            => down.Count > 0 ? (EventType.KeyDown, down.Min()) : up.Count > 0 ? (EventType.KeyUp, up.Min()) : (EventType.Layout, KeyCode.None);
+
         internal static void Press(KeyCode key)
         {
             if (held.Add(key)) down.Add(key);

@@ -1,6 +1,36 @@
-// Stand-in for Unity's events (UnityEngine.Events): UnityEvent keeps its listeners and invokes them.
+// Stand-in for Unity's events (UnityEngine.Events): a UnityEvent keeps the listeners added in code and
+// invokes them in order (no listener is wired in an inspector here).
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public class UnityEvent { }
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => listeners.Add(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in listeners.ToArray()) call();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
+        }
+    }
 }
