@@ -66,10 +66,12 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
         public float GetLayerWeight(int layerIndex) => layerWeights.TryGetValue(layerIndex, out float w) ? w : 0f;
 
-        public void Play(string stateName)
+        public void Play(string stateName) => Play(stateName, 0, 0f);
+
+        public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
-            stateTime = 0f;
+            stateTime = normalizedTime * Length(stateName);
             next = null;
         }
 

@@ -7,7 +7,17 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
+        internal System.Func<float> sample;
+
         public float length { get; internal set; }
+        public int frequency { get; internal set; } = 44100;
+
+        /// <summary>Reads samples from an offset; a blank clip is silence, a microphone's holds what it hears.</summary>
+        public bool GetData(float[] data, int offsetSamples)
+        {
+            for (int i = 0; i < data.Length; i++) data[i] = sample?.Invoke() ?? 0f;
+            return true;
+        }
     }
 
     public class AudioBehaviour : Behaviour { }

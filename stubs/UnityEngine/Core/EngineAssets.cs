@@ -42,6 +42,7 @@ namespace UnityEngine
         static void ResetAssets()
         {
             Played.Clear();
+            MicrophoneLevel = null;
             Localization.Settings.LocalizedStringDatabase.entries.Clear();
         }
     }
