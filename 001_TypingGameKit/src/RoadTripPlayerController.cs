@@ -1,5 +1,33 @@
+using System;
 using UnityEngine;
 
+/// <summary>
+/// The road trip passenger: the car camera turns toward Mike or a roadside sighting and is given back
+/// afterwards, the phone toggles the look input, and road bumps shake the camera.
+/// </summary>
 public class RoadTripPlayerController : PlayerController
 {
+    [SerializeField] private CameraShake cameraShake;
+    [SerializeField] private float bumpShakeDuration = 0.2f;
+    [SerializeField] private float bumpShakeMagnitude = 0.03f;
+
+    public void SetCameraForPlayer(LookAtFromCar.CameraLookAtItems item, Action onLooked, bool releaseAfterLook)
+    {
+        TurnCameraTo(item, onLooked, releaseAfterLook, 1f, false);
+    }
+
+    public void ResumeCameraControlFrom(LookAtFromCar.CameraLookAtItems item)
+    {
+        ResumeCamera(item);
+    }
+
+    public void ToggleCameraInput()
+    {
+        drivingCam.FreezeCam = !drivingCam.FreezeCam;
+    }
+
+    public void ShakeCamera()
+    {
+        StartCoroutine(cameraShake.Shake(bumpShakeDuration, bumpShakeMagnitude));
+    }
 }
