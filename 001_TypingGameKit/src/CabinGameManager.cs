@@ -48,7 +48,6 @@ public class CabinGameManager : GameManager
     [SerializeField] GameObject playerDriving;
     [SerializeField] Transform truckExitPoint;
     [Tooltip("Active while the player sits at the fishing spot")]
-    [SerializeField] GameObject playerFishingSeat;
     [Tooltip("Where the player's view turns when talking to Mike")]
     [SerializeField] Transform mikeLookHere;
     [Tooltip("Player start per CabinSceneSequences value; empty entries keep the scene's position")]
@@ -116,7 +115,7 @@ public class CabinGameManager : GameManager
     public bool fishingDone;
     public bool fishingInfoBoardOpen;
     public bool cabinHikerWalkDone;
-    public bool isSittingFishing => playerFishingSeat.activeInHierarchy;
+    public bool isSittingFishing;
     public bool playerInAttic => CabinPosition.instance.playerArea == CabinPosition.Area.Attic;
 
     public PlayerPositionInHouse CurrentPlayerPositionInHouse
