@@ -49,6 +49,24 @@ namespace Player
             var menu = SceneKit.Make<UIManagerMainMenu>("UIManager");
             menu.mainCamera = camera.gameObject;
             menu.audioMixer = MainMixer();
+            // The episode load buttons are hidden until saved progress unlocks them.
+            foreach (var button in new[] { menu.moePizzaLoadButton, menu.mainStreetLoadButton, menu.fishingLoadButton,
+                menu.boardGameLoadButton, menu.hideAndSeekLoadButton, menu.midnightLoadButton,
+                menu.someoneAtDoorLoadButton, menu.rickLoadButton, menu.basementLoadButton })
+                button.SetActive(false);
+            // The layout: main buttons in view, intro panel above them, the other panels off to the right;
+            // the camera starts at its intro view, the two other views apart from it.
+            menu.f2fintroPanel.anchoredPosition = new Vector2(0f, 300f);
+            menu.f2fintroPanelToPos.anchoredPosition = new Vector2(0f, 1200f);
+            menu.mmButtonsPanelToPos.anchoredPosition = new Vector2(-1500f, 0f);
+            menu.episodesPanel.anchoredPosition = new Vector2(1500f, 0f);
+            menu.episodeInfoPanel.anchoredPosition = new Vector2(1500f, 300f);
+            menu.creditsPanel.anchoredPosition = new Vector2(2000f, 0f);
+            menu.savedPanel.anchoredPosition = new Vector2(2500f, 0f);
+            menu.optionsPanel.anchoredPosition = new Vector2(3000f, 0f);
+            menu.camPos2.position = new Vector3(2f, 0f, 0f);
+            menu.camPos3.position = new Vector3(4f, 0f, 1f);
+            menu.camPos3.localRotation = Quaternion.Euler(0f, 30f, 0f);
         }
 
         /// <summary>The game's main mixer with the parameters the code sets exposed.</summary>
