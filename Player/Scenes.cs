@@ -27,9 +27,9 @@ namespace Player
             switch (scene)
             {
                 case "Disclaimer":
-                    // The first scene holds the game's start-up singletons.
-                    SceneKit.Make<SteamManager>();
-                    SceneKit.Make<steamAch>();
+                    // The first scene holds the game's start-up singletons: the achievements on the Steam
+                    // object that SteamManager keeps across scene loads (the credits unlock through it).
+                    SceneKit.Make<SteamManager>().gameObject.AddComponent<steamAch>();
                     SceneKit.Make<Disclaimer>();
                     break;
                 case "MainMenu":

@@ -18,6 +18,7 @@ namespace Tests.Menu
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 1f));
             Assert.True(Logged("Starting to load scene: MainMenu"));
             Assert.NotNull(Object.FindObjectOfType<UIManagerMainMenu>());
+            Assert.True(steamAch.Instance != null, "the achievements live on for the later scenes");
             Assert.Empty(Engine.Exceptions);
         }
 
