@@ -46,6 +46,7 @@ namespace Player
             Engine.AddResource("AudioMixer/Main", MainMixer());
             var camera = SceneKit.Make<Camera>("Main Camera");
             camera.tag = "MainCamera";
+            SceneKit.Make<MainMenuChecklist>(); // the scene's test panel, idle unless global testing is on
             var menu = SceneKit.Make<UIManagerMainMenu>("UIManager");
             menu.mainCamera = camera.gameObject;
             menu.audioMixer = MainMixer();

@@ -1,11 +1,11 @@
 using System.Collections;
 
 /// <summary>
-/// Game manager for the empty scene; StartGame finishes at once with nothing to run.
+/// Game manager for the empty scene; StartGame shows the scene's intro.
 /// </summary>
 public class EmptySceneGamaManager : GameManager {
 
     public override IEnumerator StartGame() {
-        yield break;
+        yield return ((EmptySceneUIManager)uiManager).ShowIntroTexts();
     }
 }
