@@ -1,0 +1,160 @@
+// Test helper: what both cabin scenes hold for the night's jobs (player, game and UI managers, the house,
+// its rooms, the shared sounds, the death manager at night), built as the scene file sets it up.
+using System;
+using System.Collections;
+using System.Reflection;
+using Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+
+namespace Tests.CabinNight
+{
+    public class Night
+    {
+        public CabinGameManager game;
+        public CabinPlayerController player;
+        public CabinUIManager ui;
+        public CabinHouseManager house;
+        public CabinPosition position;
+        public InputManager input;
+        public GenericAudioReferences audio;
+        public DeathManager death;
+        public Camera eye;
+
+        /// <summary>
+        /// Builds the scene; `scene` adds the job's own objects (inside the same build, so all wake together).
+        /// The dark scene starts at the chapter given (CabinSceneDarkChecklist.TestingMode), as the main menu's
+        /// chapter select does; the day scene starts on its own.
+        /// </summary>
+        public static Night Build(bool dark, Action<Night> scene, int chapter = -1)
+        {
+            if (chapter >= 0)
+            {
+                PlayerPrefs.SetInt(PlayerPrefKeys.FROM_MENU, 1);
+                PlayerPrefs.SetInt(PlayerPrefKeys.START_SEQ, chapter);
+            }
+            var n = new Night();
+            Mixer();
+            Engine.Build(() =>
+            {
+                n.player = Rigs.Player<CabinPlayerController>();
+                n.input = GameTest.Get<InputManager>(n.player, "inputManager");
+                n.eye = n.player.firstPersonController.playerCamera;
+                n.game = Make<CabinGameManager>();
+                n.ui = Make<CabinUIManager>();
+                n.house = Make<CabinHouseManager>();
+                n.position = Make<CabinPosition>();
+                n.audio = Make<GenericAudioReferences>();
+                var sub = new GameObject("SubText", typeof(TextMeshProUGUI)).AddComponent<SubTextManager>();
+                Fill(sub);
+
+                n.ui.phoneUI = Make<Phone>("Phone", new GameObject("PhoneCanvas").transform);
+                n.ui.eyesUI = Make<EyesClosingUI>();
+                n.ui.disableIntro = true;
+                n.game.playerController = n.player;
+                n.game.uiManager = n.ui;
+                n.game.inputManager = n.input;
+                n.game.cabinHouseManager = n.house;
+                n.game.currentCabinSceneType = dark ? CabinGameManager.CabinSceneType.CabinSceneDark : CabinGameManager.CabinSceneType.CabinScene;
+                GameTest.Set(n.house, "cabinGameManager", n.game);
+                GameTest.Set(n.player, "cabinGameManager", n.game);
+                n.player.sittingCam = Disabled<SittingCam>();
+                n.player.sittingCamFov = Disabled<FovZoom>();
+                n.player.cameraShake = n.eye.gameObject.AddComponent<CameraShake>();
+                n.house.outsideLights = Make<OutsideLights>();
+                n.house.closetLightSwitch = Make<LightSwitch>();
+                GameTest.Set(n.house, "toiletShower", Make<ToiletShower>());
+                if (dark)
+                {
+                    n.death = Make<DeathManager>();
+                    n.death.cabinGameManager = n.game;
+                    n.death.cameraShake = n.eye.gameObject.AddComponent<JumpscareCameraShake>();
+                    n.death.cameraShake.enabled = false;
+                    // The music the earlier scenes left playing (kept across scene loads).
+                    Make<DontDestroyCreditsMusic>().audioSource = Make<AudioSource>("Music");
+                }
+                scene(n);
+            });
+            return n;
+        }
+
+        /// <summary>
+        /// A component with its engine references filled, its arrays empty and its strings blank, as a
+        /// scene file's serialized fields always are.
+        /// </summary>
+        public static T Make<T>(string name = null, Transform parent = null) where T : Component
+        {
+            T component = SceneKit.Make<T>(name, parent);
+            Fill(component);
+            return component;
+        }
+
+        public static T Make<T>(Vector3 position, string name = null) where T : Component
+        {
+            T component = Make<T>(name);
+            component.transform.position = position;
+            return component;
+        }
+
+        static T Disabled<T>() where T : Behaviour
+        {
+            T component = Make<T>();
+            component.enabled = false;
+            return component;
+        }
+
+        static void Fill(object target)
+        {
+            SceneKit.Fill(target);
+            for (Type t = target.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(target) != null) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(target, "");
+                    else if (f.FieldType == typeof(TMP_Text)) f.SetValue(target, new GameObject(f.Name).AddComponent<TextMeshProUGUI>());
+                    else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(target, Activator.CreateInstance(f.FieldType));
+                }
+        }
+
+        /// <summary>A waypoint (or look-at point) of the scene.</summary>
+        public static Transform Point(float x, float z, float y = 0f) => new GameObject("Point").transform.With(new Vector3(x, y, z));
+
+        /// <summary>The main mixer the game's AudioMixerManager holds, with its parameters exposed.</summary>
+        public static AudioMixer Mixer()
+        {
+            var mixer = (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Engine.Expose(mixer, "GameVolume", "AmbienceVolume", "FootstepsVolume");
+            return mixer;
+        }
+
+        public static float Ambience
+        {
+            get
+            {
+                var mixer = (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                mixer.GetFloat("AmbienceVolume", out float value);
+                return value;
+            }
+        }
+
+        /// <summary>A Lua variable of the dialogue system as it was set (bool, number or text).</summary>
+        public static object Lua(string variable) => GameTest.Get<object>(PixelCrushers.DialogueSystem.DialogueLua.GetVariable(variable), "value");
+
+        /// <summary>Turns the player's eyes to a point (as the mouse look would).</summary>
+        public void Look(Vector3 point) => eye.transform.rotation = Quaternion.LookRotation(point - eye.transform.position);
+
+        /// <summary>Moves the player (the first-person body) to a place on the floor.</summary>
+        public void Walk(Vector3 place) => player.transform.position = place;
+    }
+
+    static class TransformExtensions
+    {
+        public static Transform With(this Transform t, Vector3 position)
+        {
+            t.position = position;
+            return t;
+        }
+    }
+}
