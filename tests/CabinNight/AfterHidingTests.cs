@@ -1,6 +1,5 @@
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -8,18 +7,9 @@ namespace Tests.CabinNight
 {
     public class AfterHidingTests : GameTest
     {
-        static T Walker<T>(Night n, Vector3 position) where T : MonoBehaviour
-        {
-            var walker = Night.Make<T>(position, typeof(T).Name);
-            walker.gameObject.AddComponent<Animator>();
-            walker.gameObject.AddComponent<NavMeshAgent>();
-            Set(walker, "cabinGameManager", n.game);
-            return walker;
-        }
-
         static HostFixingSink Sink(Night n)
         {
-            var host = Walker<HostFixingSink>(n, new Vector3(0f, 0f, 4f));
+            var host = n.Walker<HostFixingSink>(new Vector3(0f, 0f, 4f));
             host.hammerHitClips = new[] { Engine.CreateAsset<AudioClip>("hammer", 0.5f) };
             host.huhClips = new[] { Engine.CreateAsset<AudioClip>("huh", 0.5f) };
             host.angryMaterials = new[] { Engine.CreateAsset<Material>("angry") };
@@ -31,7 +21,7 @@ namespace Tests.CabinNight
 
         static MikeAfterHiding MikeAfter(Night n)
         {
-            var mike = Walker<MikeAfterHiding>(n, new Vector3(-3f, 0f, 0f));
+            var mike = n.Walker<MikeAfterHiding>(new Vector3(-3f, 0f, 0f));
             mike.waypointMainDoor = Night.Point(-3f, 2f);
             mike.waypointMakeSpaceForHost = Night.Point(-2f, 0f);
             n.game.mikeAfterHiding = mike;

@@ -1,6 +1,5 @@
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
 
 namespace Tests.CabinNight
@@ -10,10 +9,7 @@ namespace Tests.CabinNight
         /// <summary>Mike after the meal, with his walk points laid out from the bedroom to the basement.</summary>
         internal static MikePostEating Mike(Night n)
         {
-            var mike = Night.Make<MikePostEating>(new Vector3(0f, 0f, 8f), "Mike");
-            mike.gameObject.AddComponent<Animator>();
-            mike.gameObject.AddComponent<NavMeshAgent>();
-            Set(mike, "cabinGameManager", n.game);
+            var mike = n.Walker<MikePostEating>(new Vector3(0f, 0f, 8f));
             Set(mike, "jumpscareWaypoint1", Night.Point(0f, 5f));
             mike.huhClips = new[] { Engine.CreateAsset<AudioClip>("huh", 1f) };
             mike.waypointBedroomWindow = Night.Point(1f, 2f);

@@ -6,12 +6,16 @@ using System.Reflection;
 using Player;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.Audio;
 
 namespace Tests.CabinNight
 {
     public class Night
     {
+        static void Set(object target, string field, object value) => GameTest.Set(target, field, value);
+        static T Get<T>(object target, string field) => GameTest.Get<T>(target, field);
+
         public CabinGameManager game;
         public CabinPlayerController player;
         public CabinUIManager ui;
@@ -21,6 +25,9 @@ namespace Tests.CabinNight
         public GenericAudioReferences audio;
         public DeathManager death;
         public Camera eye;
+        public MikeRizzlerController rizzler;
+        public HikerCabinController hiker;
+        public CabinDoor bedroomDoor;
 
         /// <summary>
         /// Builds the scene; `scene` adds the job's own objects (inside the same build, so all wake together).
@@ -57,14 +64,14 @@ namespace Tests.CabinNight
                 n.game.inputManager = n.input;
                 n.game.cabinHouseManager = n.house;
                 n.game.currentCabinSceneType = dark ? CabinGameManager.CabinSceneType.CabinSceneDark : CabinGameManager.CabinSceneType.CabinScene;
-                GameTest.Set(n.house, "cabinGameManager", n.game);
-                GameTest.Set(n.player, "cabinGameManager", n.game);
+                Set(n.house, "cabinGameManager", n.game);
+                Set(n.player, "cabinGameManager", n.game);
                 n.player.sittingCam = Disabled<SittingCam>();
                 n.player.sittingCamFov = Disabled<FovZoom>();
                 n.player.cameraShake = n.eye.gameObject.AddComponent<CameraShake>();
                 n.house.outsideLights = Make<OutsideLights>();
                 n.house.closetLightSwitch = Make<LightSwitch>();
-                GameTest.Set(n.house, "toiletShower", Make<ToiletShower>());
+                Set(n.house, "toiletShower", Make<ToiletShower>());
                 if (dark)
                 {
                     n.death = Make<DeathManager>();
@@ -73,10 +80,49 @@ namespace Tests.CabinNight
                     n.death.cameraShake.enabled = false;
                     // The music the earlier scenes left playing (kept across scene loads).
                     Make<DontDestroyCreditsMusic>().audioSource = Make<AudioSource>("Music");
+                    n.Cast();
                 }
                 scene(n);
             });
             return n;
+        }
+
+        /// <summary>
+        /// The night's visitors before the host: Mike outside the player's bedroom door, and the hiker,
+        /// whose part of the scene is off until he comes to the door.
+        /// </summary>
+        void Cast()
+        {
+            bedroomDoor = Make<CabinDoor>("BedroomDoor");
+            bedroomDoor.cabinGameManager = game;
+            rizzler = Walker<MikeRizzlerController>(new Vector3(0f, 0f, 3f));
+            Set(rizzler, "bedroomDoor", bedroomDoor);
+            Set(rizzler, "frontMainDoor", Make<CabinDoor>("MainDoor"));
+            Set(rizzler, "truckPoint", Point(0f, 8f));
+            Set(game, "mikeRizzlerController", rizzler);
+            Set(ui, "mikeRizzlerController", rizzler);
+            Get<SkinnedMeshRenderer>(rizzler, "meshRenderer").sharedMaterial = Engine.CreateAsset<Material>("Mike");
+            rizzler.SetPlayerTransform(player.transform); // the scene's start event hands Mike the player
+
+            hiker = Walker<HikerCabinController>(new Vector3(0f, 0f, 12f));
+            Set(hiker, "uiManager", ui);
+            Set(hiker, "hikerConvoTriggerOnDoor", Make<TriggerActionOnInteract>("HikerDoorTrigger"));
+            var steps = Make<FootstepSystem>("HikerSteps", hiker.transform);
+            steps.gameObject.AddComponent<AudioSource>();
+            Set(steps, "navAgent", hiker.GetComponent<NavMeshAgent>());
+            foreach (string sounds in new[] { "doorKnockSounds", "doorBellSounds", "cellarDoorKickSounds", "cellarDoorSFX" })
+                Set(hiker, sounds, new[] { Engine.CreateAsset<AudioClip>(sounds, 1f), Engine.CreateAsset<AudioClip>(sounds, 1f) });
+            hiker.gameObject.SetActive(false);
+            Set(game, "hikerCabinController", hiker);
+            Set(ui, "hikerCabinController", hiker);
+            ui.disableHikerIntro = true;
+            foreach (string texts in new[] { "yellowIntroManager", "yellowIntroManager2" })
+            {
+                var monologue = Make<YellowIntroManager>(texts);
+                Set(monologue, "inputManager", input);
+                monologue.gameObject.SetActive(false);
+                Set(ui, texts, monologue);
+            }
         }
 
         /// <summary>
@@ -95,6 +141,27 @@ namespace Tests.CabinNight
             T component = Make<T>(name);
             component.transform.position = position;
             return component;
+        }
+
+        /// <summary>
+        /// A character that walks: its animator and navmesh agent on its own object (its serialized
+        /// references point at them), and the scene's game manager.
+        /// </summary>
+        public T Walker<T>(Vector3 position) where T : MonoBehaviour
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.position = position;
+            var parts = new Component[] { go.AddComponent<Animator>(), go.AddComponent<NavMeshAgent>() };
+            T walker = go.AddComponent<T>();
+            for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    foreach (Component part in parts)
+                        if (f.FieldType == part.GetType()) f.SetValue(walker, part);
+                    if (f.FieldType == typeof(CabinGameManager)) f.SetValue(walker, game);
+                }
+            Fill(walker);
+            return walker;
         }
 
         static T Disabled<T>() where T : Behaviour
