@@ -43,6 +43,7 @@ namespace Tests.CabinNight
             }
             var n = new Night();
             Mixer();
+            UnityEngine.Random.InitState(65); // the same night every run
             Engine.Build(() =>
             {
                 n.player = Rigs.Player<CabinPlayerController>();
@@ -106,6 +107,8 @@ namespace Tests.CabinNight
 
             hiker = Walker<HikerCabinController>(new Vector3(0f, 0f, 12f));
             Set(hiker, "uiManager", ui);
+            Set(hiker, "hikerCellarDoorWalkPoint", Point(5f, 12f));
+            Set(hiker, "hikerScreamRunAwayPoint", Point(20f, 12f));
             Set(hiker, "hikerConvoTriggerOnDoor", Make<TriggerActionOnInteract>("HikerDoorTrigger"));
             var steps = Make<FootstepSystem>("HikerSteps", hiker.transform);
             steps.gameObject.AddComponent<AudioSource>();
