@@ -540,6 +540,22 @@ public class CabinGameManager : GameManager
     }
 
     /// <summary>
+    /// End of a talk of the night's end (the host through the house, Nora at the door): the player
+    /// is free to move and talk again.
+    /// </summary>
+    public void ConvoOverEndGame()
+    {
+        playerTalking = false;
+        uiManager.inCoversation = false;
+        ChangePlayerState(PlayerState.Normal);
+        if (hostEndGame.isActiveAndEnabled)
+        {
+            hostEndGame.EndConvo(null);
+        }
+        noraEnd.EndConvo(null);
+    }
+
+    /// <summary>
     /// The player closes their eyes and counts while Mike hides in the closet.
     /// </summary>
     public void StartPlayerCounting()

@@ -94,6 +94,7 @@ namespace Tests.CabinNight
         /// </summary>
         void Cast()
         {
+            Make<UnderStairsDoorDark>().cabinGameManager = game;
             bedroomDoor = Make<CabinDoor>("BedroomDoor");
             bedroomDoor.cabinGameManager = game;
             rizzler = Walker<MikeRizzlerController>(new Vector3(0f, 0f, 3f));
@@ -199,14 +200,13 @@ namespace Tests.CabinNight
             return mixer;
         }
 
-        public static float Ambience
+        public static float Ambience => Volume("AmbienceVolume");
+
+        public static float Volume(string parameter)
         {
-            get
-            {
-                var mixer = (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                mixer.GetFloat("AmbienceVolume", out float value);
-                return value;
-            }
+            var mixer = (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            mixer.GetFloat(parameter, out float value);
+            return value;
         }
 
         /// <summary>A Lua variable of the dialogue system as it was set (bool, number or text).</summary>
