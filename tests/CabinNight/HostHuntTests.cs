@@ -39,6 +39,13 @@ namespace Tests.CabinNight
             n.game.basementHiddenDoor = Night.Make<CabinDoor>("BasementHiddenDoor");
             n.game.stoolScript = Night.Make<Stool>();
             n.game.stoolScript.enabled = false;
+            n.game.atticDoor = Night.Make<AtticDoor>();
+            n.house.closetDoor1 = Night.Make<CabinClosetDoor>("ClosetDoor1");
+            n.house.closetDoor2 = Night.Make<CabinClosetDoor>("ClosetDoor2");
+            n.house.closetDoor1.otherCloset = n.house.closetDoor2;
+            n.house.closetDoor2.otherCloset = n.house.closetDoor1;
+            n.house.closetDoor1.cabinGameManager = n.house.closetDoor2.cabinGameManager = n.game;
+            n.house.upstairsBedroomDoor = n.house.closetDoor1.bedroomDoor = n.house.closetDoor2.bedroomDoor = n.bedroomDoor;
             n.house.backDoor = Night.Make<CabinDoor>("BackDoor");
             n.house.mainDoor = Night.Make<CabinDoor>("MainDoor");
             return host;

@@ -54,6 +54,8 @@ namespace Tests.CabinNight
                 n.house = Make<CabinHouseManager>();
                 n.position = Make<CabinPosition>();
                 n.audio = Make<GenericAudioReferences>();
+                foreach (FieldInfo f in typeof(GenericAudioReferences).GetFields())
+                    if (f.GetValue(n.audio) is AudioSource source) source.clip = Engine.CreateAsset<AudioClip>(f.Name, 2f);
                 var sub = new GameObject("SubText", typeof(TextMeshProUGUI)).AddComponent<SubTextManager>();
                 Fill(sub);
 
@@ -80,7 +82,8 @@ namespace Tests.CabinNight
                     n.death.cameraShake = n.eye.gameObject.AddComponent<JumpscareCameraShake>();
                     n.death.cameraShake.enabled = false;
                     // The music the earlier scenes left playing (kept across scene loads).
-                    Make<DontDestroyCreditsMusic>().audioSource = Make<AudioSource>("Music");
+                    var music = Make<DontDestroyCreditsMusic>().audioSource = Make<AudioSource>("Music");
+                    music.clip = Engine.CreateAsset<AudioClip>("Music", 60f);
                     n.Cast();
                 }
                 scene(n);
