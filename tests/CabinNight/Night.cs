@@ -215,8 +215,13 @@ namespace Tests.CabinNight
         /// <summary>A Lua variable of the dialogue system as it was set (bool, number or text).</summary>
         public static object Lua(string variable) => GameTest.Get<object>(PixelCrushers.DialogueSystem.DialogueLua.GetVariable(variable), "value");
 
-        /// <summary>Turns the player's eyes to a point (as the mouse look would).</summary>
-        public void Look(Vector3 point) => eye.transform.rotation = Quaternion.LookRotation(point - eye.transform.position);
+        /// <summary>Turns the player round by the mouse, for one frame.</summary>
+        public void Turn(float degrees)
+        {
+            Engine.SetAxis("Mouse X", degrees / player.firstPersonController.mouseSensitivity);
+            Engine.Step();
+            Engine.SetAxis("Mouse X", 0f);
+        }
 
         /// <summary>Moves the player (the first-person body) to a place on the floor.</summary>
         public void Walk(Vector3 place) => player.transform.position = place;
