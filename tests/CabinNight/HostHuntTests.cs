@@ -34,7 +34,10 @@ namespace Tests.CabinNight
             Set(talk, "OnClicked", clicked);
             n.game.subUnsafeDoorTrigger = Night.Make<BoxCollider>("UnsafeDoorTrigger");
             n.game.noraEnd = Night.Make<Nora>();
+            n.game.noraEnd.cabinGameManager = n.game;
             n.game.noraEnd.gameObject.SetActive(false);
+            n.game.mikeEnd = Night.Make<MikeEndGame>();
+            n.game.mikeEnd.gameObject.SetActive(false);
             n.game.cabinDarkHiddenDoor = Night.Make<CabinDarkHiddenDoor>();
             n.game.basementHiddenDoor = Night.Make<CabinDoor>("BasementHiddenDoor");
             n.game.stoolScript = Night.Make<Stool>();

@@ -54,8 +54,8 @@ namespace Tests.CabinNight
                 n.house = Make<CabinHouseManager>();
                 n.position = Make<CabinPosition>();
                 n.audio = Make<GenericAudioReferences>();
-                foreach (FieldInfo f in typeof(GenericAudioReferences).GetFields())
-                    if (f.GetValue(n.audio) is AudioSource source) source.clip = Engine.CreateAsset<AudioClip>(f.Name, 2f);
+                Clips(n.audio);
+                Clips(n.game);
                 var sub = new GameObject("SubText", typeof(TextMeshProUGUI)).AddComponent<SubTextManager>();
                 Fill(sub);
 
@@ -97,7 +97,9 @@ namespace Tests.CabinNight
         /// </summary>
         void Cast()
         {
-            Make<UnderStairsDoorDark>().cabinGameManager = game;
+            var hideout = Make<UnderStairsDoorDark>();
+            hideout.cabinGameManager = game;
+            hideout.basementDoor = house.basementDoor = Make<CabinDoor>("BasementDoor");
             bedroomDoor = Make<CabinDoor>("BedroomDoor");
             bedroomDoor.cabinGameManager = game;
             rizzler = Walker<MikeRizzlerController>(new Vector3(0f, 0f, 3f));
@@ -169,6 +171,14 @@ namespace Tests.CabinNight
                 }
             Fill(walker);
             return walker;
+        }
+
+        /// <summary>Gives the object's sound sources the clips the scene gives them.</summary>
+        static void Clips(object target)
+        {
+            for (Type t = target.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.GetValue(target) is AudioSource source) source.clip = Engine.CreateAsset<AudioClip>(f.Name, 2f);
         }
 
         static T Disabled<T>() where T : Behaviour
