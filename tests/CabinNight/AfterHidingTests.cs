@@ -62,5 +62,31 @@ namespace Tests.CabinNight
             Assert.Equal("CabinSceneDark", PlayerPrefs.GetString("NextScene"));
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void MikeTalksAsHeRunsUpAfterTheHidingAndAgainWhileHeFollowsTheHost()
+        {
+            MikeAfterHiding mike = null;
+            var n = Night.Build(false, s =>
+            {
+                Sink(s);
+                mike = MikeAfter(s);
+                s.game.mikePostEating = Night.Make<MikePostEating>();
+                s.game.mikePostEating.gameObject.SetActive(false);
+            });
+            Engine.Step();
+            mike.RunToPlayer(); // the trigger after the hiding
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 3f));
+            Assert.Equal(17, DialogueLua.GetVariable("HideSeekConvoIndex").asInt);
+
+            PackageHost.EndConversation();
+            n.game.ConvoOverPostEating(); // the end of a "Hide n Seek" talk
+            mike.MakeSpaceForHost(); // and its sequence
+            Assert.True(Engine.RunUntil(() => mike.followingHost && mike.state == MikeAfterHiding.State.GotToHost, 5f));
+            Rigs.Click(n.player, mike.gameObject);
+            Assert.Equal(19, DialogueLua.GetVariable("HideSeekConvoIndex").asInt);
+            Assert.Equal(MikeAfterHiding.State.Talking, mike.state);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
