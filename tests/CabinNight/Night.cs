@@ -42,12 +42,12 @@ namespace Tests.CabinNight
                 PlayerPrefs.SetInt(PlayerPrefKeys.START_SEQ, chapter);
             }
             var n = new Night();
-            Mixer();
+            Engine.Expose(Mixer, "GameVolume", "AmbienceVolume", "FootstepsVolume");
             UnityEngine.Random.InitState(65); // the same night every run
             Engine.Build(() =>
             {
                 n.player = Rigs.Player<CabinPlayerController>();
-                n.input = GameTest.Get<InputManager>(n.player, "inputManager");
+                n.input = Get<InputManager>(n.player, "inputManager");
                 n.eye = n.player.firstPersonController.playerCamera;
                 n.game = Make<CabinGameManager>();
                 n.ui = Make<CabinUIManager>();
@@ -203,22 +203,21 @@ namespace Tests.CabinNight
         }
 
         /// <summary>A waypoint (or look-at point) of the scene.</summary>
-        public static Transform Point(float x, float z, float y = 0f) => new GameObject("Point").transform.With(new Vector3(x, y, z));
-
-        /// <summary>The main mixer the game's AudioMixerManager holds, with its parameters exposed.</summary>
-        public static AudioMixer Mixer()
+        public static Transform Point(float x, float z, float y = 0f)
         {
-            var mixer = (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Engine.Expose(mixer, "GameVolume", "AmbienceVolume", "FootstepsVolume");
-            return mixer;
+            Transform point = new GameObject("Point").transform;
+            point.position = new Vector3(x, y, z);
+            return point;
         }
+
+        /// <summary>The main mixer that the game's AudioMixerManager loaded (once, for the process).</summary>
+        static AudioMixer Mixer => (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         public static float Ambience => Volume("AmbienceVolume");
 
         public static float Volume(string parameter)
         {
-            var mixer = (AudioMixer)typeof(AudioMixerManager).GetField("mainMixer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            mixer.GetFloat(parameter, out float value);
+            Mixer.GetFloat(parameter, out float value);
             return value;
         }
 
@@ -235,14 +234,5 @@ namespace Tests.CabinNight
 
         /// <summary>Moves the player (the first-person body) to a place on the floor.</summary>
         public void Walk(Vector3 place) => player.transform.position = place;
-    }
-
-    static class TransformExtensions
-    {
-        public static Transform With(this Transform t, Vector3 position)
-        {
-            t.position = position;
-            return t;
-        }
     }
 }
