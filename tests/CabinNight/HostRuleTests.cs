@@ -62,7 +62,7 @@ namespace Tests.CabinNight
                 host.waypointHeardPhoneCall2 = Night.Point(0f, -4f, -3f);
                 for (int i = 0; i < 4; i++) s.player.firstPersonController.GroundTypes.Add(new FirstPersonController.GroundType());
             }, (int)CabinSceneDarkChecklist.TestingMode.StartHostInBasement);
-            var hideout = UnderStairsDoorDark.instance;
+            var hideout = UnderStairsDoorDark.instance; // no microphone here: hiding listens to nothing
             n.position.PlayerEnterArea(9);
             hideout.SetPlayerInside(true);
             hideout.OpenDoor();
