@@ -32,7 +32,14 @@ namespace Tests.ParkingRoad
         public ParkingLotAntiThrowZone truckZone;
         public OnInteractableClicked truckDoor;
 
-        public ParkingLot() => Engine.Build(Build);
+        readonly string introText;
+
+        /// <summary>With no intro text the white intro ends at once.</summary>
+        public ParkingLot(string introText = "Parking lot")
+        {
+            this.introText = introText;
+            Engine.Build(Build);
+        }
 
         void Build()
         {
@@ -51,7 +58,7 @@ namespace Tests.ParkingRoad
             Sound(Get<AudioSource>(game, "phoneRingAS"), "Ringtone", 3f).loop = true;
             Sound(game.hangUpAS, "HangUp");
             var intro = SceneKit.Make<WhiteIntroManager>("WhiteIntro");
-            Set(intro, "textsToShow", new TMPro.TMP_Text[] { SceneParts.Text("IntroText", "Parking lot") });
+            Set(intro, "textsToShow", introText == null ? new TMPro.TMP_Text[0] : new TMPro.TMP_Text[] { SceneParts.Text("IntroText", introText) });
             Set(ui, "whiteIntroManager", intro);
             Set(ui, "parkingLotGameManager", game);
             Set(ui, "parkingLotPlayerController", player);

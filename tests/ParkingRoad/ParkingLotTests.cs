@@ -51,5 +51,74 @@ namespace Tests.ParkingRoad
             Assert.Null(lot.suitcase.transform.parent);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void StrangerTalksThenWalksToHisCarSitsInAndDrivesOff()
+        {
+            var lot = new ParkingLot();
+            var stranger = lot.stranger;
+            Assert.True(Engine.RunUntil(() => lot.game.introDone, 10f));
+
+            Rigs.Click(lot.player, stranger.gameObject);
+            Assert.Equal("Stranger in Elevator", PackageHost.Conversation);
+            Assert.Equal(1, DialogueLua.GetVariable("StrangerConversation").asInt);
+            Assert.Equal(ElevatorStranger.State.InConversation, stranger.state);
+            Assert.True(lot.ui.inCoversation && lot.ui.dialogueCamera.activeSelf);
+            Assert.False(lot.player.firstPersonController.enabled);
+            Assert.Equal(ParkingLotGameManager.PlayerState.Talking, lot.game.currentPlayerState);
+            Assert.Equal(-1, stranger.animator.GetInteger("State"));
+
+            Engine.Run(2f);
+            PackageHost.EndConversation();
+            stranger.ExitConversation(); // the conversation's end event, wired in the scene
+            Assert.True(lot.player.firstPersonController.enabled);
+            Assert.True(lot.phone.allowPhone);
+            Assert.Equal(ParkingLotGameManager.PlayerState.Normal, lot.game.currentPlayerState);
+            Assert.Equal(ElevatorStranger.State.WalkingTowardsCar, stranger.state);
+
+            Assert.True(Engine.RunUntil(() => stranger.state == ElevatorStranger.State.InCar, 6f));
+            Assert.True(Engine.RunUntil(() => lot.strangerCar.isReversing, 4f));
+            Assert.Same(stranger.carSitDown, stranger.transform.parent);
+            Assert.Equal(2, stranger.animator.GetInteger("State"));
+            Assert.True(ParkingLot.Played(stranger.carDoorAS) && ParkingLot.Played(stranger.carStartAS));
+            Assert.True(lot.strangerCar.engineIdleAS.isPlaying && lot.strangerCar.headLights.activeSelf);
+
+            Get<Animator>(lot.strangerCar, "animator").Play("Reversing"); // the controller's transition on state 1
+            Assert.True(Engine.RunUntil(() => lot.strangerCar.isMovingForwad, 2f));
+            Engine.Run(10.5f);
+            Assert.True(lot.strangerCar.gameObject.activeSelf);
+            Engine.Run(1f);
+            Assert.False(lot.strangerCar.gameObject.activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---------- rules the parking lot jobs rest on ----------
+
+        [Fact]
+        public void StrangerKeepsLookingAtThePlayerThroughTheTalkAndHisHeadEasesOverASecond()
+        {
+            var lot = new ParkingLot(introText: null);
+            var head = lot.stranger.headRigPlayer;
+            head.weight = 0f;
+            Assert.True(Engine.RunUntil(() => lot.game.introDone, 0.2f));
+            Vector3 look = lot.stranger.lookHere.position;
+
+            Rigs.Click(lot.player, lot.stranger.gameObject);
+            Engine.Run(0.5f);
+            Assert.InRange(head.weight, 0.4f, 0.6f);
+            Engine.Run(0.5f);
+            Assert.Equal(1f, head.weight);
+            // His random glances at the elevator stop while he talks (they would have come within 10 s).
+            Engine.Run(10f);
+            Assert.Equal(look, lot.stranger.lookHere.position);
+
+            PackageHost.EndConversation();
+            lot.stranger.ExitConversation();
+            Engine.Run(0.5f);
+            Assert.InRange(head.weight, 0.4f, 0.6f);
+            Engine.Run(0.55f);
+            Assert.Equal(0f, head.weight);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
