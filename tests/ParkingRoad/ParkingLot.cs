@@ -147,8 +147,10 @@ namespace Tests.ParkingRoad
             SceneKit.Fill(mike);
             mike.truck = truck.AddComponent<MikeTruckInParking>();
             mike.mikeTruckParent = seat;
-            mike.outsideCarWaitingPointStart.position = new Vector3(2f, 0f, 20f);
-            mike.outsideCarWaitingPoint.position = new Vector3(2f, 0f, 15f);
+            mike.outsideCarWaitingPointStart.position = new Vector3(1f, 0f, 17f);
+            mike.outsideCarWaitingPoint.position = new Vector3(1f, 0f, 12f);
+            mike.outsideLookAt.position = new Vector3(0f, 0f, 8f);
+            mike.insideLookAt.position = new Vector3(1f, 0f, 21f);
             Sound(mike.doorAS, "TruckDoor");
             Set(mike, "parkingLotUIManager", ui);
             Set(mike, "parkingLotPlayerController", player);

@@ -92,6 +92,70 @@ namespace Tests.ParkingRoad
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void HangingUpBringsMikesTextThenHisTruckAndHeGetsOutToTalkAndHug()
+        {
+            var lot = new ParkingLot();
+            var controls = Get<TMP_Text>(lot.ui, "controlsText");
+            var notifs = lot.phone.notifSystem;
+            Assert.True(Engine.RunUntil(() => lot.game.isPhoneRinging, 15f));
+            Assert.True(Get<AudioSource>(lot.game, "phoneRingAS").isPlaying);
+            Assert.Equal("EscToHangUp", controls.text);
+
+            Engine.Tap(KeyCode.Escape);
+            Assert.False(lot.game.isPhoneRinging);
+            Assert.True(ParkingLot.Played(lot.game.hangUpAS));
+            Engine.Run(3.6f);
+            Assert.Equal("Mike", notifs.senderNameText.text);
+            Assert.Equal("PullGarage", notifs.notificationText.text);
+            Assert.Equal(1, PackageHost.Pulses(notifs.notif));
+            Assert.True(lot.manager.notificationOnScreen);
+            Assert.Equal("Esc", controls.text);
+            var windows = Get<DockUI[]>(lot.ui.dockManager, "dockUI");
+            Assert.True(windows[1].open && windows[1].gameObject.activeSelf);
+            Assert.False(windows[0].gameObject.activeSelf);
+
+            // The player is still talking to the stranger when Mike's truck pulls in.
+            Rigs.Click(lot.player, lot.stranger.gameObject);
+            lot.manager.TriggerMikeTruck(); // the scene's event once the text is in
+            Engine.Run(3.4f);
+            Assert.False(lot.truck.activeSelf);
+            Engine.Run(0.2f);
+            Assert.True(lot.truck.activeSelf);
+            lot.mike.ExitCar(); // the truck's arrival animation event
+            Assert.True(Engine.RunUntil(() => lot.mike.state == MikeParkingLot.State.WaitingOutside, 5f));
+            Assert.Null(lot.mike.transform.parent);
+            Engine.Step();
+            Assert.Equal(true, Get<object>(DialogueLua.GetVariable("SawWithStranger"), "value"));
+            PackageHost.EndConversation();
+            lot.stranger.ExitConversation();
+
+            Engine.SetAxis("Vertical", 1f);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation == "Mike Parking Lot", 10f));
+            Engine.SetAxis("Vertical", 0f);
+            Assert.Equal(1, DialogueLua.GetVariable("MikeParkingConversation").asInt);
+            Assert.True(lot.mike.firstConvoDone && lot.ui.inCoversation);
+            Assert.False(lot.player.firstPersonController.enabled);
+
+            lot.mike.StartCoroutine(lot.mike.HugPlayer(2f)); // the conversation's sequence
+            Engine.Run(1f);
+            Assert.Equal(MikeParkingLot.State.HuggingPlayer, lot.mike.state);
+            Assert.Equal(4, lot.mike.animator.GetInteger("State"));
+            Engine.Run(1.1f);
+            Assert.Equal(1, lot.mike.animator.GetInteger("State"));
+            PackageHost.EndConversation();
+            lot.mike.ExitConversation(); // the conversation's end event
+            Assert.Equal(MikeParkingLot.State.WaitingOutside, lot.mike.state);
+            Assert.True(lot.player.firstPersonController.enabled && lot.phone.allowPhone);
+            Assert.Equal(0, lot.backDoor.gameObject.layer); // the tailgate can be clicked now
+
+            Engine.Run(0.5f);
+            Rigs.Click(lot.player, lot.mike.gameObject);
+            Assert.Equal("Mike Parking Lot", PackageHost.Conversation);
+            Assert.Equal(0, DialogueLua.GetVariable("MikeParkingConversation").asInt);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         // ---------- rules the parking lot jobs rest on ----------
 
         [Fact]
