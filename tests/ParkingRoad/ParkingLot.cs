@@ -167,6 +167,9 @@ namespace Tests.ParkingRoad
             mike.suitcase = suitcase;
             suitcase.mike = mike;
             suitcase.truckCollider = Get<GameObject>(mike, "bagInsideTruckTrigger");
+            suitcase.truckCollider.transform.SetParent(truck.transform, false);
+            suitcase.truckCollider.transform.localPosition = new Vector3(0f, 0.8f, 24f);
+            suitcase.truckCollider.AddComponent<BoxCollider>().isTrigger = true;
             suitcase.parkingLotPlayerController = player;
             suitcase.parkingLotGameManager = game;
             suitcase.parkingLotUIManager = ui;
@@ -177,6 +180,7 @@ namespace Tests.ParkingRoad
             backDoor = new GameObject("TruckBackDoor", typeof(SwitchObjectLayer)).AddComponent<TruckBackDoor>();
             backDoor.transform.SetParent(truck.transform, false);
             SceneKit.Fill(backDoor);
+            Sound(backDoor.tailgateAS, "Tailgate");
             suitcase.truckBackDoor = backDoor;
             var toggle = SceneKit.Make<AntiBagTruckToggle>("AntiBagTruckToggle");
             truckZone = Zone(new GameObject("TruckAntiThrowZone"));
@@ -192,6 +196,14 @@ namespace Tests.ParkingRoad
             mike.parkingLotTruckDoor = door;
             truckDoor = door.gameObject.AddComponent<OnInteractableClicked>();
             Get<UnityEngine.Events.UnityEvent>(truckDoor, "OnClicked").AddListener(door.OnClick);
+        }
+
+        /// <summary>The player clicks the object in view; unless the click takes it, it stays where it stands.</summary>
+        public void Click(GameObject target)
+        {
+            Vector3 at = target.transform.position;
+            Rigs.Click(player, target);
+            if (player.GetHoldingObject()?.gameObject != target) target.transform.position = at;
         }
 
         ParkingLotAntiThrowZone Zone(GameObject go)

@@ -20,7 +20,7 @@ namespace Tests.ParkingRoad
             bool arrived = false;
             Get<UnityEngine.Events.UnityEvent>(lot.elevator, "OnReachingDestinationFloor").AddListener(() => arrived = lot.doors.gameObject.activeSelf);
             Engine.Step();
-            Rigs.Click(lot.player, lot.suitcase.gameObject);
+            lot.Click(lot.suitcase.gameObject);
             Engine.Trigger(lot.doorZone.gameObject, lot.suitcase.GetComponent<Collider>());
             Assert.False(lot.player.canThrowItem);
 
@@ -59,7 +59,7 @@ namespace Tests.ParkingRoad
             var stranger = lot.stranger;
             Assert.True(Engine.RunUntil(() => lot.game.introDone, 10f));
 
-            Rigs.Click(lot.player, stranger.gameObject);
+            lot.Click(stranger.gameObject);
             Assert.Equal("Stranger in Elevator", PackageHost.Conversation);
             Assert.Equal(1, DialogueLua.GetVariable("StrangerConversation").asInt);
             Assert.Equal(ElevatorStranger.State.InConversation, stranger.state);
@@ -116,7 +116,7 @@ namespace Tests.ParkingRoad
             Assert.False(windows[0].gameObject.activeSelf);
 
             // The player is still talking to the stranger when Mike's truck pulls in.
-            Rigs.Click(lot.player, lot.stranger.gameObject);
+            lot.Click(lot.stranger.gameObject);
             lot.manager.TriggerMikeTruck(); // the scene's event once the text is in
             Engine.Run(3.4f);
             Assert.False(lot.truck.activeSelf);
@@ -150,10 +150,62 @@ namespace Tests.ParkingRoad
             Assert.Equal(0, lot.backDoor.gameObject.layer); // the tailgate can be clicked now
 
             Engine.Run(0.5f);
-            Rigs.Click(lot.player, lot.mike.gameObject);
+            lot.Click(lot.mike.gameObject);
             Assert.Equal("Mike Parking Lot", PackageHost.Conversation);
             Assert.Equal(0, DialogueLua.GetVariable("MikeParkingConversation").asInt);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void BagInTheTruckWithTheTailgateShutBringsTheLastTalkAndTheCabDoorEndsTheScene()
+        {
+            global::Player.Scenes.Install();
+            var lot = new ParkingLot(introText: null);
+            Engine.Step();
+            lot.Click(lot.suitcase.gameObject);
+            MeetMike(lot);
+            Assert.True(lot.suitcase.teleportedBag); // held into the first talk, it is set down beside him
+            Assert.Null(lot.player.GetHoldingObject());
+
+            lot.Click(lot.suitcase.gameObject);
+            Assert.Same(lot.suitcase, lot.player.GetHoldingObject());
+            lot.Click(lot.backDoor.gameObject);
+            Assert.True(lot.backDoor.doorOpen);
+            Engine.Tap(KeyCode.G);
+            Engine.Trigger(lot.suitcase.gameObject, lot.suitcase.truckCollider.GetComponent<Collider>()); // it lands in the bed
+            Assert.True(lot.suitcase.inTruck);
+            Engine.Run(2f);
+            Assert.Null(PackageHost.Conversation);
+            lot.Click(lot.backDoor.gameObject);
+            Assert.False(lot.backDoor.doorOpen);
+            Assert.True(ParkingLot.Played(lot.backDoor.tailgateAS));
+
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation == "Mike Parking Lot", 1.5f));
+            Assert.Equal(2, DialogueLua.GetVariable("MikeParkingConversation").asInt);
+            PackageHost.EndConversation();
+            lot.mike.ExitConversationAndGoToTruck(); // the conversation's end event
+            Assert.True(Engine.RunUntil(() => lot.mike.transform.parent == lot.mike.mikeTruckParent, 5f));
+            Assert.Equal(MikeParkingLot.State.InCar, lot.mike.state);
+
+            lot.Click(lot.truckDoor.gameObject);
+            Assert.False(lot.player.firstPersonController.enabled);
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "LoadingScreen", 3f));
+            Assert.Equal("RoadTripLoop", PlayerPrefs.GetString("NextScene"));
+            Assert.InRange(lot.mixer.Level("GameVolume"), -80f, -70f);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        /// <summary>Mike's truck pulls in, he gets out, and the player walks up to him for the first talk, which ends.</summary>
+        static void MeetMike(ParkingLot lot)
+        {
+            lot.manager.TriggerMikeTruck();
+            Engine.Run(3.6f);
+            lot.mike.ExitCar();
+            Assert.True(Engine.RunUntil(() => lot.mike.state == MikeParkingLot.State.WaitingOutside, 5f));
+            lot.player.transform.position = new Vector3(1f, 0f, 10.5f);
+            ParkingLot.Talk("Mike Parking Lot");
+            PackageHost.EndConversation();
+            lot.mike.ExitConversation();
         }
 
         // ---------- rules the parking lot jobs rest on ----------
@@ -167,7 +219,7 @@ namespace Tests.ParkingRoad
             Assert.True(Engine.RunUntil(() => lot.game.introDone, 0.2f));
             Vector3 look = lot.stranger.lookHere.position;
 
-            Rigs.Click(lot.player, lot.stranger.gameObject);
+            lot.Click(lot.stranger.gameObject);
             Engine.Run(0.5f);
             Assert.InRange(head.weight, 0.4f, 0.6f);
             Engine.Run(0.5f);
