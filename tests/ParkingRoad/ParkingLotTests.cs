@@ -236,5 +236,108 @@ namespace Tests.ParkingRoad
             Assert.Equal(0f, head.weight);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void CallCutByTalkingToTheStrangerBringsMikesTextOnceAfterTheTalk()
+        {
+            var lot = new ParkingLot(introText: null);
+            Assert.True(Engine.RunUntil(() => lot.game.isPhoneRinging, 5f));
+            lot.Click(lot.stranger.gameObject);
+            Assert.False(lot.game.isPhoneRinging);
+            Assert.True(ParkingLot.Played(lot.game.hangUpAS));
+            Assert.False(lot.phone.allowPhone);
+
+            Engine.Run(5f);
+            Assert.Equal(0, PackageHost.Pulses(lot.phone.notifSystem.notif));
+            PackageHost.EndConversation();
+            lot.stranger.ExitConversation();
+            Assert.True(lot.phone.allowPhone);
+            Engine.Run(3.6f);
+            Assert.Equal("PullGarage", lot.phone.notifSystem.notificationText.text);
+            lot.manager.TriggerMikeText(0f);
+            Engine.Run(1f);
+            Assert.Equal(1, PackageHost.Pulses(lot.phone.notifSystem.notif));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void StrangersCarStopsAndHonksWhileThePlayerBlocksItThenDrivesOn()
+        {
+            var lot = new ParkingLot(introText: null);
+            var car = lot.strangerCar;
+            var animator = Get<Animator>(car, "animator");
+            var blocker = car.antiPlayerTrigger.AddComponent<OnTrigger>();
+            blocker.enterGameObject = lot.player.gameObject;
+            // The scene wires the trigger in front of the car to the car's stop and start.
+            blocker.triggerEvent.AddListener(() => car.GraduallyStopTheVehicle(2f));
+            blocker.triggerEventExit.AddListener(() => car.GraduallyStartTheVehicle(2f));
+            var player = lot.player.gameObject.AddComponent<CapsuleCollider>();
+            Engine.Step();
+            car.StartCarAndReverse();
+            animator.Play("Reversing", 0, 0f);
+            Engine.Run(0.5f);
+
+            Engine.Trigger(car.antiPlayerTrigger, player);
+            Engine.Run(1f);
+            Assert.InRange(animator.speed, 0.4f, 0.6f);
+            Engine.Run(1.1f);
+            Assert.Equal(0f, animator.speed);
+            Engine.Run(8f);
+            Assert.Equal(3, Engine.Played.FindAll(p => p.source == Get<AudioSource>(car, "honkAS")).Count);
+            Assert.False(car.isMovingForwad);
+
+            Engine.Trigger(car.antiPlayerTrigger, player, "Exit");
+            Assert.False(car.playerBlockingPath);
+            Engine.Run(2.1f);
+            Assert.Equal(1f, animator.speed);
+            Assert.True(Engine.RunUntil(() => car.isMovingForwad, 1f));
+            Engine.Run(5f);
+            Assert.Equal(3, Engine.Played.FindAll(p => p.source == Get<AudioSource>(car, "honkAS")).Count);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ThrowingStaysBlockedUntilTheBagHasLeftEveryNeighbouringZone()
+        {
+            var lot = new ParkingLot(introText: null);
+            var controls = Get<TMP_Text>(lot.ui, "controlsText");
+            var bag = lot.suitcase.GetComponent<Collider>();
+            Set(lot.doorZone, "neighbourAntiThrowZones", new[] { lot.truckZone });
+            Set(lot.truckZone, "neighbourAntiThrowZones", new[] { lot.doorZone });
+            Engine.Step();
+            lot.Click(lot.suitcase.gameObject);
+            lot.ui.ShowControlsText("Throw");
+
+            Engine.Trigger(lot.doorZone.gameObject, bag);
+            Engine.Trigger(lot.truckZone.gameObject, bag);
+            Assert.False(lot.player.canThrowItem);
+            Assert.Equal("", controls.text);
+            Engine.Trigger(lot.doorZone.gameObject, bag, "Exit");
+            Assert.False(lot.player.canThrowItem);
+            Engine.Tap(KeyCode.G);
+            Assert.Same(lot.suitcase, lot.player.GetHoldingObject());
+
+            Engine.Trigger(lot.truckZone.gameObject, bag, "Exit");
+            Assert.True(lot.player.canThrowItem);
+            Assert.Equal("Throw", controls.text);
+            Engine.Tap(KeyCode.G);
+            Assert.Null(lot.player.GetHoldingObject());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void CabDoorOnlyEndsTheSceneOnceTheBagIsPlaced()
+        {
+            var lot = new ParkingLot(introText: null);
+            lot.truck.SetActive(true);
+            Engine.Step();
+            lot.Click(lot.truckDoor.gameObject);
+            Assert.Equal("BagInTruck", lot.subs.GetComponent<TMP_Text>().text);
+            Assert.True(lot.subs.GetComponent<TMP_Text>().enabled);
+            Assert.True(lot.player.firstPersonController.enabled);
+            Engine.Run(5.1f);
+            Assert.False(lot.subs.GetComponent<TMP_Text>().enabled);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
