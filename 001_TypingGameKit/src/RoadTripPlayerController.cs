@@ -13,7 +13,8 @@ public class RoadTripPlayerController : PlayerController
 
     public void SetCameraForPlayer(LookAtFromCar.CameraLookAtItems item, Action onLooked, bool releaseAfterLook)
     {
-        TurnCameraTo(item, onLooked, releaseAfterLook, 1f, false);
+        // The target's live position: Mike rides in the moving truck with the player.
+        TurnCameraTo(item, onLooked, releaseAfterLook, 1f, true);
     }
 
     public void ResumeCameraControlFrom(LookAtFromCar.CameraLookAtItems item)
