@@ -38,7 +38,9 @@ namespace Tests.ParkingRoad
             PackageHost.SetPath(road, Vector3.zero, new Vector3(0f, 0f, 3000f));
             truck = SceneKit.Make<MikeTruckInLoopScene>("MikeTruck");
             Set(truck, "path", road);
-            truck.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 5f);
+            var body = truck.gameObject.AddComponent<BoxCollider>();
+            body.center = new Vector3(0f, 1f, 0f);
+            body.size = new Vector3(2f, 2f, 5f);
             BuildPlayer();
 
             ui = SceneParts.Ui<RoadTripUIManager>(out phone, 3);
@@ -116,6 +118,7 @@ namespace Tests.ParkingRoad
             Set(ray, "thisCamera", camera.gameObject);
 
             player = SceneKit.Make<RoadTripPlayerController>("Player", truck.transform);
+            player.lookAt = null; // set only while something holds the view
             Set(player, "inputManager", SceneKit.Make<InputManager>());
             Set(player, "drivingCam", drivingCam);
             Set(player, "cameraShake", camera.gameObject.AddComponent<CameraShake>());

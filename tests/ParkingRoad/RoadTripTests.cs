@@ -90,5 +90,47 @@ namespace Tests.ParkingRoad
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Pizzeria", 1f));
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void ClickingMikeTheRadioAndTheBobbleHeadStartsTheirTalks()
+        {
+            var trip = new RoadTrip();
+            var head = Get<UnityEngine.Animations.Rigging.Rig>(trip.mike, "headRig");
+            var song = trip.radio.GetComponent<AudioSource>();
+            Assert.True(Engine.RunUntil(() => trip.phone.allowPhone, 10f));
+            Engine.Run(0.5f);
+
+            trip.Click(trip.mike.gameObject);
+            Assert.True(trip.mike.mikeinConversation && trip.game.playerTalking);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation == "Mike Roadtrip Conversation", 1.5f));
+            Assert.Equal(10, Index);
+            Engine.Run(1f);
+            Assert.Equal(1f, head.weight);
+            trip.EndTalk();
+            Assert.False(trip.mike.mikeinConversation);
+            Assert.Equal(Convo.SnowConvo, trip.mike.currentConvo);
+            Assert.Equal(0, trip.radio.gameObject.layer);
+
+            Engine.Run(0.5f);
+            trip.Click(trip.radio.gameObject);
+            Assert.True(ParkingLot.Played(Get<AudioSource>(trip.radio, "radioClickSound")));
+            Assert.True(song.isPlaying && song.loop);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 2.5f));
+            Assert.Equal(13, Index);
+            trip.EndTalk();
+            Assert.Equal(Convo.SnowConvo, trip.mike.currentConvo);
+            Engine.Run(0.6f);
+            trip.Click(trip.radio.gameObject);
+            Assert.False(song.isPlaying);
+            Engine.Run(1.5f);
+            Assert.Null(PackageHost.Conversation);
+
+            trip.Click(trip.bobbleHead.gameObject);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 1.5f));
+            Assert.Equal(12, Index);
+            trip.EndTalk();
+            Assert.Equal(3, PackageHost.ConversationsStarted.Count);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
