@@ -132,5 +132,40 @@ namespace Tests.ParkingRoad
             Assert.Equal(3, PackageHost.ConversationsStarted.Count);
             Assert.Empty(Engine.Exceptions);
         }
+
+        // ---------- rules the road trip jobs rest on ----------
+
+        [Fact]
+        public void PausedFirstTalkResumesAtItsEntryUnlessASightingComesFirst()
+        {
+            var trip = new RoadTrip();
+            Assert.True(Engine.RunUntil(() => trip.phone.allowPhone, 10f));
+            trip.Click(trip.mike.gameObject);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 1.5f));
+
+            trip.game.ConvoPause(); // the conversation's pause event
+            Assert.Null(PackageHost.Conversation);
+            Assert.False(trip.drivingCam.FreezeCam || trip.game.playerTalking);
+            Engine.Tap(KeyCode.Escape);
+            Assert.True(trip.phone.isPaused);
+            Engine.Run(5.1f);
+            Assert.Equal(235, PackageHost.ConversationEntry);
+            Assert.False(trip.phone.isPaused);
+            Assert.True(trip.drivingCam.FreezeCam && trip.game.playerTalking);
+            Engine.Tap(KeyCode.Escape); // the phone stays shut while Mike talks
+            Assert.False(trip.phone.isPaused);
+
+            trip.game.ConvoPause();
+            Engine.Run(1f);
+            trip.Pass(trip.busTrigger);
+            Engine.Run(5.5f); // past the paused talk's resume time
+            Assert.Null(PackageHost.Conversation);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 1f));
+            Assert.Equal(14, Index);
+            Assert.Equal(-1, PackageHost.ConversationEntry);
+            Engine.Run(5f);
+            Assert.Equal(3, PackageHost.ConversationsStarted.Count);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
