@@ -2,6 +2,7 @@
 // elevator with the suitcase beside him, the elevator and its doors, the stranger and his car, the game,
 // UI and lot managers with the phone, and Mike sitting in his truck (hidden until it drives in).
 using System.Collections.Generic;
+using System.Reflection;
 using Player;
 using UnityEngine;
 using UnityEngine.AI;
@@ -22,6 +23,7 @@ namespace Tests.ParkingRoad
         public AudioMixer mixer;
         public ParkingLotElevatorManager elevator;
         public ElevatorDoorManager doors;
+        public ElevatorButtonOutside callButton;
         public ParkingLotAntiThrowZone doorZone;
         public ElevatorStranger stranger;
         public StrangerCar strangerCar;
@@ -50,19 +52,14 @@ namespace Tests.ParkingRoad
             subs = SceneParts.Subtitles();
             game = SceneKit.Make<ParkingLotGameManager>("GameManager");
             manager = SceneKit.Make<ParkingLotManager>("ParkingLotManager");
-            game.playerController = game.parkingLotPlayerController = player;
+            game.playerController = player;
             game.uiManager = ui;
-            Set(game, "parkingLotUIManager", ui);
             Set(game, "inputManager", input);
-            Set(game, "parkingLotManager", manager);
             Sound(Get<AudioSource>(game, "phoneRingAS"), "Ringtone", 3f).loop = true;
             Sound(game.hangUpAS, "HangUp");
             var intro = SceneKit.Make<WhiteIntroManager>("WhiteIntro");
             Set(intro, "textsToShow", introText == null ? new TMPro.TMP_Text[0] : new TMPro.TMP_Text[] { SceneParts.Text("IntroText", introText) });
             Set(ui, "whiteIntroManager", intro);
-            Set(ui, "parkingLotGameManager", game);
-            Set(ui, "parkingLotPlayerController", player);
-            Set(ui, "parkingLotManager", manager);
             ui.dialogCam = ui.dialogueCamera;
             ui.dialogueCamera.SetActive(false);
 
@@ -70,10 +67,10 @@ namespace Tests.ParkingRoad
             BuildStranger();
             BuildMikeAndTruck();
             Set(manager, "elevatorStranger", stranger);
-            Set(manager, "parkingLotUIManager", ui);
-            Set(manager, "parkingLotGameManager", game);
-            Set(manager, "parkingLotPlayerController", player);
             manager.mikeTruck = truck;
+            foreach (object part in new object[] { game, ui, manager, elevator, doors, doorZone, truckZone, stranger, mike, suitcase, mike.parkingLotTruckDoor })
+                Join(part);
+            SceneParts.Fonts();
         }
 
         void BuildElevator()
@@ -89,17 +86,16 @@ namespace Tests.ParkingRoad
             Get<Material>(elevator, "displayMaterial").SetTexture("_EmissionMap", Engine.CreateAsset<Texture2D>("DisplayOff"));
             Set(elevator, "emissionPlanesEndPos", new Vector3(0f, 9f, 0f));
             Set(elevator, "elevatorDoorManager", doors);
-            Set(elevator, "parkingLotGameManager", game);
-            Set(elevator, "parkingLotUIManager", ui);
             Sound(Get<AudioSource>(elevator, "elevatorAudioSource"), null);
             Set(elevator, "elevatorMovingAmbience", Engine.CreateAsset<AudioClip>("ElevatorMoving", 5f));
             // The trigger at the doors keeps the bag from being thrown out during the ride.
             var trigger = new GameObject("DoorAntiThrowTrigger").AddComponent<BoxCollider>();
             Set(elevator, "doorAntiThrowTrigger", trigger);
-            doorZone = Zone(trigger.gameObject);
+            doorZone = trigger.gameObject.AddComponent<ParkingLotAntiThrowZone>();
 
             Set(doors, "parkingLotElevator", elevator);
-            Set(doors, "parkingLotGameManager", game);
+            callButton = SceneKit.Make<ElevatorButtonOutside>("ElevatorCallButton");
+            callButton.elevatorDoorManager = doors;
             Set(doors, "openedLeft", new Vector3(-1f, 0f, 0f));
             Set(doors, "openedRight", new Vector3(1f, 0f, 0f));
             Sound(Get<AudioSource>(doors, "doorsAudioSource"), null);
@@ -125,10 +121,6 @@ namespace Tests.ParkingRoad
             stranger.strangerCar = strangerCar;
             Sound(stranger.carDoorAS, "CarDoor");
             Sound(stranger.carStartAS, "CarStart");
-            Set(stranger, "parkingLotUIManager", ui);
-            Set(stranger, "parkingLotPlayerController", player);
-            Set(stranger, "parkingLotManager", manager);
-            Set(stranger, "parkingLotGamemanager", game);
             Set(stranger, "switchObjectLayer", body.GetComponent<SwitchObjectLayer>());
         }
 
@@ -152,11 +144,7 @@ namespace Tests.ParkingRoad
             mike.outsideLookAt.position = new Vector3(0f, 0f, 8f);
             mike.insideLookAt.position = new Vector3(1f, 0f, 21f);
             Sound(mike.doorAS, "TruckDoor");
-            Set(mike, "parkingLotUIManager", ui);
-            Set(mike, "parkingLotPlayerController", player);
             Set(mike, "playerTransform", player.transform);
-            Set(mike, "parkingLotManager", manager);
-            Set(mike, "parkingLotGameManager", game);
             Set(mike, "mikeLayerSwitcher", body.GetComponent<SwitchObjectLayer>());
 
             var bag = new GameObject("Suitcase", typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(SwitchObjectLayer));
@@ -170,9 +158,6 @@ namespace Tests.ParkingRoad
             suitcase.truckCollider.transform.SetParent(truck.transform, false);
             suitcase.truckCollider.transform.localPosition = new Vector3(0f, 0.8f, 24f);
             suitcase.truckCollider.AddComponent<BoxCollider>().isTrigger = true;
-            suitcase.parkingLotPlayerController = player;
-            suitcase.parkingLotGameManager = game;
-            suitcase.parkingLotUIManager = ui;
             Set(suitcase, "switchObjectLayer", bag.GetComponent<SwitchObjectLayer>());
             Set(suitcase, "holdingScale", Vector3.one);
             Set(doorZone, "playerBagGameobject", bag);
@@ -183,7 +168,7 @@ namespace Tests.ParkingRoad
             Sound(backDoor.tailgateAS, "Tailgate");
             suitcase.truckBackDoor = backDoor;
             var toggle = SceneKit.Make<AntiBagTruckToggle>("AntiBagTruckToggle");
-            truckZone = Zone(new GameObject("TruckAntiThrowZone"));
+            truckZone = new GameObject("TruckAntiThrowZone").AddComponent<ParkingLotAntiThrowZone>();
             Set(truckZone, "playerBagGameobject", bag);
             Set(toggle, "backDoorLayer", backDoor.GetComponent<SwitchObjectLayer>());
             Set(toggle, "antiThrowZone", truckZone);
@@ -192,7 +177,6 @@ namespace Tests.ParkingRoad
             // The cab door's click is wired in the scene to ParkingLotTruckDoor.OnClick.
             var door = SceneKit.Make<ParkingLotTruckDoor>("TruckCabDoor");
             door.transform.SetParent(truck.transform, false);
-            door.parkingLotGameManager = game;
             mike.parkingLotTruckDoor = door;
             truckDoor = door.gameObject.AddComponent<OnInteractableClicked>();
             Get<UnityEngine.Events.UnityEvent>(truckDoor, "OnClicked").AddListener(door.OnClick);
@@ -206,14 +190,13 @@ namespace Tests.ParkingRoad
             if (player.GetHoldingObject()?.gameObject != target) target.transform.position = at;
         }
 
-        ParkingLotAntiThrowZone Zone(GameObject go)
+        /// <summary>Sets the scene's managers and player in the object's fields that are named for them.</summary>
+        void Join(object part)
         {
-            var zone = go.AddComponent<ParkingLotAntiThrowZone>();
-            SceneKit.Fill(zone);
-            Set(zone, "parkingLotUIManager", ui);
-            Set(zone, "parkingLotPlayerController", player);
-            Set(zone, "parkingLotGameManager", game);
-            return zone;
+            var managers = new (string, object)[] { ("parkingLotUIManager", ui), ("parkingLotPlayerController", player), ("parkingLotGameManager", game), ("parkingLotGamemanager", game), ("parkingLotManager", manager) };
+            for (var t = part.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var (name, value) in managers)
+                    t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)?.SetValue(part, value);
         }
 
         /// <summary>A source as the scene holds it: its clip (if named) and not playing on awake.</summary>
@@ -226,17 +209,5 @@ namespace Tests.ParkingRoad
 
         public static bool Played(AudioSource source, string clip = null)
             => Engine.Played.Exists(p => p.source == source && (clip == null || p.clip.name == clip));
-
-        /// <summary>Runs until the conversation is running, then lets the player read it for a second.</summary>
-        public static void Talk(string title)
-        {
-            Assert(Engine.RunUntil(() => PackageHost.Conversation == title, 30f), "conversation " + title);
-            Engine.Run(1f);
-        }
-
-        static void Assert(bool condition, string what)
-        {
-            if (!condition) throw new Xunit.Sdk.XunitException("not reached: " + what);
-        }
     }
 }

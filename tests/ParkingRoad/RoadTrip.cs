@@ -100,6 +100,7 @@ namespace Tests.ParkingRoad
             // The roadside triggers are wired in the scene to the sightings.
             Roadside(busTrigger, Convo.BusConvo);
             Roadside(deerTrigger, Convo.DeerConvo);
+            SceneParts.Fonts();
         }
 
         void BuildPlayer()

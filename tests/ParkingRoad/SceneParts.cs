@@ -75,6 +75,13 @@ namespace Tests.ParkingRoad
             return mixer;
         }
 
+        /// <summary>Gives the scene's UI texts the font a scene gives them (the font plug-in reads it).</summary>
+        public static void Fonts()
+        {
+            foreach (var text in Object.FindObjectsOfType<UnityEngine.UI.Text>(true))
+                if (text.font == null) text.font = new Font("Arial");
+        }
+
         public static float Level(this AudioMixer mixer, string parameter)
         {
             mixer.GetFloat(parameter, out float value);
