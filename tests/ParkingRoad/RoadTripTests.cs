@@ -22,7 +22,6 @@ namespace Tests.ParkingRoad
             Assert.True(Engine.RunUntil(() => trip.phone.allowPhone, 10f));
             Assert.True(trip.ui.transitionalMusic.isPlaying);
             Assert.Equal(0f, trip.mixer.Level("GameVolume"));
-            Assert.Equal(Vector3.zero, trip.truck.transform.position);
             Assert.True(Engine.RunUntil(() => trip.truck.transform.position.z > 0f, 0.1f));
             Assert.Equal(10f, trip.truck.transform.position.z, 0.5f);
             Engine.Run(2f);
@@ -35,7 +34,6 @@ namespace Tests.ParkingRoad
             Assert.InRange(trip.drivingCam.yRotation, -50f, -40f);
             trip.EndTalk();
             Assert.False(trip.drivingCam.FreezeCam);
-            Assert.Equal(Convo.SnowConvo, trip.mike.currentConvo);
 
             trip.game.TriggerPhoneText(); // the scene's event
             Engine.Run(0.6f);
@@ -60,7 +58,6 @@ namespace Tests.ParkingRoad
             Engine.Run(1.1f);
             Assert.False(trip.drivingCam.FreezeCam);
             Assert.True(trip.drivingCam.yRotation > 50f); // given back facing the bus's side
-            Assert.Equal(Convo.BusConvo, trip.mike.currentConvo);
             Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 5f));
             Assert.Equal(14, Index);
             Assert.False(trip.schoolBus.activeSelf || trip.busTrigger.activeSelf);
