@@ -52,7 +52,11 @@ namespace Player
             bool ui = typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) || type == typeof(RectTransform);
             var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
-            return type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
+            Component c = go.AddComponent(type);
+            // A Text added in the editor gets the default font.
+            if (c is UnityEngine.UI.Text text) text.font = Engine.CreateAsset<Font>("Arial");
+            return c;
         }
     }
 }

@@ -40,6 +40,7 @@ namespace UnityEngine
         /// <summary>Empties the world: objects, clock, input, scenes, PlayerPrefs and the log.</summary>
         public static void Reset()
         {
+            // The world is unloaded as the player does on quitting: each object gets OnDisable and OnDestroy.
             foreach (GameObject go in gameObjects.ToArray()) go.OnDestroyedByEngine();
             foreach (Component c in liveComponents.ToArray()) c.OnDestroyedByEngine();
             gameObjects.Clear();
@@ -560,7 +561,9 @@ namespace UnityEngine
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                 return IsSerializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
             if (!IsSerializableClass(type)) return null;
-            object value = Activator.CreateInstance(type, true);
+            // Unity's serializer makes a class without a parameterless constructor too.
+            object value = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
             InitSerialized(value, depth + 1);
             return value;
         }
@@ -568,8 +571,7 @@ namespace UnityEngine
         static bool IsSerializable(Type type) => type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || IsSerializableClass(type);
 
         static bool IsSerializableClass(Type type) => type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
-            && !typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
-            && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null;
+            && !typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly;
 
         static object CopyValue(object value, Dictionary<object, object> map)
         {
