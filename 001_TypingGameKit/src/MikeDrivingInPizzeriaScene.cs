@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Mike's truck arriving at the pizzeria: it drives along the path from its start and slows down
-/// over the last brakeDistance to stop at parkDistance. The testing starts put it there at once.
+/// over the last brakeDistance to stop at parkDistance, where Mike's truck-stop conversation starts.
+/// The testing starts put it there at once.
 /// </summary>
 public class MikeDrivingInPizzeriaScene : MonoBehaviour
 {
@@ -12,6 +13,7 @@ public class MikeDrivingInPizzeriaScene : MonoBehaviour
     [SerializeField] private float minSpeed = 0.5f;
     [SerializeField] private float brakeDistance = 10f;
     [SerializeField] private float parkDistance = 60f;
+    [SerializeField] private MikePizzeria mike;
 
     private bool isDriving;
     private float distance;
@@ -44,6 +46,7 @@ public class MikeDrivingInPizzeriaScene : MonoBehaviour
         if (distance >= parkDistance)
         {
             Park();
+            StartCoroutine(mike.MikeTruckStopConversation());
             return;
         }
         PlaceOnPath();

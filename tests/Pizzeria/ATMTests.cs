@@ -45,7 +45,7 @@ namespace Tests.Pizzeria
 
         void StartAtTheMachine()
         {
-            Rigs.Click(player, machine.gameObject);
+            PizzeriaKit.Click(player, machine.gameObject);
             Engine.Run(1.1f);
             atm.CardInsertedSwitchToEnterPin(); // the card clip's animation event
         }

@@ -35,6 +35,16 @@ namespace Tests.Pizzeria
             return ui;
         }
 
+        /// <summary>Clicks the object as Rigs.Click does, then puts it back where it stood (unless the click moved it).</summary>
+        public static void Click(PlayerController player, GameObject target)
+        {
+            Vector3 position = target.transform.position;
+            Transform parent = target.transform.parent;
+            Rigs.Click(player, target);
+            if (target.transform.parent == parent && target.transform.position == player.firstPersonController.playerCamera.transform.position + player.firstPersonController.playerCamera.transform.forward * 1.5f)
+                target.transform.position = position;
+        }
+
         public static string Subtitle => SubTextManager.GetInstance().GetComponent<TMP_Text>().text;
 
         public static string Controls(UIManager ui) => Get<TMP_Text>(ui, "controlsText").text;
