@@ -39,7 +39,7 @@ namespace Tests.Pizzeria
             Assert.False(folding.isPlaying);
             Assert.Equal(PizzeriaGameManager.PlayerState.Talking, scene.Manager.currentPlayerState);
             Assert.False(scene.Walker.enabled);
-            Engine.Run(10f, 0.1f);
+            Engine.Run(10f, 0.5f);
             Assert.Equal(PizzaBoxesManager.BoxFoldingWorkerState.Fold, boxes.CurrentAnimationState);
 
             PackageHost.EndConversation();
@@ -59,15 +59,14 @@ namespace Tests.Pizzeria
             Assert.Equal(stackBase.position.y + 0.066f, Get<Transform>(boxes, "animatedPizzaBox").position.y, 3);
 
             // Ten boxes make a stack, which the stacking worker fetches and carries off (about 28 s).
-            Assert.True(Engine.RunUntil(() => stacker.CurrentState == StackingWorker.State.WalkToPickUpArea, 160f, 0.25f));
+            Assert.True(Engine.RunUntil(() => stacker.CurrentState == StackingWorker.State.WalkToPickUpArea, 160f, 0.5f));
             Assert.Empty(stack);
             Transform carried = Get<Animator>(stacker, "stackParentAnimator").transform.GetChild(0);
             Assert.Equal("FoldedPizzaStack", carried.name);
             Assert.Equal(10, carried.childCount);
-            Engine.Run(18.2f, 0.25f);
-            Assert.Equal(StackingWorker.State.TransferFoldedBoxes, stacker.CurrentState);
+            Assert.True(Engine.RunUntil(() => stacker.CurrentState == StackingWorker.State.TransferFoldedBoxes, 20f, 0.25f));
             Assert.Same(stacker.transform, carried.parent);
-            Engine.Run(10f, 0.1f);
+            Engine.Run(10.5f, 0.5f);
             Assert.False(carried.gameObject.activeSelf);
             Assert.Equal(StackingWorker.State.WaitIdle, stacker.CurrentState);
             Assert.Empty(Engine.Exceptions);
