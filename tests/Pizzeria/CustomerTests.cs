@@ -92,5 +92,79 @@ namespace Tests.Pizzeria
             Assert.False(scene.UI.inCoversation);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void SeatedOnlyTheHikerTalksHeComesOverThenLeavesThroughTheDoor()
+        {
+            Engine.Step();
+            PizzeriaKit.Click(scene.Player, scene.Chair.gameObject);
+            Engine.Run(2.1f);
+            Assert.Equal(PizzeriaGameManager.PlayerState.Sitting, scene.Manager.currentPlayerState);
+            PizzeriaKit.Click(scene.Player, scene.Hobo.gameObject);
+            PizzeriaKit.Click(scene.Player, scene.Hiker.gameObject);
+            Assert.Empty(PackageHost.ConversationsStarted);
+
+            scene.Hiker.GoToPlayer(); // the pizza box, at the fourth slice
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 10f));
+            Assert.Equal(5, Talk);
+            Assert.Equal(scene.Hiker.playerPosition.position, scene.Hiker.transform.position);
+            Assert.Equal(PizzeriaGameManager.PlayerState.TalkingSitting, scene.Manager.currentPlayerState);
+            Assert.Equal(0f, scene.Mike.animator.speed);
+            PackageHost.EndConversation();
+            scene.Hiker.ExitConversation(); // the conversation's end event
+            Assert.Equal(PizzeriaHiker.State.GoToOutside, scene.Hiker.state);
+            Assert.Equal(PizzeriaGameManager.PlayerState.Sitting, scene.Manager.currentPlayerState);
+
+            // Once he has asked, a click at the table opens his last talk (11), and he heads out again.
+            PizzeriaKit.Click(scene.Player, scene.Hiker.gameObject);
+            Assert.Equal(11, Talk);
+            Assert.Equal(PizzeriaHiker.State.StopToTalk, scene.Hiker.state);
+            PackageHost.EndConversation();
+            scene.Hiker.ExitConversation2();
+            Assert.Equal(PizzeriaHiker.State.GoToOutside, scene.Hiker.state);
+            Assert.Equal(scene.Hiker.farawayTransform.position, scene.Hiker.GetComponent<NavMeshAgent>().destination);
+
+            // His walk's animation events: he opens the diner door, waves, and closes it behind him.
+            scene.Hiker.OpenDoor();
+            Assert.True(scene.Door.isOpen);
+            Assert.False(scene.Door.isInteractible);
+            scene.Hiker.Wave();
+            Assert.Equal(6, scene.Hiker.animator.GetInteger("State"));
+            Engine.Run(1.1f);
+            Assert.Equal(1, scene.Hiker.animator.GetInteger("State"));
+            scene.Hiker.CloseDoor();
+            Engine.Run(1.1f);
+            Assert.False(scene.Door.isOpen);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TalkingWithThreeDifferentTablesUnlocksTalkative()
+        {
+            TalkativeAchievement talkative = null;
+            Engine.Build(() =>
+            {
+                SceneKit.Make<SteamManager>();
+                SceneKit.Make<steamAch>();
+                talkative = SceneKit.Make<TalkativeAchievement>();
+            });
+            PizzeriaNPC[] tables = { Table(1, talkative), Table(2, talkative), Table(3, talkative) };
+            Engine.Step();
+            void TalkWith(PizzeriaNPC npc)
+            {
+                PizzeriaKit.Click(scene.Player, npc.gameObject);
+                Assert.Equal(npc.conversationaNumber, Talk);
+                PackageHost.EndConversation();
+                npc.ExitConversation();
+            }
+
+            TalkWith(tables[0]);
+            TalkWith(tables[0]);
+            TalkWith(tables[1]);
+            Assert.False(new Steamworks.Data.Achievement("TALKATIVE").State);
+            TalkWith(tables[2]);
+            Assert.True(new Steamworks.Data.Achievement("TALKATIVE").State);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

@@ -35,14 +35,20 @@ namespace Tests.Pizzeria
             return ui;
         }
 
-        /// <summary>Clicks the object as Rigs.Click does, then puts it back where it stood (unless the click moved it).</summary>
-        public static void Click(PlayerController player, GameObject target)
+        /// <summary>Puts the object in front of the view the player looks through (walking or seated) and clicks
+        /// it, then puts it back where it stood unless the click moved it.</summary>
+        public static void Click(PizzeriaPlayerController player, GameObject target)
         {
-            Vector3 position = target.transform.position;
+            Transform eye = player.firstPersonController.gameObject.activeInHierarchy ? player.firstPersonController.playerCamera.transform : player.sittingDownCamera.transform;
+            Vector3 position = target.transform.position, shown = eye.position + eye.forward * 1.5f;
             Transform parent = target.transform.parent;
-            Rigs.Click(player, target);
-            if (target.transform.parent == parent && target.transform.position == player.firstPersonController.playerCamera.transform.position + player.firstPersonController.playerCamera.transform.forward * 1.5f)
-                target.transform.position = position;
+            target.transform.position = shown;
+            if (target.GetComponent<Collider>() == null) target.AddComponent<BoxCollider>();
+            Engine.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Engine.Release(KeyCode.Mouse0);
+            Engine.Step();
+            if (target.transform.parent == parent && target.transform.position == shown) target.transform.position = position;
         }
 
         public static string Subtitle => SubTextManager.GetInstance().GetComponent<TMP_Text>().text;
