@@ -61,6 +61,7 @@ public class PizzerriaUIManager : UIManager
 
     private void StartGameUI()
     {
+        phoneUI.allowPhone = true;
         whiteIntroCanvas.SetActive(false);
     }
 
