@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using PixelCrushers.DialogueSystem;
 using Player;
@@ -117,6 +118,64 @@ namespace Tests.Pizzeria
             Assert.Equal(1f, Get<UnityEngine.UI.Image>(scene.UI, "fadeBlackImage").color.a);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "CabinScene", 5f));
             Assert.Equal("CabinScene", PlayerPrefs.GetString("NextScene"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ThePhoneOpensAfterTheIntroFreezesTheTruckViewAndWaitsOutATalk()
+        {
+            var scene = new PizzeriaScene(walking: false);
+            var truckView = Get<DrivingCam>(scene.Player, "drivingCam");
+            Engine.Tap(KeyCode.Escape);
+            Assert.False(scene.UI.phoneUI.isPaused);
+            Wait(6f);
+            Engine.Tap(KeyCode.Escape);
+            Assert.True(scene.UI.phoneUI.isPaused);
+            Assert.True(truckView.FreezeCam);
+            Engine.Tap(KeyCode.Escape);
+            Assert.False(scene.UI.phoneUI.isPaused);
+            Assert.False(truckView.FreezeCam);
+            scene.UI.inCoversation = true;
+            Engine.Tap(KeyCode.Escape);
+            Assert.False(scene.UI.phoneUI.isPaused);
+        }
+
+        [Fact]
+        public void WalkingTheBoundariesTurnOnTheRoadSendsACarAndTheZoneEdgeWarnsOnce()
+        {
+            var scene = new PizzeriaScene(walking: false);
+            OutOfPlayZonePizzeria edge = null;
+            var wall = new GameObject("Boundary");
+            Engine.Build(() =>
+            {
+                edge = SceneKit.Make<OutOfPlayZonePizzeria>("ZoneEdge");
+                edge.enterGameObject = scene.Walker.gameObject;
+                edge.onlyOnce = true;
+                var boundaries = SceneKit.Make<BoundaryCollidersTogglePizzeria>();
+                Set(boundaries, "boundaryColliders", new List<GameObject> { wall });
+                Set(boundaries, "firstPersonController", scene.Walker.gameObject);
+            });
+            var body = scene.Walker.gameObject.AddComponent<CapsuleCollider>();
+            scene.Walker.tag = "Player";
+            int Cars() => Object.FindObjectsOfType<CarInALoop>().Count(c => c.carIsActive);
+            Engine.Step();
+            int cars = Cars();
+            Assert.False(wall.activeSelf);
+            Engine.Trigger(scene.Manager.gameObject, body); // the road's trigger, seated in the truck
+            Assert.Equal(cars, Cars());
+
+            scene.TruckCamera.SetActive(false);
+            scene.Walker.gameObject.SetActive(true);
+            Engine.Step();
+            Assert.True(wall.activeSelf);
+            Engine.Trigger(scene.Manager.gameObject, body);
+            Assert.Equal(cars + 1, Cars());
+            Engine.Trigger(edge.gameObject, body);
+            Assert.Equal("OutOfZonePizzeria", PizzeriaKit.Subtitle);
+            SubTextManager.GetInstance().HideSubText();
+            Engine.Trigger(edge.gameObject, body, "Exit");
+            Engine.Trigger(edge.gameObject, body);
+            Assert.Equal("", PizzeriaKit.Subtitle);
             Assert.Empty(Engine.Exceptions);
         }
     }
