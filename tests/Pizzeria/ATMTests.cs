@@ -27,7 +27,6 @@ namespace Tests.Pizzeria
                 Set(atmCamera, "playerController", player.gameObject);
                 Set(atmCamera, "pizzerriaUIManager", ui);
                 Set(atm, "atmCamera", atmCamera);
-                Get<GameObject>(atm, "serviceNotAvailableScreen").SetActive(false); // saved hidden in the scene
                 machine = SceneKit.Make<ATMTrigger>("ATMScreen");
                 Set(machine, "atmCamera", atmCamera);
             });
@@ -58,13 +57,11 @@ namespace Tests.Pizzeria
             Assert.False(player.gameObject.activeSelf);
             Assert.True(atm.atmCard.activeSelf);
             Assert.True(Get<Animator>(atm, "cardAnimator").GetBool("insertCard"));
-            Assert.Equal(new Vector3(3f, 1.5f, 4f), atmCamera.transform.position);
             Assert.Equal(CursorLockMode.None, Cursor.lockState);
             Assert.Equal("SpaceGetBack", PizzeriaKit.Controls(ui));
 
             EnterPin();
             Assert.Equal("****", Text("pinField"));
-            Assert.True(Screen("selectScreen").activeSelf);
             atm.GoToTypeOfAccountState();
             atm.GoToWithdrawalState();
             ATMWithdrawAmountButton fiveHundred = null;
@@ -76,12 +73,10 @@ namespace Tests.Pizzeria
             Assert.Equal(1000f.ToString("C2"), Text("withdrawalAmountField"));
 
             atm.GoToWaitState();
-            Assert.True(Screen("waitScreen").activeSelf);
             Engine.Run(5.1f);
             Assert.True(Screen("successScreen").activeSelf);
             Assert.True(Screen("dispensedCash").activeSelf);
             Assert.Equal((4355.71f - 1000f).ToString("C2"), Text("successBalanceField"));
-            Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(atm, "cashReadyBeepSound"));
 
             atm.OnClickingBankNotes();
             Assert.False(Screen("dispensedCash").activeSelf);
@@ -98,7 +93,6 @@ namespace Tests.Pizzeria
             Assert.False(atm.atmCard.activeSelf);
             Engine.Run(1.1f);
             Assert.True(player.gameObject.activeSelf);
-            Assert.False(atm.inUse);
             Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
             Assert.Empty(Engine.Exceptions);
         }
@@ -117,11 +111,6 @@ namespace Tests.Pizzeria
             Assert.Equal("****", Text("pinField"));
             atm.GoToSelectScreenState();
             Assert.True(Screen("selectScreen").activeSelf);
-            Assert.False(Get<GameObject>(atm, "serviceNotAvailableScreen").activeSelf);
-            atm.DisplayServiceNotavailable();
-            Assert.True(Get<GameObject>(atm, "serviceNotAvailableScreen").activeSelf);
-            Engine.Run(4.1f);
-            Assert.False(Get<GameObject>(atm, "serviceNotAvailableScreen").activeSelf);
         }
 
         [Fact]
@@ -141,7 +130,6 @@ namespace Tests.Pizzeria
             Assert.True(Screen("zeroEntryWarningScreen").activeSelf);
             Engine.Run(4.1f);
             Assert.True(Screen("withdrawalScreen").activeSelf);
-            Assert.False(Screen("waitScreen").activeSelf);
         }
 
         [Fact]

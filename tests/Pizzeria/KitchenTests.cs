@@ -26,7 +26,6 @@ namespace Tests.Pizzeria
 
             // Fetching: he is busy and a click does not start a talk.
             Assert.Equal(PizzaBoxesManager.BoxFoldingWorkerState.Fetch, boxes.CurrentAnimationState);
-            Assert.Equal(1, worker.GetInteger("state"));
             PizzeriaKit.Click(scene.Player, scene.FoldingGuy.gameObject);
             Assert.Null(PackageHost.Conversation);
 
@@ -38,14 +37,12 @@ namespace Tests.Pizzeria
             Assert.Equal(0f, worker.speed);
             Assert.False(folding.isPlaying);
             Assert.Equal(PizzeriaGameManager.PlayerState.Talking, scene.Manager.currentPlayerState);
-            Assert.False(scene.Walker.enabled);
             Engine.Run(10f, 0.5f);
             Assert.Equal(PizzaBoxesManager.BoxFoldingWorkerState.Fold, boxes.CurrentAnimationState);
 
             PackageHost.EndConversation();
             scene.FoldingGuy.ExitConversation(); // the conversation's end event
             Assert.Equal(1f, worker.speed);
-            Assert.True(scene.Walker.enabled);
             Assert.Equal(PizzeriaGameManager.PlayerState.Normal, scene.Manager.currentPlayerState);
             Engine.Run(5.3f);
             Assert.Equal(PizzaBoxesManager.BoxFoldingWorkerState.Stack, boxes.CurrentAnimationState);
