@@ -3,9 +3,10 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The office player: drinks the finished (lidded) coffee with the right mouse button, remembers what
-/// it threw last for a moment so the janitor can tell he was hit, and looks at the janitor or the
-/// coworker while talking.
+/// The office player: drinks the finished (lidded) coffee with the right mouse button, which is the
+/// coffee errand done (desk reminders, the booking search and the restroom stalls wait for it),
+/// remembers what it threw last for a moment so the janitor can tell he was hit, and looks at the
+/// janitor or the coworker while talking.
 /// </summary>
 public class OfficeLayoutPlayerController : PlayerController
 {
@@ -17,6 +18,9 @@ public class OfficeLayoutPlayerController : PlayerController
     [SerializeField] private Transform janitorLookHere;
     [SerializeField] private Transform officeWorkerLookHere;
     [SerializeField] private float recentThrowSeconds = 2f;
+    [SerializeField] private TableManager tableManager;
+    [SerializeField] private ComputerManager computerManager;
+    [SerializeField] private AllOfficeToiletsManager allOfficeToiletsManager;
 
     private Coroutine recentThrow;
 
@@ -27,6 +31,9 @@ public class OfficeLayoutPlayerController : PlayerController
             && cup.coffeeItem == ICoffeeSequenceItem.CoffeeItem.HasLid)
         {
             cup.coffeeItem = ICoffeeSequenceItem.CoffeeItem.DrankCoffee;
+            tableManager.coffeeDone = true;
+            computerManager.coffeeDone = true;
+            allOfficeToiletsManager.EnableAllToilets();
             DrankCoffeeEvent?.Invoke();
         }
     }
