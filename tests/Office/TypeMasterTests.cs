@@ -1,0 +1,80 @@
+using Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Office
+{
+    public class TypeMasterTests : GameTest
+    {
+        TypeMasterManager typeMaster;
+        TMP_InputField field;
+        TMP_Text generated;
+
+        /// <summary>The TypeMaster window: the typing field (with its blockers), the texts and the new-test button.</summary>
+        void BuildWindow()
+        {
+            Engine.Build(() =>
+            {
+                SceneKit.Make<EventSystem>();
+                typeMaster = SceneKit.Make<TypeMasterManager>("TypeMasterWindow");
+                field = SceneKit.Make<TMP_InputField>("PlayerInput", typeMaster.transform);
+                field.gameObject.AddComponent<TMPInputBlockMouseAndKeyboard>();
+                var blocker = field.gameObject.AddComponent<CharacterBlocker>();
+                blocker.inputField = field;
+                field.textComponent = OfficeRig.Text("");
+                generated = OfficeRig.Text("");
+                var button = SceneKit.Make<Button>("NewTest");
+                OfficeRig.Wire(typeMaster, ("playerInputField", field), ("playerInputText", field.textComponent),
+                    ("playerPlaceholderText", OfficeRig.Text("Type here")), ("timerText", OfficeRig.Text("")), ("newTestButton", button),
+                    ("generatedText", generated), ("startMenuItems", new[] { new GameObject("StartMenu") }),
+                    ("endMenuItems", new[] { new GameObject("Results") }));
+            });
+            Engine.Step();
+        }
+
+        /// <summary>A key press as the keyboard gives it: the key goes down and its character is typed.</summary>
+        static void Key(char c)
+        {
+            KeyCode key = c == ' ' ? KeyCode.Space : KeyCode.A + (c - 'a');
+            Engine.Press(key);
+            Engine.Type(c.ToString());
+            Engine.Step();
+            Engine.Release(key);
+            Engine.Run(0.6f);
+        }
+
+        [Fact]
+        public void ThirtySecondRoundScoresTheKeysTypedAndShowsWrongLettersInRed()
+        {
+            BuildWindow();
+            Assert.Equal("30", Get<TMP_Text>(typeMaster, "timerText").text);
+            Engine.Tap(KeyCode.Return);
+            string text = generated.text;
+            Assert.Equal(100, text.Split(' ').Length);
+            Assert.False(Get<GameObject[]>(typeMaster, "startMenuItems")[0].activeSelf);
+            Assert.True(field.isFocused);
+
+            for (int i = 0; i < 8; i++) Key(text[i]);
+            Assert.Equal(text.Substring(0, 8), field.text);
+            Key(text[8] == 'q' ? 'z' : 'q');
+            Key(text[9] == 'q' ? 'z' : 'q');
+            Assert.EndsWith($"<color=#FF0000>{text[9]}</color>", field.text);
+
+            Engine.Run(24f, 0.05f);
+            Assert.Equal("00", Get<TMP_Text>(typeMaster, "timerText").text);
+            Engine.Run(1.1f);
+            var results = Get<GameObject[]>(typeMaster, "endMenuItems")[0];
+            Assert.True(results.activeSelf);
+            Assert.Equal("8/2", Get<TextMeshProUGUI>(typeMaster, "ratioText").text);
+            // Accuracy is over the ten keys typed, not the whole paragraph.
+            Assert.Equal("80%", Get<TextMeshProUGUI>(typeMaster, "accuracyText").text);
+            int words = field.text.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Length;
+            Assert.Equal((words * 2).ToString(), Get<TextMeshProUGUI>(typeMaster, "wpmText").text);
+            Assert.False(field.isFocused);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
