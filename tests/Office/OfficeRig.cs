@@ -170,6 +170,14 @@ namespace Tests.Office
         /// <summary>Runs the first frame (Start) and the office intro up to the seated start.</summary>
         public void Start() => Engine.RunUntil(() => Table.isSitting, 30f);
 
+        /// <summary>Waits for the desk's get-up lock to end, gets up with Space and waits out the fade.</summary>
+        public void GetUp()
+        {
+            Engine.RunUntil(() => Controls == "GetUp", 5f);
+            Engine.Tap(KeyCode.Space);
+            Engine.Run(2.2f);
+        }
+
         /// <summary>The controls hint the player reads.</summary>
         public string Controls => GameTest.Get<TMP_Text>(Ui, "controlsText").text;
 
