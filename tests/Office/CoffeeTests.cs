@@ -10,19 +10,6 @@ namespace Tests.Office
         CoffeeMachineManager machine;
         GameObject pods, cups, creamers, lids, teas, sticks, tap;
 
-        /// <summary>A pick-up prefab: kept off-screen and inactive, as an asset is, with the body it needs.</summary>
-        static T Prefab<T>(string name) where T : Holdable
-        {
-            T item = SceneKit.Make<T>(name);
-            item.gameObject.AddComponent<Rigidbody>();
-            item.gameObject.AddComponent<BoxCollider>();
-            item.gameObject.AddComponent<AudioSource>();
-            item.gameObject.SetActive(false);
-            if (typeof(T).GetField("holdingScale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null)
-                Set(item, "holdingScale", Vector3.one);
-            return item;
-        }
-
         static GameObject Dispenser<T>(string name, string prefabField, Holdable prefab) where T : Component
         {
             T dispenser = OfficeRig.Child<T>(new GameObject(name).transform, name);
@@ -39,19 +26,14 @@ namespace Tests.Office
                 ("switchObjectLayer", machine.gameObject.AddComponent<SwitchObjectLayer>()),
                 ("coffeeMachineSubs", new[] { new CoffeeMachineSub { coffeeMachineState = CoffeeMachineManager.CoffeeMachineState.OpenPod,
                     coffeeItemStates = new[] { ICoffeeSequenceItem.CoffeeItem.CoffeePods }, coffeeMachineSubText = "PutPodIn" } }));
-            var cup = Prefab<CoffeeCup>("CoffeeCup");
             Get<MeshRenderer>(machine, "panelMeshRenderer").sharedMaterial = Engine.CreateAsset<Material>("Panel");
-            var fill = new GameObject("CoffeeFill", typeof(MeshRenderer));
-            fill.GetComponent<MeshRenderer>().sharedMaterial = Engine.CreateAsset<Material>("Coffee");
-            fill.transform.SetParent(cup.transform);
-            Set(cup, "coffeeFillObject", fill);
-            Set(cup, "coffeeFoamInitStrength", 10);
-            pods = Dispenser<CoffeePodDispenser>("PodDispenser", "pod", Prefab<CoffeePod>("CoffeePod"));
+            var cup = OfficeRig.CupPrefab();
+            pods = Dispenser<CoffeePodDispenser>("PodDispenser", "pod", OfficeRig.Prefab<CoffeePod>("CoffeePod"));
             cups = Dispenser<CupDispenser>("CupDispenser", "coffeeCup", cup);
-            creamers = Dispenser<CreamerDispenser>("CreamerDispenser", "creamer", Prefab<Creamer>("Creamer"));
-            lids = Dispenser<LidDispenser>("LidDispenser", "lid", Prefab<Lid>("Lid"));
-            teas = Dispenser<TeaDispenser>("TeaDispenser", "tea", Prefab<Tea>("Tea"));
-            sticks = Dispenser<StickDespenser>("StickDispenser", "stick", Prefab<Stick>("Stick"));
+            creamers = Dispenser<CreamerDispenser>("CreamerDispenser", "creamer", OfficeRig.Prefab<Creamer>("Creamer"));
+            lids = Dispenser<LidDispenser>("LidDispenser", "lid", OfficeRig.Prefab<Lid>("Lid"));
+            teas = Dispenser<TeaDispenser>("TeaDispenser", "tea", OfficeRig.Prefab<Tea>("Tea"));
+            sticks = Dispenser<StickDespenser>("StickDispenser", "stick", OfficeRig.Prefab<Stick>("Stick"));
             var tapController = OfficeRig.Child<TapController>(new GameObject("Sink").transform, "Tap");
             OfficeRig.Wire(tapController, ("gameManager", o.Game), ("coffeeMachineManager", machine),
                 ("tapSubs", new[] { new TapController.TapSub { coffeeItemStates = new[] { ICoffeeSequenceItem.CoffeeItem.CoffeeCupEmpty }, coffeeMachineSubText = "TapFilling" } }));

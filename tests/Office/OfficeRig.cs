@@ -46,6 +46,7 @@ namespace Tests.Office
                 // it still clicks through the seated camera while the body is switched off.
                 o.Fpc = SceneKit.Make<FirstPersonController>("Player");
                 o.Fpc.gameObject.AddComponent<CapsuleCollider>();
+                o.Fpc.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
                 o.Eyes = SceneKit.Make<Camera>("PlayerCamera", o.Fpc.transform);
                 o.Eyes.tag = "MainCamera";
                 o.Eyes.transform.localPosition = new Vector3(0f, 1.6f, 0f);
@@ -83,7 +84,7 @@ namespace Tests.Office
                 o.Monitor = Child<Monitor>(o.Table, "Monitor");
                 o.Phone = Child<OfficePhone>(o.Table, "Phone");
                 foreach (AudioSource sound in new[] { o.Phone.ringingAS, o.Phone.phonePickupAS, o.Phone.phoneHangupAS, o.Phone.phoneBeepAS })
-                    sound.clip = Engine.CreateAsset<AudioClip>(sound.name, 30f);
+                    Sound(sound, 30f);
                 o.Chair = SceneKit.Make<SwitchRotation>("Chair");
                 GameTest.Set(o.Chair, "customRotation", new Vector3(0f, 90f, 0f));
                 var holder = new GameObject("TableCameraHolder");
@@ -146,6 +147,38 @@ namespace Tests.Office
                 more?.Invoke(o);
             });
             return o;
+        }
+
+        /// <summary>A pick-up prefab: kept off-screen and inactive, as an asset is, with the body it needs.</summary>
+        public static T Prefab<T>(string name) where T : Holdable
+        {
+            T item = SceneKit.Make<T>(name);
+            item.gameObject.AddComponent<Rigidbody>();
+            item.gameObject.AddComponent<BoxCollider>();
+            item.gameObject.AddComponent<AudioSource>();
+            item.gameObject.SetActive(false);
+            if (typeof(T).GetField("holdingScale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null)
+                GameTest.Set(item, "holdingScale", Vector3.one);
+            return item;
+        }
+
+        /// <summary>The coffee cup prefab, its coffee fill drawn with a foam material.</summary>
+        public static CoffeeCup CupPrefab()
+        {
+            var cup = Prefab<CoffeeCup>("CoffeeCup");
+            var fill = new GameObject("CoffeeFill", typeof(MeshRenderer));
+            fill.GetComponent<MeshRenderer>().sharedMaterial = Engine.CreateAsset<Material>("Coffee");
+            fill.transform.SetParent(cup.transform);
+            GameTest.Set(cup, "coffeeFillObject", fill);
+            GameTest.Set(cup, "coffeeFoamInitStrength", 10);
+            return cup;
+        }
+
+        /// <summary>Gives a scene's audio source its clip; it plays when the code says so.</summary>
+        public static void Sound(AudioSource source, float seconds)
+        {
+            source.clip = Engine.CreateAsset<AudioClip>(source.name, seconds);
+            source.playOnAwake = false;
         }
 
         public static TextMeshProUGUI Text(string text)
