@@ -203,6 +203,7 @@ public class VendingMachineManager : MonoBehaviour
         currentSodaCan = Instantiate(sodaCanPrefabs[index], dropStartLocation.position, dropStartLocation.rotation);
         currentSodaCan.GetComponent<SodaPickable>().handAnimator = inHandAnimator;
         currentSodaCan.GetComponent<SodaPickable>().currentSceneUIManager = currentSceneUIManager;
+        currentSodaCan.GetComponent<SodaPickable>().firstPersonController = firstPersonController;
         // The can is kinematic so physics does not fight the scripted lerp. SlotClicked turns
         // physics back on.
         currentSodaCan.GetComponent<Rigidbody>().isKinematic = true;

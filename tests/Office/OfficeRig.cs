@@ -39,7 +39,7 @@ namespace Tests.Office
                 Engine.Expose(o.Mixer, "GameVolume", "AmbienceVolume");
                 o.Input = SceneKit.Make<InputManager>();
                 SceneKit.Make<DialogueSystemController>("Dialogue Manager");
-                o.DialogueCamera = new GameObject("DialogueCamera");
+                o.DialogueCamera = new GameObject("DialogueCamera", typeof(Camera));
                 o.DialogueCamera.SetActive(false);
 
                 // The body walks (with the eyes tagged MainCamera); the controller lives beside it, so
@@ -149,14 +149,15 @@ namespace Tests.Office
             return o;
         }
 
-        /// <summary>A pick-up prefab: kept off-screen and inactive, as an asset is, with the body it needs.</summary>
+        /// <summary>A pick-up prefab: an asset, so it lies under an inactive holder and only its clones live.</summary>
         public static T Prefab<T>(string name) where T : Holdable
         {
-            T item = SceneKit.Make<T>(name);
+            var asset = new GameObject(name + " asset");
+            asset.SetActive(false);
+            T item = SceneKit.Make<T>(name, asset.transform);
             item.gameObject.AddComponent<Rigidbody>();
             item.gameObject.AddComponent<BoxCollider>();
             item.gameObject.AddComponent<AudioSource>();
-            item.gameObject.SetActive(false);
             if (typeof(T).GetField("holdingScale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null)
                 GameTest.Set(item, "holdingScale", Vector3.one);
             return item;

@@ -79,7 +79,6 @@ namespace Tests.Office
             // The scene wires the trigger in front of the stalls to the janitor's jumpscare.
             jumpscare.triggerEvent.AddListener(r.Janitor.TriggerJumpscare);
             r.JumpscareTrigger = jumpscare.gameObject;
-            o.DialogueCamera.AddComponent<Camera>();
             OfficeRig.Wire(r.Janitor, ("officeLayoutGameManager", o.Game), ("officeLayoutUIManager", o.Ui),
                 ("officeLayoutPlayerController", o.Player), ("officeLayoutChecklist", Object.FindObjectOfType<OfficeLayoutChecklist>()),
                 ("firstPersonController", o.Fpc), ("phoneNoBatteryUI", Object.FindObjectOfType<PhoneNoBattery>()),
