@@ -124,5 +124,62 @@ namespace Tests.Office
             Assert.Equal("GetUp", office.Controls);
             Assert.Empty(Engine.Exceptions);
         }
+    
+        [Fact]
+        public void LeavingTheWorkAreaHintsTheFirstErrandNotYetDone()
+        {
+            OnTriggerOfficeBoundsSub bounds = null;
+            var office = OfficeRig.Build(o =>
+            {
+                bounds = SceneKit.Make<OnTriggerOfficeBoundsSub>("WorkAreaBounds");
+                bounds.enterGameObject = o.Fpc.gameObject;
+                bounds.tableManager = o.Table;
+            });
+            office.Start();
+            office.GetUp();
+            string Hint()
+            {
+                Engine.Trigger(bounds.gameObject, office.Fpc.GetComponent<Collider>());
+                string hint = office.Subtitle.text;
+                Engine.Trigger(bounds.gameObject, office.Fpc.GetComponent<Collider>(), "Exit");
+                return hint;
+            }
+            Assert.StartsWith("GetCoffee", Hint());
+            office.Table.coffeeDone = true;
+            Assert.StartsWith("UseRestroom", Hint());
+            office.Table.usedRestroom = true;
+            office.Phone.StartPhoneRinging();
+            Assert.Equal("PickUpPhone", Hint());
+            office.Phone.StopPhoneRinging();
+            Assert.Equal("BookCabinOut", Hint());
+        }
+
+        [Fact]
+        public void DeskRemindsTheNextErrandAndASilentPhoneGivesNoAnswer()
+        {
+            var office = OfficeRig.Build();
+            office.Start();
+            office.GetUp();
+            office.Table.coffeeDone = true;
+            office.Click(office.TableClick);
+            Assert.True(Engine.RunUntil(() => office.Table.telephoneTrigger.activeSelf && office.Table.isSitting, 4f));
+            Assert.StartsWith("UseRestroom", office.Subtitle.text);
+            office.Click(office.Phone.gameObject);
+            Assert.Equal("Phone No Answer", PackageHost.Conversation);
+            Assert.True(office.Phone.phoneBeepAS.isPlaying);
+            PackageHost.EndConversation();
+            office.Table.EndCall();
+            Assert.False(office.Phone.phoneBeepAS.isPlaying);
+
+            // After Mike's call, the first stand-up reminds the booking twenty seconds later, once.
+            office.Table.mikeCalled = true;
+            office.GetUp();
+            Engine.Run(19f);
+            Assert.NotEqual("BookReminder", office.Subtitle.text);
+            Engine.Run(1f);
+            Assert.Equal("BookReminder", office.Subtitle.text);
+            Assert.True(office.Table.remindedPlayerAboutBookingACabin);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

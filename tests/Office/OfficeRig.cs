@@ -6,7 +6,6 @@ using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.Events;
 
 namespace Tests.Office
 {
@@ -74,9 +73,6 @@ namespace Tests.Office
                 var yellow = SceneKit.Make<YellowIntroManager>("YellowIntro");
                 yellow.gameObject.SetActive(false);
                 GameTest.Set(yellow, "inputManager", o.Input);
-                var yellowText = new GameObject("YellowText", typeof(RectTransform));
-                yellowText.AddComponent<TextMeshProUGUI>().text = "Later that day";
-                GameTest.Set(yellow, "introTexts", new[] { yellowText.AddComponent<YellowTextInstance>() });
                 var ambience = SceneKit.Make<OfficeSceneAmbienceUpdater>("Ambience");
 
                 o.Table = SceneKit.Make<TableManager>("Desk");

@@ -65,10 +65,8 @@ namespace Tests.Office
             r.Janitor.lockPointL = Point("LockL", -0.3f, 0f);
             r.Janitor.lockPointR = Point("LockR", 0.3f, 0f);
             foreach (Transform l in new[] { r.Janitor.lockPointL, r.Janitor.lockPointR })
-            {
-                l.SetParent(lockParent, true);
-                l.localPosition += Vector3.up * 1.6f;
-            }
+                l.SetPositionAndRotation(l.position + Vector3.up * 1.6f, Quaternion.identity);
+            r.Janitor.lockPointL.parent = r.Janitor.lockPointR.parent = lockParent;
             var points = new OfficeJanitor.JanitorPoints
             {
                 JanitorStallPoint = Point("StallPoint", 0f, 22f), JumpscarePoint1 = Point("Jumpscare1", 0f, 21f),

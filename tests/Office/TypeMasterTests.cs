@@ -76,5 +76,36 @@ namespace Tests.Office
             Assert.False(field.isFocused);
             Assert.Empty(Engine.Exceptions);
         }
+    
+        [Fact]
+        public void TypingFieldDropsBlockedCharactersBackspaceAndCtrlShortcutsAndKeepsTheCaretAtTheEnd()
+        {
+            BuildWindow();
+            Engine.Tap(KeyCode.Return);
+            Key(generated.text[0]);
+            Engine.Press(KeyCode.Alpha1);
+            Engine.Type("1");
+            Engine.Step();
+            Engine.Release(KeyCode.Alpha1);
+            Engine.Run(0.6f);
+            Assert.Equal(generated.text.Substring(0, 1), field.text);
+            Engine.Press(KeyCode.Backspace);
+            Engine.Type("\b");
+            Engine.Step();
+            Engine.Release(KeyCode.Backspace);
+            Engine.Run(0.6f);
+            Assert.Equal(generated.text.Substring(0, 1), field.text);
+
+            GUIUtility.systemCopyBuffer = "pasted words";
+            Engine.Press(KeyCode.LeftControl);
+            Engine.Tap(KeyCode.V);
+            Assert.Equal("", GUIUtility.systemCopyBuffer);
+            Assert.Equal(1, typeMaster.correctCharCount + typeMaster.incorrectCharCount);
+            Engine.Release(KeyCode.LeftControl);
+            field.caretPosition = 0;
+            Engine.Step();
+            Assert.Equal(1, field.caretPosition);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

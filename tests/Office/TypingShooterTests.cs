@@ -20,20 +20,14 @@ namespace Tests.Office
             var audio = SceneKit.Make<TypingShooterAudioManager>("Audio");
             states = SceneKit.Make<TypingShooterStatesManager>("States");
             var play = new GameObject("PlayScreen");
-            coffeeWord = new GameObject("Coffee");
-            coffeeWord.transform.SetParent(play.transform);
-            var coffee = coffeeWord.AddComponent<InputSequence>();
+            var coffee = SceneKit.Make<InputSequence>("Coffee", play.transform);
+            coffeeWord = coffee.gameObject;
             Set(coffee, "_text", "coffee");
             // The scene wires a typed-out word to the enemy it labels, which goes away.
             Get<UnityEngine.Events.UnityEvent>(coffee, "_onCompleted").AddListener(() => coffeeWord.SetActive(false));
-            var printer = new GameObject("Printer").AddComponent<InputSequence>();
-            Set(printer, "_text", "printer");
-            printer.transform.SetParent(play.transform);
-            var timer = new GameObject("Speed").AddComponent<InputSpeedTimer>();
-            timer.transform.SetParent(play.transform);
-            var wpmUi = SceneKit.Make<WordsPerMinuteUI>("Wpm");
+            Set(SceneKit.Make<InputSequence>("Printer", play.transform), "_text", "printer");
             wpm = OfficeRig.Text("");
-            OfficeRig.Wire(wpmUi, ("_wpmTimer", timer), ("_text", wpm));
+            OfficeRig.Wire(SceneKit.Make<WordsPerMinuteUI>("Wpm"), ("_wpmTimer", SceneKit.Make<InputSpeedTimer>("Speed", play.transform)), ("_text", wpm));
             OfficeRig.Wire(states, ("playScreenGameobjects", new List<GameObject> { play }), ("typingShooterAudioManager", audio));
             states.startFromMenu = true;
             SceneKit.Make<CloseMiniGameFromAdditiveScene>("Exit");
@@ -42,8 +36,8 @@ namespace Tests.Office
             SceneKit.Make<AutoTyper>("AutoTyper");
         }
 
-        [Fact]
-        public void TypeMasterIconLoadsTheMiniGameAdditivelyWordsAreTypedAndEscapeUnloadsIt()
+        /// <summary>The office with the build list that holds the mini-game, seated at the desktop.</summary>
+        OfficeRig AtTheDesktop()
         {
             Scenes.Install();
             Engine.SceneBuilder = name => { if (name == "TypingShooter") BuildMiniGame(); else Scenes.Build(name); };
@@ -52,7 +46,13 @@ namespace Tests.Office
             Engine.Run(1f);
             office.Click(office.Monitor.gameObject);
             Assert.True(Engine.RunUntil(() => office.Computer.isDesktopOn, 3f));
+            return office;
+        }
 
+        [Fact]
+        public void TypeMasterIconLoadsTheMiniGameAdditivelyWordsAreTypedAndEscapeUnloadsIt()
+        {
+            var office = AtTheDesktop();
             office.Computer.ToggleTypeMasterWindow();
             Assert.False(office.Shooter.canGetup);
             Assert.True(Engine.RunUntil(() => office.Shooter.renderTexture.activeSelf, 2f));
@@ -88,6 +88,29 @@ namespace Tests.Office
             Assert.True(office.Shooter.computerCamera.activeSelf);
             Assert.False(office.Computer.istypeMasterWindowOpen);
             Assert.True(office.Computer.isDesktopOn);
+            Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void MiniGameRestartButtonReloadsItsSceneAndTheExitButtonClosesIt()
+        {
+            var office = AtTheDesktop();
+            office.Computer.ToggleTypeMasterWindow();
+            Assert.True(Engine.RunUntil(() => office.Shooter.renderTexture.activeSelf, 2f));
+            var first = states;
+            Engine.Step();
+            Object.FindObjectOfType<CloseMiniGameFromAdditiveScene>().OnRestartButtonPressed();
+            Assert.True(office.Shooter.blackScreenDuringRestart.activeSelf);
+            Assert.True(Engine.RunUntil(() => states != first && !office.Shooter.blackScreenDuringRestart.activeSelf, 2f));
+            Assert.True(first == null);
+            Assert.True(office.Shooter.insideMiniGame);
+
+            Engine.Step();
+            Object.FindObjectOfType<CloseMiniGameFromAdditiveScene>().OnExitButtonPressed();
+            Assert.True(Engine.RunUntil(() => !office.Shooter.insideMiniGame, 2f));
+            Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+            Assert.False(SceneManager.GetSceneByBuildIndex(9).isLoaded);
+            Assert.False(office.Computer.istypeMasterWindowOpen);
             Assert.Empty(Engine.Exceptions);
         }
     }
