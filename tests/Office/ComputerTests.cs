@@ -40,6 +40,9 @@ namespace Tests.Office
             office.Click(office.Monitor.gameObject);
             Assert.True(Engine.RunUntil(() => office.Computer.isDesktopOn, 3f));
             ComputerManager pc = office.Computer;
+            Engine.Run(2f);
+            office.Mixer.GetFloat("AmbienceVolume", out float ambience);
+            Assert.Equal(-80f, ambience, 1);
             Engine.Tap(KeyCode.A);
             Assert.Contains(Engine.Played, p => p.source == pc.keyboardAS);
 
@@ -92,6 +95,9 @@ namespace Tests.Office
             Assert.True(Engine.RunUntil(() => !office.Table.usingComputer, 4f));
             Assert.False(pc.parentObject.activeSelf);
             Assert.Same(pc.screenMaterial, pc.screenMesh.sharedMaterial);
+            Engine.Run(2f);
+            office.Mixer.GetFloat("AmbienceVolume", out ambience);
+            Assert.Equal(0f, ambience, 1);
             Assert.NotNull(pc.screenMaterial.mainTexture);
             Assert.Same(office.TableCamera, Camera.main);
             Assert.Equal(OfficeLayoutGameManager.PlayerState.Sitting, office.Game.currentPlayerState);

@@ -85,7 +85,8 @@ namespace Tests.Office
         [Fact]
         public void RingingDeskPhonePickedUpAtTheDeskStartsMikesCall()
         {
-            var office = OfficeRig.Build();
+            OfficeMikeVA mike = null;
+            var office = OfficeRig.Build(o => mike = SceneKit.Make<OfficeMikeVA>("MikeVoice"));
             office.Start();
             Engine.Run(4.2f);
             Engine.Tap(KeyCode.Space);
@@ -106,6 +107,15 @@ namespace Tests.Office
             Assert.True(Engine.RunUntil(() => office.Table.telephoneTrigger.activeSelf && office.Table.isSitting, 4f));
             office.Click(office.Phone.gameObject);
             Assert.Equal("First Conversation at Office", PackageHost.Conversation);
+            // The call's dialogue names Mike on the dialogue canvas (the label hidden since the last
+            // talk) and plays his voice lines.
+            office.Ui.EnableNPCText();
+            office.Ui.SetNPCTextMike();
+            Assert.True(office.NpcName.gameObject.activeSelf);
+            Assert.Equal("MIKE", office.NpcName.textNPC.text);
+            var voice = Get<AudioSource>(mike, "mikeVAAudioSource");
+            mike.StartSpeaking(Engine.CreateAsset<AudioClip>("Hey buddy", 2f));
+            Assert.True(voice.isPlaying);
             Assert.Equal(1, PixelCrushers.DialogueSystem.DialogueLua.GetVariable("OfficeConversations").asInt);
             Assert.True(office.DialogueCamera.activeSelf);
             Assert.True(office.Table.mikeCalled);
@@ -115,6 +125,8 @@ namespace Tests.Office
             Assert.True(office.TableCamera.fieldOfView < 50f);
 
             // The call's last dialogue entry hangs up, as the scene's dialogue does.
+            mike.StopSpeaking();
+            Assert.False(voice.isPlaying);
             PackageHost.EndConversation();
             office.Table.EndCall();
             Assert.True(office.Computer.callDone);

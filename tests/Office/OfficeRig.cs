@@ -27,6 +27,8 @@ namespace Tests.Office
         public TypingShooterComputerManager Shooter;
         public AllOfficeToiletsManager Toilets;
         public AudioMixer Mixer;
+        public PixelCrushers.DialogueSystem.Wrappers.DialogueSystemController Dialogue;
+        public DialogueNPCName NpcName;
 
         /// <summary>Builds the office; more adds the test's own objects in the same scene build.</summary>
         public static OfficeRig Build(Action<OfficeRig> more = null, params string[] introTexts)
@@ -37,7 +39,9 @@ namespace Tests.Office
                 o.Mixer = Resources.Load<AudioMixer>("AudioMixer/Main");
                 Engine.Expose(o.Mixer, "GameVolume", "AmbienceVolume");
                 o.Input = SceneKit.Make<InputManager>();
-                SceneKit.Make<DialogueSystemController>("Dialogue Manager");
+                o.Dialogue = SceneKit.Make<PixelCrushers.DialogueSystem.Wrappers.DialogueSystemController>("Dialogue Manager");
+                o.NpcName = SceneKit.Make<DialogueNPCName>("NPCName", o.Dialogue.transform);
+                o.NpcName.gameObject.SetActive(false);
                 o.DialogueCamera = new GameObject("DialogueCamera", typeof(Camera));
                 o.DialogueCamera.SetActive(false);
 
@@ -121,7 +125,7 @@ namespace Tests.Office
                     ("startingSubText", "StartSub"), ("officeLayoutPlayerController", o.Player), ("firstPersonController", o.Fpc),
                     ("inputManager", o.Input), ("yellowIntroManager", yellow), ("tableManager", o.Table), ("audioMixer", o.Mixer),
                     ("ambienceUpdater", ambience));
-                Wire(o.Ui, ("controlsText", Text("")), ("dialogCam", o.DialogueCamera), ("officeLayoutGameManager", o.Game),
+                Wire(o.Ui, ("controlsText", Text("")), ("dialogueManager", o.Dialogue), ("dialogCam", o.DialogueCamera), ("officeLayoutGameManager", o.Game),
                     ("officeLayoutPlayerController", o.Player), ("whiteIntroManager", white), ("computerManager", o.Computer));
                 Wire(o.Table, ("officeLayoutGameManager", o.Game), ("inputManager", o.Input), ("computerManager", o.Computer),
                     ("firstPersonController", o.Fpc), ("officeLayoutUIManager", o.Ui), ("tableCameraHolder", holder),

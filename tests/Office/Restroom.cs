@@ -26,7 +26,7 @@ namespace Tests.Office
         {
             var r = new Restroom();
             r.Toilet = SceneKit.Make<OfficeToiletManager>("Stall0");
-            r.ToiletClick = OfficeRig.Child<OfficeToiletClick>(r.Toilet, "ToiletClick").gameObject;
+            r.ToiletClick = SceneKit.Make<OfficeToiletClick>("ToiletClick", r.Toilet.transform).gameObject;
             var lid = OfficeRig.Child<OfficeToiletLid>(r.Toilet, "Lid");
             var seat = OfficeRig.Child<OfficeToiletSeat>(r.Toilet, "Seat");
             r.Door = OfficeRig.Child<OneSidedDoor>(r.Toilet, "StallDoor");

@@ -145,5 +145,69 @@ namespace Tests.Office
             Assert.Equal(3, PackageHost.ConversationsStarted.Count);
             Assert.Empty(Engine.Exceptions);
         }
+    
+        [Fact]
+        public void StallNeedsTheSeatDownAndTheLidUp()
+        {
+            Walking();
+            office.Toilets.EnableAllToilets();
+            var seat = Get<OfficeToiletSeat>(restroom.Toilet, "toiletSeat");
+            office.Click(seat.gameObject);
+            Assert.True(seat.isOpen);
+            Engine.Run(0.5f);
+            office.Click(restroom.ToiletClick);
+            Assert.Equal("ToiletSeat", office.Subtitle.text);
+            office.Click(seat.gameObject);
+            Engine.Run(0.5f);
+            office.Click(Get<OfficeToiletLid>(restroom.Toilet, "toiletLid").gameObject);
+            Assert.False(restroom.Toilet.toiletClickSphereCollider.enabled);
+            office.Click(restroom.ToiletClick);
+            Assert.False(restroom.StallCamera.activeSelf);
+            Assert.Equal("ToiletSeat", office.Subtitle.text);
+            Assert.True(restroom.Toilet.canPee);
+        }
+
+        [Fact]
+        public void RestroomAmbienceFollowsItsDoorAndTheHallwayDoor()
+        {
+            var player = new GameObject("Player", typeof(BoxCollider));
+            OneSidedDoor hallway = null, door = null;
+            Engine.Build(() =>
+            {
+                Engine.Expose(Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer/Main"), "AmbienceVolume");
+                PlayerInsideTrigger Zone(string name)
+                {
+                    var zone = new GameObject(name, typeof(BoxCollider)).AddComponent<PlayerInsideTrigger>();
+                    zone.playerGameObject = player;
+                    return zone;
+                }
+                hallway = global::Player.SceneKit.Make<OneSidedDoor>("HallwayDoor");
+                door = global::Player.SceneKit.Make<OneSidedDoor>("RestroomDoor");
+                OfficeRig.Wire(door, ("adjustAmbience", true), ("insideTrigger", Zone("Inside")), ("outsideTrigger", Zone("Outside")));
+                var fix = global::Player.SceneKit.Make<RestroomDoorAmbienceFix>();
+                OfficeRig.Wire(fix, ("restroomHallwayDoor", (object)hallway), ("restroomDoor", door));
+                // The scene wires the hallway door's rotation end to the fix.
+                Get<UnityEngine.Events.UnityEvent>(hallway, "AfterRotaion").AddListener(fix.CheckHallwayDoorAndUpdateAmbience);
+            });
+            Engine.Step();
+            Engine.Trigger(Get<PlayerInsideTrigger>(door, "insideTrigger").gameObject, player.GetComponent<Collider>());
+            float Ambience()
+            {
+                Engine.Run(0.7f);
+                Resources.Load<UnityEngine.Audio.AudioMixer>("AudioMixer/Main").GetFloat("AmbienceVolume", out float level);
+                return level;
+            }
+            hallway.ToggleDoorRotation();
+            Ambience();
+            Assert.Equal(0f, door.openAmbience);
+            door.ToggleDoorRotation();
+            Assert.Equal(0f, Ambience());
+            door.ToggleDoorRotation();
+            Assert.Equal(-10f, Ambience());
+            hallway.ToggleDoorRotation();
+            Ambience();
+            Assert.Equal(-10f, door.openAmbience);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

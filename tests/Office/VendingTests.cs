@@ -28,6 +28,7 @@ namespace Tests.Office
                 vending.firstPersonController = o.Fpc;
                 vending.dialogueCamera = o.DialogueCamera;
                 vending.playerCamera = o.Eyes;
+                Set(vending, "dialogueManager", o.Dialogue);
                 OfficeRig.Wire(vending, ("dropMethods", drop), ("machineClickTrigger", machineClick), ("sodaCanPrefabs", cans), ("slot", slot.transform));
                 Get<Transform>(vending, "dropStartLocation").position = new Vector3(3f, 1f, 0f);
             });
@@ -46,6 +47,9 @@ namespace Tests.Office
             Assert.False(machineClick.activeSelf);
             Engine.Run(1f);
             Assert.True(office.Eyes.fieldOfView < 55f);
+            office.NpcName.gameObject.SetActive(true);
+            vending.DisableNPCText();
+            Assert.False(office.NpcName.gameObject.activeSelf);
 
             // The dialogue's response drops the chosen can, and the conversation closes.
             vending.DropSelectedCan(1);
