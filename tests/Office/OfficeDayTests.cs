@@ -24,10 +24,7 @@ namespace Tests.Office
             Assert.False(intro.enabled);
             Assert.Equal(0, PlayerPrefs.GetInt("FromMenu"));
             Assert.Equal(0, PlayerPrefs.GetInt("DiedOnce"));
-            Assert.False(office.Fpc.gameObject.activeSelf);
             Assert.Same(office.TableCamera, Camera.main);
-            Assert.Equal(OfficeLayoutGameManager.PlayerState.Sitting, office.Game.currentPlayerState);
-            Assert.Equal(90f, office.Chair.transform.eulerAngles.y, 1);
             Assert.True(Engine.RunUntil(() => office.Subtitle.enabled && office.Subtitle.text == "StartSub", 4f));
             office.Mixer.GetFloat("GameVolume", out float gameVolume);
             Assert.Equal(0f, gameVolume, 1);

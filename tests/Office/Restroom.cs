@@ -30,7 +30,6 @@ namespace Tests.Office
             var lid = OfficeRig.Child<OfficeToiletLid>(r.Toilet, "Lid");
             var seat = OfficeRig.Child<OfficeToiletSeat>(r.Toilet, "Seat");
             r.Door = OfficeRig.Child<OneSidedDoor>(r.Toilet, "StallDoor");
-            GameTest.Set(r.Door, "openLocalRotation", new Vector3(0f, 90f, 0f));
             r.StallCamera = new GameObject("StallCamera");
             var fovZoom = r.StallCamera.AddComponent<FovZoom>();
             var camera = SceneKit.Make<Camera>("ToiletCamera", r.StallCamera.transform);
@@ -46,7 +45,6 @@ namespace Tests.Office
             foreach (Component part in new Component[] { lid, seat, r.ToiletClick.GetComponent<OfficeToiletClick>() })
                 GameTest.Set(part, "toiletManager", r.Toilet);
             GameTest.Set(o.Toilets, "toiletManager", new[] { r.Toilet });
-            GameTest.Set(o.Ui, "greenBar", SceneKit.Make<UnityEngine.UI.Image>("GreenBar"));
 
             r.Sink = OfficeRig.Child<RestroomWash>(new GameObject("Sinks").transform, "Sink");
             OfficeRig.Wire(r.Sink, ("firstPersonController", o.Fpc), ("gameManager", o.Game));
