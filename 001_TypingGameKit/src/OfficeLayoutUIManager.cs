@@ -60,7 +60,7 @@ public class OfficeLayoutUIManager : UIManager
     // This is for the dialogue that says "Mike" instead of the player's name
     public void EnableNPCText()
     {
-        dialogueManager.GetComponentInChildren<DialogueNPCName>().gameObject.SetActive(true);
+        dialogueManager.GetComponentInChildren<DialogueNPCName>(true).gameObject.SetActive(true);
     }
 
     // Called when the Scene is the OfficeLayoutScene
