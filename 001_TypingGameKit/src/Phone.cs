@@ -94,6 +94,8 @@ public class Phone : MonoBehaviour
         phoneCanvas.SetActive(true);
         StartCoroutine(ResetScrollbars());
         SetNetworkStatus();
+        // The chats catch up on what came while the phone was closed.
+        if (notifSystem != null) notifSystem.OpenPhone();
         isPaused = true;
     }
 
