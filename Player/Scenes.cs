@@ -27,9 +27,8 @@ namespace Player
             switch (scene)
             {
                 case "Disclaimer":
-                    // The first scene holds the game's start-up singletons.
-                    SceneKit.Make<SteamManager>();
-                    SceneKit.Make<steamAch>();
+                    // The first scene holds the game's start-up singletons; steamAch rides on the kept Steam object.
+                    SceneKit.Make<SteamManager>().gameObject.AddComponent<steamAch>();
                     SceneKit.Make<Disclaimer>();
                     break;
                 case "MainMenu":
