@@ -52,7 +52,14 @@ namespace Player
             bool ui = typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) || type == typeof(RectTransform);
             var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
-            return type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
+            if (!typeof(UnityEngine.UI.Text).IsAssignableFrom(type)) return go.AddComponent(type);
+            // A scene's UI text holds its font before it is enabled (the font plug-in reads it then).
+            go.SetActive(false);
+            var text = (UnityEngine.UI.Text)go.AddComponent(type);
+            text.font = new Font("Arial");
+            go.SetActive(true);
+            return text;
         }
     }
 }
