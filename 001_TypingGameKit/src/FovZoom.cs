@@ -41,9 +41,9 @@ public class FovZoom : MonoBehaviour
             }
         }
         
-        // A left click freezes the return-to-initial easing below until the right button is
+        // Pressing the right button holds off the return-to-initial easing below until it is
         // released.
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(1))
         {
             dontZoom = true;
         }

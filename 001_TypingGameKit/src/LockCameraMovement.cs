@@ -52,9 +52,9 @@ public class LockCameraMovement : MonoBehaviour
             return;
         }
 
-        // A left click stops the automatic return to the normal field of view until the right
-        // button is released.
-        if (Input.GetMouseButtonDown(0))
+        // Pressing the right button stops the automatic return to the normal field of view until
+        // it is released.
+        if (Input.GetMouseButtonDown(1))
         {
             dontZoom = true;
         }
@@ -72,8 +72,7 @@ public class LockCameraMovement : MonoBehaviour
             dontZoom = false;
         }
 
-        // Zoom in and zoom out both run in the same frame while the right button is held, so the
-        // field of view settles between them unless dontZoom is set.
+        // Eases back to the normal field of view while the right button is up.
         if (dontZoom == false)
         {
             fov = Mathf.Lerp(thisCam.fieldOfView, initialFOV, zoomSpeed * Time.deltaTime);

@@ -1,0 +1,150 @@
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Services
+{
+    public class CameraTests : GameTest
+    {
+        static Camera CameraUnder(Transform holder)
+        {
+            var camera = SceneKit.Make<Camera>("Camera", holder);
+            camera.fieldOfView = 60f;
+            return camera;
+        }
+
+        [Fact]
+        public void HoldingTheRightButtonZoomsTheSeatedViewInAndLettingGoZoomsBack()
+        {
+            FovZoom zoom = null;
+            GameManager game = null;
+            Engine.Build(() =>
+            {
+                // The seated camera holder (desk, toilet, truck seat) with the view camera under it.
+                zoom = new GameObject("SittingCam").AddComponent<FovZoom>();
+                zoom.thisCam = CameraUnder(zoom.transform);
+                var managers = new GameObject("Managers");
+                managers.SetActive(false);
+                game = managers.AddComponent<ParkingLotGameManager>();
+                Set(zoom, "gameManager", game);
+            });
+            Engine.Step();
+            Engine.Press(KeyCode.Mouse1);
+            Engine.Run(1.5f);
+            // Before the mend the way back ran in the same frames and the view stopped near 50.
+            Assert.Equal(40f, zoom.thisCam.fieldOfView, 0);
+            Engine.Release(KeyCode.Mouse1);
+            Engine.Run(1.5f);
+            Assert.Equal(60f, zoom.thisCam.fieldOfView, 0);
+            game.isPaused = true; // the pause phone is open
+            Engine.Press(KeyCode.Mouse1);
+            Engine.Run(0.5f);
+            Assert.Equal(60f, zoom.thisCam.fieldOfView, 0);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void LockedLookClampsAndZoomsWhileTheButtonIsHeld()
+        {
+            LockCameraMovement look = null;
+            Engine.Build(() =>
+            {
+                look = new GameObject("CabinSeatCam").AddComponent<LockCameraMovement>();
+                look.thisCam = CameraUnder(look.transform);
+            });
+            Engine.Step();
+            for (int i = 0; i < 10; i++) { Engine.SetAxis("Mouse X", 10f); Engine.SetAxis("Mouse Y", -10f); Engine.Step(); }
+            Assert.Equal(new Vector3(30f, 55f, 0f), Euler(look.transform.localEulerAngles));
+            Engine.Press(KeyCode.Mouse1);
+            Engine.Run(1.5f);
+            Assert.Equal(40f, look.thisCam.fieldOfView, 0);
+            Engine.Release(KeyCode.Mouse1);
+            Engine.Run(1.5f);
+            Assert.Equal(60f, look.thisCam.fieldOfView, 0);
+        }
+
+        [Fact]
+        public void ZoomPoseEasesInWhileHeldAndBackOnRelease()
+        {
+            ZoomFOV zoom = null;
+            Camera camera = null;
+            Engine.Build(() =>
+            {
+                zoom = new GameObject("ZoomPivot").AddComponent<ZoomFOV>();
+                camera = CameraUnder(zoom.transform);
+                Set(zoom, "firstPersonCamera", camera);
+                Set(zoom, "zoomedPosition", new Vector3(0f, 0f, 0.3f));
+                Set(zoom, "zoomedRotation", Quaternion.Euler(10f, 0f, 0f));
+            });
+            Engine.Step();
+            Engine.Press(KeyCode.Mouse1);
+            Engine.Run(0.3f);
+            Assert.Equal((44f, 0.3f), (camera.fieldOfView, zoom.transform.localPosition.z));
+            Engine.Release(KeyCode.Mouse1);
+            Engine.Run(0.3f);
+            Assert.Equal((60f, Vector3.zero), (camera.fieldOfView, zoom.transform.localPosition));
+        }
+
+        [Fact]
+        public void SeatedMouseLookStaysInsideItsCone()
+        {
+            SittingCam seat = null;
+            SittingCameraV2 stall = null;
+            MouseClampedRotation clamped = null;
+            Engine.Build(() =>
+            {
+                seat = new GameObject("SittingCam").AddComponent<SittingCam>();
+                seat.playerBody = new GameObject("Body").transform;
+                seat.xRotation = 0f;
+                stall = new GameObject("StallCam").AddComponent<SittingCameraV2>();
+                stall.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+                clamped = new GameObject("Peek").AddComponent<MouseClampedRotation>();
+            });
+            Engine.Step();
+            for (int i = 0; i < 10; i++) { Engine.SetAxis("Mouse X", -10f); Engine.SetAxis("Mouse Y", 10f); Engine.Step(); }
+            Assert.Equal(new Vector3(330f, 0f, 0f), Euler(seat.transform.localEulerAngles));
+            Assert.Equal(new Vector3(0f, 305f, 0f), Euler(seat.playerBody.localEulerAngles));
+            Assert.Equal(new Vector3(330f, 60f, 0f), Euler(stall.transform.eulerAngles));
+            Assert.Equal(new Vector3(330f, 330f, 0f), Euler(clamped.transform.eulerAngles));
+        }
+
+        [Fact]
+        public void RoadBumpAndTraumaShakesJitterTheCameraThenPutItBack()
+        {
+            RoadTripPlayerController player = null;
+            CameraShake shake = null;
+            Engine.Build(() =>
+            {
+                player = Rigs.Player<RoadTripPlayerController>();
+                shake = player.firstPersonController.playerCamera.gameObject.AddComponent<CameraShake>();
+                Set(player, "cameraShake", shake);
+            });
+            Engine.Step();
+            Vector3 rest = shake.transform.localPosition;
+            player.ShakeCamera(); // RoadTripGameManager.HitARoadBump
+            Engine.Run(0.1f);
+            Assert.NotEqual(rest, shake.transform.localPosition);
+            Assert.InRange((shake.transform.localPosition - rest).magnitude, 0f, 0.05f);
+            Engine.Run(0.15f);
+            Assert.Equal(rest, shake.transform.localPosition);
+
+            PerlinCameraShake perlin = null;
+            Engine.Build(() => perlin = SceneKit.Make<PerlinCameraShake>("ShakeCam"));
+            perlin.transform.localPosition = new Vector3(0f, 1f, 0f);
+            Engine.Step();
+            perlin.Trauma = 2f;
+            Assert.Equal(1f, perlin.Trauma);
+            Engine.Run(0.5f);
+            Assert.NotEqual(new Vector3(0f, 1f, 0f), perlin.transform.localPosition);
+            perlin.StopTrauma();
+            Engine.Run(2f);
+            Assert.Equal(new Vector3(0f, 1f, 0f), perlin.transform.localPosition);
+            Assert.Equal(Quaternion.identity, perlin.transform.localRotation);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        static Vector3 Euler(Vector3 angles) => new Vector3(Round(angles.x), Round(angles.y), Round(angles.z));
+
+        static float Round(float angle) => Mathf.Round(Mathf.Repeat(angle, 360f) * 10f) / 10f % 360f;
+    }
+}
