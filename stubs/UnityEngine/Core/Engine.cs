@@ -75,8 +75,10 @@ namespace UnityEngine
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
+                Time.inFixedStep = true;
                 SendToAll("FixedUpdate");
                 ResumeCoroutines(WaitKind.Fixed);
+                Time.inFixedStep = false;
             }
             foreach (Component c in liveComponents.ToArray())
                 if (c is IBeforeUpdate t && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) Guard(t.BeforeUpdate);

@@ -4,7 +4,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
+        static float frameDeltaTime;
+        internal static bool inFixedStep;
+
+        /// <summary>Inside FixedUpdate (and WaitForFixedUpdate) it is the fixed step, as in Unity.</summary>
+        public static float deltaTime { get => inFixedStep ? fixedDeltaTime : frameDeltaTime; private set => frameDeltaTime = value; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
@@ -25,6 +29,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            inFixedStep = false;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;
