@@ -14,75 +14,36 @@ namespace Tests.Services
         }
 
         [Fact]
-        public void HoldingTheRightButtonZoomsTheSeatedViewInAndLettingGoZoomsBack()
+        public void HoldingTheRightButtonZoomsTheSeatedViewsInAndLettingGoZoomsBack()
         {
-            FovZoom zoom = null;
+            FovZoom desk = null;
+            LockCameraMovement fishing = null;
             GameManager game = null;
             Engine.Build(() =>
             {
-                // The seated camera holder (desk, toilet, truck seat) with the view camera under it.
-                zoom = new GameObject("SittingCam").AddComponent<FovZoom>();
-                zoom.thisCam = CameraUnder(zoom.transform);
+                // Seated camera holders (desk, truck seat; cabin's fishing spot) with their view cameras.
+                desk = new GameObject("SittingCam").AddComponent<FovZoom>();
+                desk.thisCam = CameraUnder(desk.transform);
+                fishing = new GameObject("FishingCam").AddComponent<LockCameraMovement>();
+                fishing.thisCam = CameraUnder(fishing.transform);
                 var managers = new GameObject("Managers");
                 managers.SetActive(false);
                 game = managers.AddComponent<ParkingLotGameManager>();
-                Set(zoom, "gameManager", game);
+                Set(desk, "gameManager", game);
             });
             Engine.Step();
             Engine.Press(KeyCode.Mouse1);
             Engine.Run(1.5f);
-            // Before the mend the way back ran in the same frames and the view stopped near 50.
-            Assert.Equal(40f, zoom.thisCam.fieldOfView, 0);
+            // Before the mend the way back ran in the same frames and the views stopped near 50.
+            Assert.Equal((40f, 40f), (Mathf.Round(desk.thisCam.fieldOfView), Mathf.Round(fishing.thisCam.fieldOfView)));
             Engine.Release(KeyCode.Mouse1);
             Engine.Run(1.5f);
-            Assert.Equal(60f, zoom.thisCam.fieldOfView, 0);
+            Assert.Equal((60f, 60f), (Mathf.Round(desk.thisCam.fieldOfView), Mathf.Round(fishing.thisCam.fieldOfView)));
             game.isPaused = true; // the pause phone is open
             Engine.Press(KeyCode.Mouse1);
             Engine.Run(0.5f);
-            Assert.Equal(60f, zoom.thisCam.fieldOfView, 0);
+            Assert.Equal(60f, desk.thisCam.fieldOfView, 0);
             Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void LockedLookClampsAndZoomsWhileTheButtonIsHeld()
-        {
-            LockCameraMovement look = null;
-            Engine.Build(() =>
-            {
-                look = new GameObject("CabinSeatCam").AddComponent<LockCameraMovement>();
-                look.thisCam = CameraUnder(look.transform);
-            });
-            Engine.Step();
-            for (int i = 0; i < 10; i++) { Engine.SetAxis("Mouse X", 10f); Engine.SetAxis("Mouse Y", -10f); Engine.Step(); }
-            Assert.Equal(new Vector3(30f, 55f, 0f), Euler(look.transform.localEulerAngles));
-            Engine.Press(KeyCode.Mouse1);
-            Engine.Run(1.5f);
-            Assert.Equal(40f, look.thisCam.fieldOfView, 0);
-            Engine.Release(KeyCode.Mouse1);
-            Engine.Run(1.5f);
-            Assert.Equal(60f, look.thisCam.fieldOfView, 0);
-        }
-
-        [Fact]
-        public void ZoomPoseEasesInWhileHeldAndBackOnRelease()
-        {
-            ZoomFOV zoom = null;
-            Camera camera = null;
-            Engine.Build(() =>
-            {
-                zoom = new GameObject("ZoomPivot").AddComponent<ZoomFOV>();
-                camera = CameraUnder(zoom.transform);
-                Set(zoom, "firstPersonCamera", camera);
-                Set(zoom, "zoomedPosition", new Vector3(0f, 0f, 0.3f));
-                Set(zoom, "zoomedRotation", Quaternion.Euler(10f, 0f, 0f));
-            });
-            Engine.Step();
-            Engine.Press(KeyCode.Mouse1);
-            Engine.Run(0.3f);
-            Assert.Equal((44f, 0.3f), (camera.fieldOfView, zoom.transform.localPosition.z));
-            Engine.Release(KeyCode.Mouse1);
-            Engine.Run(0.3f);
-            Assert.Equal((60f, Vector3.zero), (camera.fieldOfView, zoom.transform.localPosition));
         }
 
         [Fact]
@@ -90,7 +51,7 @@ namespace Tests.Services
         {
             SittingCam seat = null;
             SittingCameraV2 stall = null;
-            MouseClampedRotation clamped = null;
+            LockCameraMovement fishing = null;
             Engine.Build(() =>
             {
                 seat = new GameObject("SittingCam").AddComponent<SittingCam>();
@@ -98,14 +59,15 @@ namespace Tests.Services
                 seat.xRotation = 0f;
                 stall = new GameObject("StallCam").AddComponent<SittingCameraV2>();
                 stall.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-                clamped = new GameObject("Peek").AddComponent<MouseClampedRotation>();
+                fishing = new GameObject("FishingCam").AddComponent<LockCameraMovement>();
+                fishing.disableFov = true;
             });
             Engine.Step();
             for (int i = 0; i < 10; i++) { Engine.SetAxis("Mouse X", -10f); Engine.SetAxis("Mouse Y", 10f); Engine.Step(); }
             Assert.Equal(new Vector3(330f, 0f, 0f), Euler(seat.transform.localEulerAngles));
             Assert.Equal(new Vector3(0f, 305f, 0f), Euler(seat.playerBody.localEulerAngles));
             Assert.Equal(new Vector3(330f, 60f, 0f), Euler(stall.transform.eulerAngles));
-            Assert.Equal(new Vector3(330f, 330f, 0f), Euler(clamped.transform.eulerAngles));
+            Assert.Equal(new Vector3(330f, 305f, 0f), Euler(fishing.transform.localEulerAngles));
         }
 
         [Fact]

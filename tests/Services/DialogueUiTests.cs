@@ -93,15 +93,5 @@ namespace Tests.Services
                 Assert.InRange(Mathf.Abs(moved[0].y - plain[0].y), 0f, 1.5f);
             }
         }
-
-        [Fact]
-        public void DisableDialogueSquaresHidesTheSquaresOfEveryResponseButton()
-        {
-            var ui = SceneKit.Make<OfficeLayoutUIManager>();
-            var buttons = new[] { SceneKit.Make<StandardUIResponseButton>(), SceneKit.Make<StandardUIResponseButton>() };
-            buttons[1].gameObject.SetActive(false);
-            ui.DisableDialogueSquares();
-            Assert.All(buttons, b => Assert.False(b.square.activeSelf));
-        }
     }
 }

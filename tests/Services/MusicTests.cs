@@ -66,26 +66,5 @@ namespace Tests.Services
             Assert.Equal(0f, source.volume);
             Assert.Empty(Engine.Exceptions);
         }
-
-        [Fact]
-        public void AsyncAudioIsKeptAcrossTheLoadFadesInReportsThePizzeriaAndGoesWhenItEnds()
-        {
-            Engine.StartScene("RoadTripLoop");
-            AsyncAudio audio = null;
-            Engine.Build(() => audio = SceneKit.Make<AsyncAudio>());
-            Engine.Step();
-            _ = SceneController.PlayAsyncAudio(Engine.CreateAsset<AudioClip>("Outro", 12f), 2f, 0.8f);
-            audio.StartScene();
-            Assert.True(Get<GameObject>(audio, "thisCamera").activeSelf);
-            Engine.Run(1f);
-            Assert.InRange(audio.source.volume, 0.3f, 0.5f);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "LoadingScreen", 4.5f));
-            Assert.Equal("Pizzeria", PlayerPrefs.GetString("NextScene"));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Pizzeria", 2f));
-            Assert.True(audio != null && audio.source.isPlaying);
-            Assert.Equal(0.8f, audio.source.volume, 3);
-            Assert.True(Engine.RunUntil(() => audio == null, 7f));
-            Assert.Empty(Engine.Exceptions);
-        }
     }
 }

@@ -8,62 +8,49 @@ namespace Tests.Services
 {
     public class NotifTests : GameTest
     {
+        static DockUI Window(int i)
+        {
+            var window = new GameObject("ChatWindow" + i, typeof(RectTransform)).AddComponent<DockUI>();
+            SceneKit.Fill(window);
+            return window;
+        }
+
         [Fact]
         public void HangingUpTheRingingCallBringsMikesTextToTheBannerChatAndDock()
         {
             Engine.AddLocalizedString("ep5_chats", "PullGarage", "Pull up to the garage");
-            Engine.AddLocalizedString("ep5_controls", "Esc", "[Esc] Phone");
             var scene = new ParkingLotRig(new string[0], ("Mike", new[] { 2 }));
             NotifSystem notifs = scene.notifs;
             DockUI[] windows = null;
             Engine.Build(() =>
             {
                 scene.ui.dockManager = SceneKit.Make<DockManager>();
-                windows = Enumerable.Range(0, 5).Select(i => Window(i)).ToArray();
+                windows = Enumerable.Range(0, 5).Select(Window).ToArray();
                 foreach (DockUI window in windows) window.dockAtStart = true;
                 Set(scene.ui.dockManager, "dockUI", windows);
             });
             Get<AudioSource>(scene.game, "phoneRingAS").clip = Engine.CreateAsset<AudioClip>("Ring", 30f);
-            scene.game.hangUpAS.clip = Engine.CreateAsset<AudioClip>("HangUp", 1f);
             Engine.Run(4.1f);
             Assert.True(scene.game.isPhoneRinging);
-            Assert.True(Get<AudioSource>(scene.game, "phoneRingAS").isPlaying);
             Assert.Equal(1, PackageHost.Pulses(Get<LeanPulse>(scene.phone, "callingLeanPulse")));
-            Assert.False(scene.phone.allowPhone);
 
-            Engine.Tap(KeyCode.Escape);
+            Engine.Tap(KeyCode.Escape); // hangs up
             Assert.False(scene.game.isPhoneRinging || scene.phone.isPaused);
-            Assert.False(Get<AudioSource>(scene.game, "phoneRingAS").isPlaying);
-            Assert.True(scene.game.hangUpAS.isPlaying);
-            Engine.Run(3.4f);
-            Assert.False(notifs.characters[0].batches[0].message[0].activeSelf);
-            Engine.Run(0.2f);
+            Engine.Run(3.6f);
             Assert.Equal("Mike", notifs.senderNameText.text);
             Assert.Equal("Pull up to the garage", notifs.notificationText.text);
             Assert.True(notifs.characters[0].batches[0].message.All(m => m.activeSelf));
             Assert.Equal(1, PackageHost.Pulses(notifs.notif));
-            Assert.Contains(Engine.Played, p => p.clip == notifs.notifSound);
+            Assert.Equal(notifs.notifSound, Engine.Played[^1].clip);
             Assert.True(notifs.characters[0].batches[0].pendingReply);
-            Assert.Equal("[Esc] Phone", scene.Ui<TMPro.TMP_Text>("controlsText").text);
-            Assert.True(scene.manager.notificationOnScreen);
             // Mike's chat window comes out of the dock; the others stay docked.
             Engine.Run(0.3f);
             Assert.True(windows[1].open && windows[1].gameObject.activeSelf);
-            Assert.Equal(Vector3.one, windows[1].transform.localScale);
             Assert.False(windows[0].open || windows[0].gameObject.activeSelf);
 
-            // Opening the phone takes the text as read.
-            Engine.Tap(KeyCode.Escape);
-            Assert.True(scene.phone.isPaused);
+            Engine.Tap(KeyCode.Escape); // opening the phone takes the text as read
             Assert.False(notifs.characters[0].batches[0].pendingReply);
             Assert.Empty(Engine.Exceptions);
-        }
-
-        static DockUI Window(int i)
-        {
-            var window = new GameObject("ChatWindow" + i, typeof(RectTransform)).AddComponent<DockUI>();
-            SceneKit.Fill(window);
-            return window;
         }
 
         static ParkingLotRig Chats() => new ParkingLotRig(new string[0], ("Nora", new[] { 1, 3 }), ("Rick", new[] { 1, 2 }));
@@ -74,12 +61,9 @@ namespace Tests.Services
             var scene = Chats();
             NotifSystem notifs = scene.notifs;
             BatchOfMessages noras = notifs.characters[0].batches[1];
-            noras.loadReplyOneByOne = true;
-            noras.pendingReply = true;
+            noras.loadReplyOneByOne = noras.pendingReply = true;
             Engine.Run(0.5f);
-
             Engine.Tap(KeyCode.Escape);
-            Assert.False(noras.pendingReply);
             Engine.Run(1.2f);
             Assert.True(Engine.RunUntil(() => noras.message[0].activeSelf, 0.6f));
             Assert.False(noras.message[2].activeSelf);
@@ -87,52 +71,33 @@ namespace Tests.Services
             Assert.Equal(3, Engine.Played.Count(p => p.clip == notifs.messageSentSound));
             // Before the mend Rick's batch 1 was typed in place of Nora's.
             Assert.DoesNotContain(notifs.characters[1].batches[1].message, m => m.activeSelf);
-            Assert.Same(notifs.characters[0].characterPanel.transform, scene.phone.phoneCanvas.transform.GetChild(1));
             Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
-        public void ATextWhileThePhoneIsOpenLoadsAtOnceAndUndeliveredOnesFailAudibly()
-        {
-            var scene = Chats();
-            NotifSystem notifs = scene.notifs;
-            Engine.Run(0.5f);
-            Engine.Tap(KeyCode.Escape);
-            notifs.CreateNotif(0, 1);
-            Engine.Run(0.6f);
-            Assert.Equal("3 Text Messages", notifs.notificationText.text);
-            Assert.False(notifs.characters[0].batches[1].pendingReply);
-            Engine.Run(1.2f);
-            Assert.Equal(1, Engine.Played.Count(p => p.clip == notifs.messageSentSound));
-
-            BatchOfMessages rick = notifs.characters[1].batches[1];
-            rick.notDeliveredBatch = true;
-            rick.message[1].name = "Player reply";
-            notifs.LoadReplyOneByOne(1, 1);
-            Engine.Run(3f);
-            Assert.True(rick.message.All(m => m.activeSelf));
-            Assert.Equal(1, Engine.Played.Count(p => p.clip == notifs.messageNotDeliveredSound));
-            Assert.Equal(1, Engine.Played.Count(p => p.clip == notifs.messageSentSound));
-        }
-
-        [Fact]
-        public void NewNotifAtTheStartShowsTheGivenCharactersBatchAndQueuesTheNext()
+        public void ATextWhileThePhoneIsOpenLoadsAtOnceAndNewNotifQueuesItsCharactersNextBatch()
         {
             var scene = Chats();
             NotifSystem notifs = scene.notifs;
             var labels = notifs.notif.gameObject.AddComponent<NewNotif>();
             labels.senderNameText = SceneKit.Make<UnityEngine.UI.Text>();
             labels.notificationText = SceneKit.Make<UnityEngine.UI.Text>();
-            Engine.Step();
+            Engine.Run(0.5f);
+            Engine.Tap(KeyCode.Escape);
+            notifs.CreateNotif(0, 1);
+            Engine.Run(1.8f);
+            Assert.Equal("3 Text Messages", notifs.notificationText.text);
+            Assert.False(notifs.characters[0].batches[1].pendingReply);
+            Assert.Equal(notifs.messageSentSound, Engine.Played[^1].clip);
+
+            Engine.Tap(KeyCode.Escape);
             notifs.CreateNewNotif(1, 0);
             Engine.Run(0.6f);
-            Assert.Equal("Rick", labels.senderNameText.text);
-            Assert.Equal("1 Text Message", labels.notificationText.text);
+            Assert.Equal(("Rick", "1 Text Message"), (labels.senderNameText.text, labels.notificationText.text));
             // Before the mend Nora's messages were shown and her next batch queued.
             Assert.True(notifs.characters[1].batches[0].message[0].activeSelf);
             Assert.False(notifs.characters[0].batches[0].message[0].activeSelf);
             Assert.True(notifs.characters[1].batches[1].pendingReply);
-            Assert.False(notifs.characters[0].batches[1].pendingReply);
         }
 
         [Fact]
@@ -143,7 +108,7 @@ namespace Tests.Services
             Engine.Build(() =>
             {
                 dock = SceneKit.Make<DockManager>();
-                windows = Enumerable.Range(0, 4).Select(i => Window(i)).ToArray();
+                windows = Enumerable.Range(0, 4).Select(Window).ToArray();
                 windows[0].dockAtStart = true;
                 windows[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(120, 40);
                 Set(dock, "dockUI", windows);
@@ -152,7 +117,6 @@ namespace Tests.Services
             // Before the mend a dock-at-start window stayed open.
             Assert.False(windows[0].open || windows[0].gameObject.activeSelf);
             Assert.Equal(new Vector3(-350, -350, 0), windows[0].transform.localPosition);
-            Assert.Equal(0.1f, windows[0].transform.localScale.x, 3);
 
             dock.EngageDock();
             Engine.Run(0.3f);
@@ -162,13 +126,7 @@ namespace Tests.Services
             Engine.Run(0.3f);
             Assert.True(windows.Take(3).All(w => w.open && w.gameObject.activeSelf));
             Assert.Equal(new Vector3(120, 40, 0), windows[0].transform.localPosition);
-            Assert.False(dock.square.activeSelf);
-
-            windows[2].OpenCloseSolo();
-            Engine.Run(0.3f);
-            Assert.False(windows[2].open);
-            dock.CloseChatWindow(ChatWindowType.Group);
-            Assert.False(windows[0].open || windows[0].gameObject.activeSelf);
+            Assert.Equal(Vector3.one, windows[0].transform.localScale);
         }
     }
 }

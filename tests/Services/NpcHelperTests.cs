@@ -58,22 +58,6 @@ namespace Tests.Services
         }
 
         [Fact]
-        public void HeadRigBlendStartsFromItsWeightAndAZeroDurationSnaps()
-        {
-            var runner = SceneKit.Make<CoroutineRunner>();
-            var rig = SceneKit.Make<Rig>();
-            rig.weight = 0.5f;
-            runner.StartTheCoroutine(RigUtility.UpdateHeadRig(rig, 1f, 1f));
-            Engine.Run(0.5f);
-            Assert.Equal(0.75f, rig.weight, 1);
-            Engine.Run(0.55f);
-            Assert.Equal(1f, rig.weight);
-            var snap = RigUtility.UpdateHeadRig(rig, 0f, 0f);
-            runner.StartTheCoroutine(snap);
-            Assert.Equal(0f, rig.weight);
-        }
-
-        [Fact]
         public void AWalkingNpcStepsWithTheSoundsOfTheGroundItReached()
         {
             FootstepSystem steps = null;

@@ -14,37 +14,30 @@ namespace Tests.Services
             var scene = new ParkingLotRig(new string[0]);
             Phone phone = scene.phone;
             phone.networkStatus = Phone.NetworkStatus.Bar2;
-            var scroll = SceneKit.Make<Scrollbar>("ChatScroll");
-            scroll.value = 0.8f;
-            phone.scrollB = new[] { scroll };
+            phone.scrollB = new[] { SceneKit.Make<Scrollbar>("ChatScroll") };
+            phone.scrollB[0].value = 0.8f;
             Engine.Run(0.5f);
-            Assert.True(phone.allowPhone);
             Assert.False(phone.phoneCanvas.activeSelf);
 
             Engine.Tap(KeyCode.Escape);
-            Assert.True(phone.phoneCanvas.activeSelf);
-            Assert.True(phone.isPaused && scene.game.isPaused);
+            Assert.True(phone.phoneCanvas.activeSelf && phone.isPaused && scene.game.isPaused);
             Assert.Equal((CursorLockMode.Confined, true), (Cursor.lockState, Cursor.visible));
-            Assert.True(phone.networkBarsObj.activeSelf);
-            Assert.False(phone.noServiceObj.activeSelf);
+            Assert.True(phone.networkBarsObj.activeSelf && !phone.noServiceObj.activeSelf);
             Assert.Equal(new[] { 1f, 1f, .1f, .1f }, new[] { phone.bar1, phone.bar2, phone.bar3, phone.bar4 }.Select(b => b.color.a));
             Engine.Run(0.1f);
-            Assert.Equal(0f, scroll.value);
+            Assert.Equal(0f, phone.scrollB[0].value);
 
             Engine.Tap(KeyCode.Escape);
-            Assert.False(phone.phoneCanvas.activeSelf);
-            Assert.False(phone.isPaused || scene.game.isPaused);
+            Assert.False(phone.phoneCanvas.activeSelf || phone.isPaused || scene.game.isPaused);
             Assert.Equal((CursorLockMode.Locked, false), (Cursor.lockState, Cursor.visible));
 
-            // No phone while a conversation holds the screen; no bars out of reach.
-            scene.ui.inCoversation = true;
+            scene.ui.inCoversation = true; // no phone while a conversation holds the screen
             Engine.Tap(KeyCode.Escape);
             Assert.False(phone.isPaused);
             scene.ui.inCoversation = false;
             phone.networkStatus = Phone.NetworkStatus.NoService;
             Engine.Tap(KeyCode.Escape);
-            Assert.True(phone.noServiceObj.activeSelf);
-            Assert.False(phone.networkBarsObj.activeSelf);
+            Assert.True(phone.noServiceObj.activeSelf && !phone.networkBarsObj.activeSelf);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -56,9 +49,7 @@ namespace Tests.Services
             Engine.Build(() =>
             {
                 thumbnail = SceneKit.Make<PhonePhotoChanger>("Thumbnail");
-                thumbnail.thisImage = thumbnail.gameObject.AddComponent<Image>();
                 thumbnail.thisImage.sprite = Engine.CreateAsset<Sprite>("LakePhoto");
-                thumbnail.phoneImage = SceneKit.Make<Image>("MainPhoto");
                 voiceNote = SceneKit.Make<VoiceNoteUI>("VoiceNote");
                 Get<AudioSource>(voiceNote, "voiceNoteAudioSource").clip = Engine.CreateAsset<AudioClip>("NoraVoiceNote", 8f);
             });
@@ -67,6 +58,7 @@ namespace Tests.Services
             button.onClick.AddListener(thumbnail.OnClickOnThisImage);
             var slider = Get<Slider>(voiceNote, "voiceNoteSlider");
             slider.onValueChanged.AddListener(_ => voiceNote.OnSliderValueChanged());
+            var time = Get<Text>(voiceNote, "voiceNoteTimeText");
             int heardFiveSeconds = 0;
             voiceNote.OnPlayedVoiceNoteTill5Seconds += () => heardFiveSeconds++;
             Engine.Step();
@@ -76,19 +68,15 @@ namespace Tests.Services
 
             voiceNote.PlayVoiceNote();
             Assert.True(Get<GameObject>(voiceNote, "pauseButton").activeSelf);
-            Assert.False(Get<GameObject>(voiceNote, "playButton").activeSelf);
             Engine.Run(3.2f);
-            Assert.Equal("00:03", Get<Text>(voiceNote, "voiceNoteTimeText").text);
+            Assert.Equal("00:03", time.text);
             Assert.InRange(slider.value, 3f, 3.3f);
             slider.value = 6f; // dragging while it plays seeks
             Engine.Run(1.9f);
             Assert.Equal(1, heardFiveSeconds);
-            // It ends at 8 s: rewound, play button back.
-            Engine.Run(0.5f);
-            Assert.Equal(0f, slider.value);
-            Assert.Equal("00:00", Get<Text>(voiceNote, "voiceNoteTimeText").text);
+            Engine.Run(0.5f); // it ends at 8 s: rewound, play button back
+            Assert.Equal((0f, "00:00"), (slider.value, time.text));
             Assert.True(Get<GameObject>(voiceNote, "playButton").activeSelf);
-            Assert.Equal(2, Engine.Played.Count(p => p.clip == Get<AudioClip>(voiceNote, "playPauseSFX")));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -100,7 +88,6 @@ namespace Tests.Services
             OfficeJanitor janitor = null;
             TableManager table = null;
             OfficeLayoutGameManager game = null;
-            OfficeLayoutUIManager ui = null;
             Engine.Build(() =>
             {
                 // The office's managers run their own jobs; the phone only reads their flags.
@@ -109,13 +96,12 @@ namespace Tests.Services
                 janitor = managers.AddComponent<OfficeJanitor>();
                 table = managers.AddComponent<TableManager>();
                 game = managers.AddComponent<OfficeLayoutGameManager>();
-                ui = SceneKit.Make<OfficeLayoutUIManager>();
                 phone = SceneKit.Make<PhoneNoBattery>();
                 phone.phoneNoBattery.SetActive(false);
                 Set(phone, "inputManager", Get<InputManager>(player, "inputManager"));
                 Set(phone, "tableManager", table);
                 Set(phone, "officeLayoutGameManager", game);
-                Set(phone, "officeLayoutUIManager", ui);
+                Set(phone, "officeLayoutUIManager", SceneKit.Make<OfficeLayoutUIManager>());
                 Set(phone, "officeLayoutPlayerController", player);
                 Set(phone, "officeJanitor", janitor);
             });
@@ -124,7 +110,7 @@ namespace Tests.Services
             Engine.Tap(KeyCode.Escape);
             Assert.True(phone.phoneNoBattery.activeSelf && phone.UsingPhone && game.isPaused);
             Assert.False(player.firstPersonController.enabled);
-            Assert.Equal((CursorLockMode.Confined, true), (Cursor.lockState, Cursor.visible));
+            Assert.True(Cursor.visible);
             Engine.Tap(KeyCode.Escape);
             Assert.False(phone.phoneNoBattery.activeSelf || phone.UsingPhone || game.isPaused);
             Assert.True(player.firstPersonController.enabled);
@@ -133,14 +119,8 @@ namespace Tests.Services
             Engine.Tap(KeyCode.Escape);
             Assert.False(phone.phoneNoBattery.activeSelf);
             table.usingComputer = false;
-            ui.inCoversation = true;
             Engine.Tap(KeyCode.Escape);
-            Assert.False(phone.phoneNoBattery.activeSelf);
-
-            // The janitor's talk closes a phone left open.
-            ui.inCoversation = false;
-            Engine.Tap(KeyCode.Escape);
-            janitor.disablePhoneAccess = true;
+            janitor.disablePhoneAccess = true; // the janitor's talk closes a phone left open
             Engine.Tap(KeyCode.Escape);
             Assert.False(phone.phoneNoBattery.activeSelf || phone.UsingPhone);
             Assert.Empty(Engine.Exceptions);

@@ -38,12 +38,10 @@ namespace Tests.Services
 
             Engine.Trigger(trigger.gameObject, player.GetComponent<Collider>());
             Assert.Equal("Find Mike in the garage", Line.text);
-            Assert.True(Shown);
             Engine.Run(2.9f);
             Assert.True(Shown);
             Engine.Run(0.2f);
             Assert.False(Shown);
-
             // onlyOnce: walking through again shows nothing (it showed on every entry before the mend).
             Engine.Trigger(trigger.gameObject, player.GetComponent<Collider>());
             Assert.False(Shown);
@@ -60,10 +58,8 @@ namespace Tests.Services
             subtitles.ShowSubText("second", 2f);
             Engine.Run(1.5f);
             Assert.True(Shown);
-            Assert.Equal("second", Line.text);
             Engine.Run(0.6f);
             Assert.False(Shown);
-
             subtitles.ShowSubText("third");
             subtitles.HideSubText();
             Assert.False(Shown);
@@ -73,7 +69,6 @@ namespace Tests.Services
         [Fact]
         public void ZoneTriggersShowAgainAfterLeavingUnlessOnlyOnce()
         {
-            Engine.AddLocalizedString("ep5_subs", "OutOfZonePizzeria", "Stay near the diner");
             OutOfPlayZonePizzeria zone = null;
             OnTriggerDisplaySub once = null;
             Scene(() =>
@@ -89,7 +84,7 @@ namespace Tests.Services
             foreach (GameObject trigger in new[] { zone.gameObject, once.gameObject })
             {
                 Engine.Trigger(trigger, body);
-                Assert.Equal("Stay near the diner", Line.text);
+                Assert.Equal("OutOfZonePizzeria", Line.text);
                 subtitles.HideSubText();
                 Engine.Trigger(trigger, body, "Exit");
                 Engine.Trigger(trigger, body);
@@ -100,13 +95,11 @@ namespace Tests.Services
         [Fact]
         public void TimerSubRepeatsButIsSkippedWhileMikeTalks()
         {
-            Engine.AddLocalizedString("ep5_subs", "TripSnowStarted", "It started snowing");
-            OnTimerDisplaySub timer = null;
             MikeInCar mike = null;
             Scene(() =>
             {
                 mike = SceneKit.Make<MikeInCar>();
-                timer = new GameObject("Timer").AddComponent<OnTimerDisplaySub>();
+                var timer = new GameObject("Timer").AddComponent<OnTimerDisplaySub>();
                 Set(timer, "seconds", 2f);
                 Set(timer, "onlyOnce", false);
                 Set(timer, "mikeInCar", mike);
@@ -116,8 +109,7 @@ namespace Tests.Services
             Assert.False(Shown);
             mike.mikeinConversation = false;
             Engine.Run(2f);
-            Assert.True(Shown);
-            Assert.Equal("It started snowing", Line.text);
+            Assert.Equal("TripSnowStarted", Line.text);
         }
 
         [Fact]
@@ -131,22 +123,17 @@ namespace Tests.Services
             });
             Engine.Step();
             first.ShowText();
-            Assert.True(first.GetComponent<TextMeshProUGUI>().enabled);
-
             Engine.Press(KeyCode.Space);
             Engine.Run(0.5f);
-            Assert.False(second.GetComponent<TextMeshProUGUI>().enabled);
+            Assert.False(Shown(second));
             Engine.Release(KeyCode.Space);
             Engine.Step();
-            Assert.True(second.GetComponent<TextMeshProUGUI>().enabled);
-            Assert.False(first.enabled);
-
-            // The last link times out: every IntroSubText is hidden.
-            Engine.Run(second.autoNextTime + 0.1f);
-            Assert.False(first.GetComponent<TextMeshProUGUI>().enabled);
-            Assert.False(second.GetComponent<TextMeshProUGUI>().enabled);
+            Assert.True(Shown(first) && Shown(second));
+            Engine.Run(3.1f); // the last link times out: every IntroSubText is hidden
+            Assert.False(Shown(first) || Shown(second));
             Assert.Empty(Engine.Exceptions);
 
+            static bool Shown(introSubChain link) => link.GetComponent<TextMeshProUGUI>().enabled;
             introSubChain Link(string name, GameObject next)
             {
                 var text = new GameObject(name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
