@@ -53,10 +53,13 @@ namespace Player
             var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
             if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
-            Component c = go.AddComponent(type);
-            // A Text added in the editor gets the default font.
-            if (c is UnityEngine.UI.Text text) text.font = Engine.CreateAsset<Font>("Arial");
-            return c;
+            if (!typeof(UnityEngine.UI.Text).IsAssignableFrom(type)) return go.AddComponent(type);
+            // A scene's UI text holds its font before it is enabled (the font plug-in reads it then).
+            go.SetActive(false);
+            var text = (UnityEngine.UI.Text)go.AddComponent(type);
+            text.font = new Font("Arial");
+            go.SetActive(true);
+            return text;
         }
     }
 }

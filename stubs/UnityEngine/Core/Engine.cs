@@ -76,8 +76,10 @@ namespace UnityEngine
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
+                Time.inFixedStep = true;
                 SendToAll("FixedUpdate");
                 ResumeCoroutines(WaitKind.Fixed);
+                Time.inFixedStep = false;
             }
             foreach (Component c in liveComponents.ToArray())
                 if (c is IBeforeUpdate t && !c.destroyed && ((Behaviour)c).isActiveAndEnabled) Guard(t.BeforeUpdate);
@@ -186,7 +188,7 @@ namespace UnityEngine
         internal static void HierarchyActivationChanged(GameObject go, bool nowActive)
         {
             if (pendingAwake != null) return;
-            foreach (GameObject g in Subtree(go).Where(g => g.activeSelf).ToList())
+            foreach (GameObject g in Subtree(go).Where(g => g == go || g.activeSelf).ToList())
             {
                 foreach (Component c in g.components.ToArray())
                 {
