@@ -137,6 +137,7 @@ public class CabinGameManager : GameManager
     Quaternion cameraLocalRotation;
     Coroutine lookRoutine;
     Coroutine micRoutine;
+    Action<Action> endTalk;
 
     private void OnEnable()
     {
@@ -412,6 +413,7 @@ public class CabinGameManager : GameManager
         if (BeginTalk())
         {
             cabinPlayerController.lookAt = mikeLookHere;
+            endTalk = mikeCabin.EndConvo;
             mikeCabin.PlayerTalkToMike(true);
         }
     }
@@ -421,6 +423,7 @@ public class CabinGameManager : GameManager
         if (BeginTalk())
         {
             cabinPlayerController.lookAt = mikeLookHere;
+            endTalk = mikeCabin.EndConvo;
             mikeCabin.PlayerTalkToMike();
         }
     }
@@ -462,6 +465,7 @@ public class CabinGameManager : GameManager
     {
         if (BeginTalk())
         {
+            endTalk = cabinHouseManager.host.EndConvo;
             cabinHouseManager.host.PlayerTalkToHost();
         }
     }
@@ -494,6 +498,27 @@ public class CabinGameManager : GameManager
 
         noraEnd.state = Nora.State.Talking;
         noraEnd.PlayerTalkToNora();
+    }
+
+    /// <summary>
+    /// The end of a day talk with Mike or the host (the conversation's end, wired in the scene): the
+    /// partner goes back to his errand and the player gets the truck or the walk back.
+    /// </summary>
+    public void ConvoOver()
+    {
+        playerTalking = false;
+        uiManager.inCoversation = false;
+        if (currentPlayerState == PlayerState.TalkingDriving)
+        {
+            ChangePlayerState(PlayerState.Driving);
+        }
+        else if (currentPlayerState == PlayerState.Talking)
+        {
+            ChangePlayerState(PlayerState.Normal);
+            playerController.firstPersonController.enabled = true;
+        }
+        endTalk?.Invoke(null);
+        endTalk = null;
     }
 
     bool BeginTalk()

@@ -1,0 +1,240 @@
+// Test helper: the day cabin scene (CabinScene) as its scene file holds and wires it: the story
+// coordinator and its UI, the cabin player (body and first-person rig apart, as the seated views need),
+// the driving rig, the truck with its radio and back door, Mike, the host, the house with its doors,
+// the cooler, the subtitles and the scene's audio references. The player starts in the truck.
+using System;
+using System.Linq;
+using Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Animations.Rigging;
+
+namespace Tests.CabinDay
+{
+    /// <summary>A fresh game process: the game's static state starts as it would.</summary>
+    public abstract class CabinTest : GameTest
+    {
+        protected CabinTest()
+        {
+            UIManager.OpenPhone = null;
+            ToiletTowel.usedTowel = false;
+            CabinDoor.hostWillClose = CabinDoor.mikeWillClose = CabinDoor.hostSetsNonInteractive = false;
+        }
+    }
+
+    public class CabinDayScene
+    {
+        public CabinGameManager manager;
+        public CabinUIManager ui;
+        public Phone phone;
+        public CabinPlayerController player;
+        public FirstPersonController body;
+        public InputManager input;
+        public GameObject driving;
+        public CabinHouseManager house;
+        public TruckController truck;
+        public Radio radio;
+        public MikeCabin mike;
+        public Host host;
+        public MiniCooler cooler;
+        public CabinDoor mainDoor, toiletDoor;
+        public SubTextManager subtitles;
+        public TMP_Text controls;
+
+        /// <summary>Builds the scene inside Engine.Build; more adds a test's own objects before Awake.</summary>
+        public static CabinDayScene Build(Action<CabinDayScene> more = null)
+        {
+            var scene = new CabinDayScene();
+            Engine.Build(() =>
+            {
+                scene.Make();
+                more?.Invoke(scene);
+            });
+            return scene;
+        }
+
+        /// <summary>Makes the objects (for a scene builder, which awakes them itself).</summary>
+        public CabinDayScene Make()
+        {
+            manager = SceneKit.Make<CabinGameManager>("CabinGameManager");
+            MakePlayer();
+            MakeUI();
+            SceneKit.Make<GenericAudioReferences>();
+
+            driving = new GameObject("PlayerDriving");
+            var drivingCamera = SceneKit.Make<Camera>("DrivingCamera", driving.transform);
+            drivingCamera.tag = "MainCamera";
+            Set(manager, "playerDriving", driving);
+
+            house = SceneKit.Make<CabinHouseManager>("CabinHouseManager");
+            mainDoor = Door("MainDoor");
+            toiletDoor = Door("ToiletDoor");
+            house.mainDoor = mainDoor;
+            house.toiletDoor = toiletDoor;
+            house.upstairsBedroomDoor = Door("UpstairsBedroomDoor");
+            Set(house, "cabinGameManager", manager);
+
+            MakeTruck();
+            MakeCooler();
+            mike = Character<MikeCabin>("Mike");
+            var aim = Get<MultiAimConstraint>(mike, "aimConstraint");
+            aim.data.sourceObjects = new WeightedTransformArray(1);
+            Set(mike, "minicooler", cooler);
+            Set(mike, "cooler", cooler.transform);
+            Set(house, "mike", mike);
+            host = Character<Host>("Host");
+            house.host = host;
+
+            var sinkHost = SceneKit.Make<HostFixingSink>("HostFixingSink");
+            sinkHost.gameObject.SetActive(false);
+
+            manager.playerController = player;
+            manager.uiManager = ui;
+            manager.inputManager = input;
+            manager.cabinHouseManager = house;
+            manager.truckController = truck;
+            manager.mikeCabin = mike;
+            manager.mikeObject = mike.gameObject;
+            manager.hostObject = host.gameObject;
+            manager.hostFixingSink = sinkHost;
+            return this;
+        }
+
+        void MakePlayer()
+        {
+            input = SceneKit.Make<InputManager>();
+            player = SceneKit.Make<CabinPlayerController>("Player");
+            body = new GameObject("FirstPersonPlayer").AddComponent<FirstPersonController>();
+            var camera = new GameObject("PlayerCamera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.transform.SetParent(body.transform, false);
+            camera.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+            body.playerCamera = camera;
+            player.firstPersonController = body;
+            foreach (string hand in new[] { "rightHand", "leftHand" })
+            {
+                var t = new GameObject(hand).transform;
+                t.SetParent(camera.transform, false);
+                Set(player, hand, t);
+            }
+            Set(player, "inputManager", input);
+            Set(player, "interactableMask", (LayerMask)1);
+            Set(player, "cabinGameManager", manager);
+
+            // The seated view: a rig that is put on the sit point, its camera a child of it.
+            var rig = SceneKit.Make<FovZoom>("SittingRig");
+            var sitting = SceneKit.Make<SittingCam>("SittingCamera", rig.transform);
+            var sittingCamera = sitting.gameObject.AddComponent<Camera>();
+            sittingCamera.tag = "MainCamera";
+            rig.thisCam = sittingCamera;
+            sitting.playerBody = rig.transform;
+            player.sittingCam = sitting;
+            player.sittingCamFov = rig;
+            rig.gameObject.SetActive(false);
+            body.gameObject.SetActive(false);
+        }
+
+        void MakeUI()
+        {
+            ui = SceneKit.Make<CabinUIManager>("UIManager");
+            var phoneCanvas = new GameObject("PhoneCanvas");
+            phone = SceneKit.Make<Phone>("Phone", phoneCanvas.transform);
+            ui.phoneUI = phone;
+            controls = SceneKit.Make<TextMeshProUGUI>("ControlsText");
+            Set(ui, "controlsText", controls);
+            Set(ui, "whiteIntroManager", SceneKit.Make<WhiteIntroManager>());
+            ui.eyesUI = SceneKit.Make<EyesClosingUI>();
+            var subtitle = new GameObject("SubText", typeof(RectTransform));
+            subtitle.AddComponent<TextMeshProUGUI>();
+            subtitles = subtitle.AddComponent<SubTextManager>();
+            SceneKit.Fill(subtitles);
+        }
+
+        void MakeTruck()
+        {
+            truck = SceneKit.Make<TruckController>("Truck");
+            truck.gameObject.AddComponent<Rigidbody>();
+            truck.cabinGameManager = manager;
+            truck.cabinPlayerController = player;
+            truck.cabinUIManager = ui;
+            radio = SceneKit.Make<Radio>("Radio", truck.transform);
+            radio.cabinGameManager = manager;
+            radio.radioClips = new[] { Engine.CreateAsset<AudioClip>("RadioSong1", 30f), Engine.CreateAsset<AudioClip>("RadioSong2", 30f) };
+            radio.beSincereRadioClip = Engine.CreateAsset<AudioClip>("BeSincere", 20f);
+            Set(truck, "radio", radio);
+            truck.truckBackDoor = SceneKit.Make<TruckBackDoor>("TruckBackDoor", truck.transform);
+        }
+
+        /// <summary>The cooler in the truck with the eight groceries the fridge has a slot for.</summary>
+        void MakeCooler()
+        {
+            cooler = SceneKit.Make<MiniCooler>("MiniCooler");
+            cooler.gameObject.AddComponent<Rigidbody>();
+            Set(cooler, "cabinGameManager", manager);
+            Set(cooler, "cabinUIManager", ui);
+            var kinds = Enum.GetValues(typeof(IMiniCoolerItem.MiniCoolerItem)).Cast<IMiniCoolerItem.MiniCoolerItem>().Skip(1).ToArray();
+            cooler.miniCoolerItems = kinds.Select(kind =>
+            {
+                var item = SceneKit.Make<MiniCoolerItems>(kind.ToString(), cooler.transform);
+                item.gameObject.AddComponent<Rigidbody>();
+                item.miniCoolerItem = kind;
+                return item;
+            }).ToArray();
+        }
+
+        T Character<T>(string name) where T : MonoBehaviour
+        {
+            var character = SceneKit.Make<T>(name);
+            character.gameObject.AddComponent<Animator>();
+            character.gameObject.AddComponent<NavMeshAgent>();
+            Set(character, "cabinGameManager", manager);
+            return character;
+        }
+
+        public CabinDoor Door(string name)
+        {
+            var door = SceneKit.Make<CabinDoor>(name);
+            door.cabinGameManager = manager;
+            return door;
+        }
+
+        /// <summary>Runs the first frames: the scene's start (the drive, the intro with no texts).</summary>
+        public CabinDayScene Start()
+        {
+            Engine.Run(0.1f);
+            return this;
+        }
+
+        /// <summary>The player as the story has it once out of the truck: walking, in first person.</summary>
+        public CabinDayScene OutOfTruck(Vector3 position = default)
+        {
+            driving.SetActive(false);
+            body.transform.position = position;
+            body.gameObject.SetActive(true);
+            body.enabled = true;
+            manager.ChangePlayerState(CabinGameManager.PlayerState.Normal);
+            return this;
+        }
+
+        /// <summary>Ends the running conversation as its last entry does; the conversation end event
+        /// that the scene wires to the coordinator's ConvoOver then runs.</summary>
+        public void EndConversation()
+        {
+            PackageHost.EndConversation();
+            manager.ConvoOver();
+        }
+
+        /// <summary>Puts the mouse over a point of the world as the main camera sees it.</summary>
+        public static void PointAt(Vector3 world)
+        {
+            Vector3 viewport = Camera.main.WorldToViewportPoint(world);
+            Engine.MoveMouse(new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, 0f));
+        }
+
+        public string Subtitle => Get<TMP_Text>(subtitles, "subText")?.text;
+
+        static void Set(object target, string field, object value) => GameTest.Set(target, field, value);
+        static T Get<T>(object target, string field) => GameTest.Get<T>(target, field);
+    }
+}
