@@ -54,6 +54,47 @@ namespace Tests.CabinDay
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void TheDriveEndsParkedInTheZoneAndTheSpaceKeyGetsThePlayerOutAsMikeGoesForTheCooler()
+        {
+            var scene = CabinDayScene.Build().Start();
+            var exit = Get<Transform>(scene.manager, "truckExitPoint");
+            exit.position = new Vector3(3f, 0f, 0f);
+            Get<Transform>(scene.mike, "waypointTrunk").position = new Vector3(0f, 0f, -20f);
+            var parking = new GameObject("ParkingArea", typeof(BoxCollider)) { tag = "ParkingArea" }.GetComponent<BoxCollider>();
+            Assert.Equal("Drive", scene.controls.text);
+
+            Engine.SetAxis("Vertical", 1f);
+            Engine.Run(0.5f);
+            Assert.Equal(TruckController.RVState.DrivingRV, scene.truck.rvState);
+            Assert.Equal(500f, Get<WheelCollider>(scene.truck, "frontLeft").motorTorque);
+            Assert.Equal("", scene.controls.text);
+            Engine.Trigger(scene.truck.gameObject, parking);
+            Assert.True(scene.manager.carIsInParkingLot);
+
+            // Off the throttle the truck brakes to a stop: the drive is over, the lock box is next.
+            Engine.SetAxis("Vertical", 0f);
+            Engine.Run(0.2f);
+            Assert.Equal(TruckController.RVState.StoppedRV, scene.truck.rvState);
+            Assert.Equal(SequenceType.OpeningLockBox, scene.manager.CurrentSequence);
+            Assert.Equal("GetOut", scene.controls.text);
+
+            Engine.Tap(KeyCode.Space);
+            Engine.Run(1.6f);
+            Assert.Equal(CabinGameManager.PlayerState.Normal, scene.manager.currentPlayerState);
+            Assert.False(scene.driving.activeSelf);
+            Assert.True(scene.body.isActiveAndEnabled);
+            Assert.Equal(exit.position, scene.body.transform.position);
+            Assert.Equal(TruckController.RVState.GotUp, scene.truck.rvState);
+            Assert.True(scene.truck.GetComponent<Rigidbody>().isKinematic);
+            Assert.False(scene.truck.headLight1.activeSelf);
+            Assert.Equal(0f, scene.radio.audioSource.volume);
+            Assert.Contains(Engine.Played, p => p.source == Get<AudioSource>(scene.truck, "keyOutAS"));
+            Assert.Equal(MikeCabin.State.GettingCooler, scene.mike.state);
+            Assert.True(scene.mike.leftTruck);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         static void Tap(KeyCode key) => Engine.Tap(key);
     }
 }

@@ -9,6 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Animations.Rigging;
+using Object = UnityEngine.Object;
 
 namespace Tests.CabinDay
 {
@@ -50,6 +51,7 @@ namespace Tests.CabinDay
             {
                 scene.Make();
                 more?.Invoke(scene);
+                GiveClips();
             });
             return scene;
         }
@@ -98,7 +100,15 @@ namespace Tests.CabinDay
             manager.mikeObject = mike.gameObject;
             manager.hostObject = host.gameObject;
             manager.hostFixingSink = sinkHost;
+            GiveClips();
             return this;
+        }
+
+        /// <summary>Each sound source gets its clip, as the scene's have (named after its object).</summary>
+        public static void GiveClips()
+        {
+            foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>(true))
+                if (source.clip == null) source.clip = Engine.CreateAsset<AudioClip>(source.name, 3f);
         }
 
         void MakePlayer()
@@ -158,6 +168,7 @@ namespace Tests.CabinDay
             truck.cabinGameManager = manager;
             truck.cabinPlayerController = player;
             truck.cabinUIManager = ui;
+            truck.rvExternal.sharedMaterial = truck.rvExternalEmissive;
             radio = SceneKit.Make<Radio>("Radio", truck.transform);
             radio.cabinGameManager = manager;
             radio.radioClips = new[] { Engine.CreateAsset<AudioClip>("RadioSong1", 30f), Engine.CreateAsset<AudioClip>("RadioSong2", 30f) };
@@ -199,10 +210,10 @@ namespace Tests.CabinDay
             return door;
         }
 
-        /// <summary>Runs the first frames: the scene's start (the drive, the intro with no texts).</summary>
+        /// <summary>Runs the scene's start: the drive begins, the intro (no texts) fades in.</summary>
         public CabinDayScene Start()
         {
-            Engine.Run(0.1f);
+            Engine.Run(1.7f);
             return this;
         }
 
