@@ -122,6 +122,7 @@ namespace Tests.CabinDay
             camera.transform.localPosition = new Vector3(0f, 1.6f, 0f);
             body.playerCamera = camera;
             player.firstPersonController = body;
+            player.lookAt = null;
             foreach (string hand in new[] { "rightHand", "leftHand" })
             {
                 var t = new GameObject(hand).transform;
@@ -241,6 +242,16 @@ namespace Tests.CabinDay
         {
             Vector3 viewport = Camera.main.WorldToViewportPoint(world);
             Engine.MoveMouse(new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, 0f));
+        }
+
+        /// <summary>Clicks with the mouse over a point of the world (the views that use the cursor).</summary>
+        public static void ClickAt(Vector3 world)
+        {
+            PointAt(world);
+            Engine.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Engine.Release(KeyCode.Mouse0);
+            Engine.Step();
         }
 
         public string Subtitle => Get<TMP_Text>(subtitles, "subText")?.text;
