@@ -104,11 +104,16 @@ namespace Tests.CabinDay
             return this;
         }
 
-        /// <summary>Each sound source gets its clip, as the scene's have (named after its object).</summary>
+        /// <summary>Each sound source gets its clip, as the scene's have (named after its object), to play
+        /// when the game asks.</summary>
         public static void GiveClips()
         {
             foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>(true))
-                if (source.clip == null) source.clip = Engine.CreateAsset<AudioClip>(source.name, 3f);
+            {
+                if (source.clip != null) continue;
+                source.clip = Engine.CreateAsset<AudioClip>(source.name, 3f);
+                source.playOnAwake = false;
+            }
         }
 
         void MakePlayer()
@@ -130,7 +135,8 @@ namespace Tests.CabinDay
                 Set(player, hand, t);
             }
             Set(player, "inputManager", input);
-            Set(player, "interactableMask", (LayerMask)1);
+            // The Default layer and 22, where the cooler's groceries wait to be taken.
+            Set(player, "interactableMask", (LayerMask)(1 | 1 << 22));
             Set(player, "cabinGameManager", manager);
 
             // The seated view: a rig that is put on the sit point, its camera a child of it.
@@ -185,11 +191,17 @@ namespace Tests.CabinDay
             cooler.gameObject.AddComponent<Rigidbody>();
             Set(cooler, "cabinGameManager", manager);
             Set(cooler, "cabinUIManager", ui);
+            Set(cooler, "holdingScale", Vector3.one);
+            cooler.turnOffWhenPickUp = cooler.gameObject.AddComponent<BoxCollider>();
+            cooler.turnOffWhenPickUp.size = new Vector3(0.6f, 0.4f, 0.4f);
+            cooler.layerMask = 1;
             var kinds = Enum.GetValues(typeof(IMiniCoolerItem.MiniCoolerItem)).Cast<IMiniCoolerItem.MiniCoolerItem>().Skip(1).ToArray();
             cooler.miniCoolerItems = kinds.Select(kind =>
             {
                 var item = SceneKit.Make<MiniCoolerItems>(kind.ToString(), cooler.transform);
                 item.gameObject.AddComponent<Rigidbody>();
+                item.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+                GameTest.Set(item, "holdingScale", Vector3.one);
                 item.miniCoolerItem = kind;
                 return item;
             }).ToArray();
@@ -235,6 +247,28 @@ namespace Tests.CabinDay
         {
             PackageHost.EndConversation();
             manager.ConvoOver();
+        }
+
+        /// <summary>Puts the object at the distance in front of the player's eyes and clicks it.</summary>
+        public void Click(GameObject target, float distance = 1.5f)
+        {
+            Transform eye = body.playerCamera.transform;
+            target.transform.position = eye.position + eye.forward * distance;
+            if (target.GetComponent<Collider>() == null) target.AddComponent<BoxCollider>();
+            Engine.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Engine.Release(KeyCode.Mouse0);
+            Engine.Step();
+        }
+
+        /// <summary>The first-person cursor: locked in the middle of the screen.</summary>
+        public static void CenterMouse() => Engine.MoveMouse(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+
+        /// <summary>Turns the first-person view by the degrees to the right, as the mouse does.</summary>
+        public void Turn(float degrees)
+        {
+            Engine.SetAxis("Mouse X", degrees / body.mouseSensitivity);
+            Engine.Step();
         }
 
         /// <summary>Puts the mouse over a point of the world as the main camera sees it.</summary>
