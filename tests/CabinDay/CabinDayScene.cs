@@ -39,6 +39,7 @@ namespace Tests.CabinDay
         public MikeCabin mike;
         public Host host;
         public MiniCooler cooler;
+        public CabinSuitcase suitcase;
         public CabinDoor mainDoor, toiletDoor;
         public SubTextManager subtitles;
         public TMP_Text controls;
@@ -79,6 +80,15 @@ namespace Tests.CabinDay
 
             MakeTruck();
             MakeCooler();
+            suitcase = SceneKit.Make<CabinSuitcase>("Suitcase");
+            suitcase.gameObject.AddComponent<Rigidbody>();
+            suitcase.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.7f, 0.2f);
+            suitcase.cabinGameManager = manager;
+            suitcase.truckBackDoor = truck.truckBackDoor;
+            Set(suitcase, "holdingScale", Vector3.one);
+            foreach (GameObject zone in new[] { suitcase.insideCollider, suitcase.outsideCollider, suitcase.truckCollider })
+                zone.AddComponent<BoxCollider>().isTrigger = true;
+            house.cabinSuitcase = suitcase;
             mike = Character<MikeCabin>("Mike");
             var aim = Get<MultiAimConstraint>(mike, "aimConstraint");
             aim.data.sourceObjects = new WeightedTransformArray(1);

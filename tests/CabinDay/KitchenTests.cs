@@ -79,5 +79,44 @@ namespace Tests.CabinDay
             Assert.True(scene.manager.playerTalking);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void TheCoolerIsCarriedOnlyShutAndTheFridgeTakesGroceriesOnlyWithItsDoorOpen()
+        {
+            BuildKitchen();
+            Engine.Step();
+            Engine.Tap(KeyCode.Mouse1);
+            Engine.Run(0.5f);
+            scene.Click(scene.cooler.gameObject, 1.2f);
+            Assert.Null(scene.player.GetHoldingObject());
+            Assert.Equal("CloseCooler", scene.Subtitle);
+
+            Engine.Tap(KeyCode.Mouse1);
+            Engine.Run(0.5f);
+            scene.Click(scene.cooler.gameObject, 1.2f);
+            Assert.Same(scene.cooler, scene.player.GetHoldingObject());
+            Assert.Equal(22, scene.cooler.gameObject.layer);
+            Assert.Equal("Throw", scene.controls.text);
+            scene.Click(fridgeInside.gameObject);
+            Assert.Equal("OpenCoolerFirst", scene.Subtitle);
+
+            Engine.Tap(KeyCode.G);
+            Assert.Null(scene.player.GetHoldingObject());
+            Assert.False(scene.cooler.rBody.isKinematic);
+            Engine.Run(1.1f);
+            Assert.Equal(0, scene.cooler.gameObject.layer);
+
+            // A grocery held up to the shut fridge stays in the hand and is not counted.
+            scene.cooler.transform.position = new Vector3(0f, 1.6f, 1.2f);
+            Engine.Step();
+            Engine.Tap(KeyCode.Mouse1);
+            Engine.Run(0.5f);
+            MiniCoolerItems eggs = scene.cooler.miniCoolerItems[6];
+            scene.Click(eggs.gameObject, 1f);
+            scene.Click(fridgeInside.gameObject, 1.5f);
+            Assert.Same(eggs, scene.player.GetHoldingObject());
+            Assert.Equal(0, Get<int>(fridge, "itemsInside"));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
