@@ -94,6 +94,14 @@ namespace Tests.CabinDay
             aim.data.sourceObjects = new WeightedTransformArray(1);
             Set(mike, "minicooler", cooler);
             Set(mike, "cooler", cooler.transform);
+            mike.gameObject.AddComponent<AudioSource>();
+            mike.footstepSystem = mike.gameObject.AddComponent<FootstepSystem>();
+            Set(mike.footstepSystem, "navAgent", mike.GetComponent<NavMeshAgent>());
+            mike.footstepSystem.GroundTypes.Add(new FirstPersonController.GroundType
+            {
+                name = "CabinFloor",
+                footstepSounds = new[] { Engine.CreateAsset<AudioClip>("Step1", 0.3f), Engine.CreateAsset<AudioClip>("Step2", 0.3f) },
+            });
             Set(house, "mike", mike);
             host = Character<Host>("Host");
             house.host = host;
@@ -237,6 +245,18 @@ namespace Tests.CabinDay
         public CabinDayScene Start()
         {
             Engine.Run(1.7f);
+            return this;
+        }
+
+        /// <summary>Drives into the parking zone and stops there, as the player does at the end of the road.</summary>
+        public CabinDayScene Park()
+        {
+            var zone = new GameObject("ParkingArea", typeof(BoxCollider)) { tag = "ParkingArea" };
+            Engine.SetAxis("Vertical", 1f);
+            Engine.Run(0.2f);
+            Engine.Trigger(truck.gameObject, zone.GetComponent<Collider>());
+            Engine.SetAxis("Vertical", 0f);
+            Engine.Run(0.2f);
             return this;
         }
 
