@@ -95,6 +95,9 @@ namespace Tests.CabinDay
             Set(mike, "minicooler", cooler);
             Set(mike, "cooler", cooler.transform);
             mike.gameObject.AddComponent<AudioSource>();
+            Set(mike, "truckTalkCollider", mike.gameObject.AddComponent<BoxCollider>());
+            Set(mike, "couchTalkCollider", mike.gameObject.AddComponent<BoxCollider>());
+            Set(mike, "walkingTalkCollider", mike.gameObject.AddComponent<CapsuleCollider>());
             mike.footstepSystem = mike.gameObject.AddComponent<FootstepSystem>();
             Set(mike.footstepSystem, "navAgent", mike.GetComponent<NavMeshAgent>());
             mike.footstepSystem.GroundTypes.Add(new FirstPersonController.GroundType
@@ -233,6 +236,22 @@ namespace Tests.CabinDay
             Set(character, "cabinGameManager", manager);
             return character;
         }
+
+        /// <summary>The living-room TV with its shows (three clips) and its eating-time clips (two); Mike
+        /// turns it on after the tour.</summary>
+        public InteractableTV LivingRoomTV()
+        {
+            var tv = SceneKit.Make<InteractableTV>("LivingRoomTV");
+            Set(tv, "type", InteractableTV.Type.LivingRoom);
+            Set(tv, "nonEatingSequenceVideos", new System.Collections.Generic.List<UnityEngine.Video.VideoClip>
+                { Video("Show1", 20f), Video("Show2", 30f), Video("Show3", 40f) });
+            Set(tv, "eatingSequenceVideos", new System.Collections.Generic.List<UnityEngine.Video.VideoClip>
+                { Video("Eating1", 20f), Video("Eating2", 25f) });
+            Set(mike, "livingRoomTv", tv);
+            return tv;
+        }
+
+        static UnityEngine.Video.VideoClip Video(string name, float seconds) => Engine.CreateAsset<UnityEngine.Video.VideoClip>(name, seconds);
 
         public CabinDoor Door(string name)
         {

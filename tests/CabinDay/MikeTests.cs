@@ -58,5 +58,96 @@ namespace Tests.CabinDay
             Assert.Equal(2, PackageHost.ConversationsStarted.Count);
             Assert.Empty(Engine.Exceptions);
         }
+
+        /// <summary>Mike after his first talks in the house (fridge, toilet), following the player.</summary>
+        static CabinDayScene InTheHouse(System.Action<CabinDayScene> more = null)
+        {
+            var scene = CabinDayScene.Build(more).Start().OutOfTruck();
+            foreach (string talk in new[] { "suitcaseDialogueDone", "stockFridgeConversationDone", "postWashroomDialogueDone", "leftTruck" })
+                Set(scene.mike, talk, true);
+            scene.mike.transform.position = new Vector3(1f, 0f, 0f);
+            return scene;
+        }
+
+        [Fact]
+        public void OnTheTourMikeSaysARoomsLineOnceWhenHeAndThePlayerAreBothInIt()
+        {
+            var scene = InTheHouse();
+            scene.house.SetTouring(true);
+            scene.mike.GoToHarper();
+            scene.house.SetPlayerPostion((int)CabinHouseManager.PositionCabin.LivingRoom);
+            scene.house.SetMikePosition((int)CabinHouseManager.PositionCabin.LivingRoom);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 1f));
+            Assert.Equal("Mike Tour One Liners", PackageHost.Conversation);
+            Assert.Equal(1, ConvoIndex("MikeTourIndex"));
+            scene.EndConversation();
+            scene.mike.GoToHarper(); // as the one-liner's last entry sends him on
+
+            Engine.Run(0.5f);
+            Assert.Null(PackageHost.Conversation);
+            scene.house.SetPlayerPostion((int)CabinHouseManager.PositionCabin.Kitchen);
+            Engine.Run(0.5f);
+            Assert.Null(PackageHost.Conversation);
+            scene.house.SetMikePosition((int)CabinHouseManager.PositionCabin.Kitchen);
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 1f));
+            Assert.Equal(2, ConvoIndex("MikeTourIndex"));
+            Assert.True(scene.house.livingRoomDialogueDone && scene.house.kitchenDialogueDone);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AfterTheTourMikeTurnsTheTVOnAndSitsOnTheCouch()
+        {
+            InteractableTV tv = null;
+            var scene = InTheHouse(s => tv = s.LivingRoomTV());
+            Get<Transform>(scene.mike, "waypointTv").position = new Vector3(0f, 0f, 4f);
+            Get<Transform>(scene.mike, "waypointCouch").position = new Vector3(3f, 0f, 4f);
+            Transform seat = Get<Transform>(scene.mike, "couchSittingPoint");
+            seat.position = new Vector3(3f, 0.5f, 5f);
+            bool sat = false;
+            scene.mike.OnMikeSitOnCouchAfterHostLeaves += () => sat = true;
+            Assert.False(Get<bool>(tv, "isTurnedOn"));
+
+            scene.mike.GoToTv();
+            Assert.True(Engine.RunUntil(() => Get<bool>(tv, "isTurnedOn"), 5f));
+            Assert.True(Get<MeshRenderer>(tv, "meshRenderer").enabled);
+            Assert.False(Get<AudioSource>(tv, "tvAudioSource").mute);
+            Assert.Single(Engine.Played, p => p.clip == Get<AudioClip>(tv, "tvTurnOnSFX"));
+            Assert.True(Engine.RunUntil(() => sat, 5f));
+            Assert.Equal(MikeCabin.State.SittingOnCouch, scene.mike.state);
+            Assert.Equal(seat.position, scene.mike.transform.position);
+
+            scene.Click(scene.mike.gameObject);
+            Assert.Equal("Creepy Man Nodes", PackageHost.Conversation);
+            Assert.Equal(4, ConvoIndex("HostPostJumpscareIndex"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AfterTheShowerMikeTakesTheRodOutAndWaitsToTalkAboutFishing()
+        {
+            InteractableTV tv = null;
+            var scene = InTheHouse(s => tv = s.LivingRoomTV());
+            Get<Transform>(scene.mike, "waypointOutsideBackDoor").position = new Vector3(0f, 0f, 12f);
+            Get<Transform>(scene.mike, "waypointPostPee").position = new Vector3(0f, 0f, 6f);
+            tv.TurnOn(false);
+            scene.mike.SitOnCouch();
+            scene.mike.fishingRod.SetActive(false);
+
+            scene.mike.GoToPostShowerPoint(); // as the post-shower trigger does
+            Assert.Equal(1, PlayerPrefs.GetInt("Fishing"));
+            Assert.True(scene.mike.fishingRod.activeSelf);
+            Assert.False(Get<bool>(tv, "isTurnedOn"));
+            Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(tv, "tvTurnOffSFX"));
+            Assert.True(Engine.RunUntil(() => scene.mike.state == MikeCabin.State.AtAfterShowerPoint, 5f));
+            Engine.Run(0.5f);
+            Assert.Null(PackageHost.Conversation);
+
+            scene.body.transform.position = new Vector3(0f, 0f, 5f);
+            Engine.Step();
+            Assert.Equal("Mike Fishing Conversation", PackageHost.Conversation);
+            Assert.Equal(1, ConvoIndex("FishingConvoIndex"));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
