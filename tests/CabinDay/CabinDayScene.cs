@@ -107,6 +107,8 @@ namespace Tests.CabinDay
             });
             Set(house, "mike", mike);
             host = Character<Host>("Host");
+            host.headTransform.SetParent(host.transform, false);
+            host.headTransform.localPosition = new Vector3(0f, 1.7f, 0f);
             house.host = host;
 
             var sinkHost = SceneKit.Make<HostFixingSink>("HostFixingSink");

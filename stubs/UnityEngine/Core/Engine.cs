@@ -185,7 +185,7 @@ namespace UnityEngine
         internal static void HierarchyActivationChanged(GameObject go, bool nowActive)
         {
             if (pendingAwake != null) return;
-            foreach (GameObject g in Subtree(go).Where(g => g.activeSelf).ToList())
+            foreach (GameObject g in Subtree(go).Where(g => g == go || g.activeSelf).ToList())
             {
                 foreach (Component c in g.components.ToArray())
                 {
