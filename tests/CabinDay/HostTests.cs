@@ -1,4 +1,5 @@
 using PixelCrushers.DialogueSystem;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +64,83 @@ namespace Tests.CabinDay
             Assert.Equal(1, DialogueLua.GetVariable("TouringIndex").asInt);
             Assert.Equal(Host.State.TourTalking, host.state);
             Assert.Equal(CabinGameManager.PlayerState.Talking, scene.manager.currentPlayerState);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void OnTheTourTheHostWaitsForAPlayerLeftBehindAndShowsTheFridgeBeforeTalking()
+        {
+            CabinDoorWithLight fridgeDoor = null;
+            var scene = CabinDayScene.Build(s =>
+            {
+                var fridge = SceneKit.Make<CabinFridge>("Fridge");
+                fridge.fridgeDoor = fridgeDoor = SceneKit.Make<CabinDoorWithLight>("FridgeDoor");
+                fridgeDoor.cabinGameManager = s.manager;
+                s.house.cabinFridge = fridge;
+            }).Start().OutOfTruck(new Vector3(0f, 0f, -5f));
+            Host host = scene.host;
+            host.touringIndex = 4;
+            Point(host, "waypointKitchenFridge", 0f, 6f);
+
+            host.SetTourNextPoint();
+            Assert.True(Engine.RunUntil(() => host.state == Host.State.WaitForPlayer, 1f));
+            Assert.Equal("Creepy Man Nodes", PackageHost.Conversation);
+            Assert.Equal(2, DialogueLua.GetVariable("HostPostJumpscareIndex").asInt);
+            scene.EndConversation();
+            Vector3 waited = host.transform.position;
+            Engine.Run(0.5f);
+            Assert.Equal(waited, host.transform.position);
+
+            scene.body.transform.position = waited + new Vector3(0f, 0f, 2f);
+            Assert.True(Engine.RunUntil(() => host.state == Host.State.LookingInFridge, 3f));
+            Assert.Equal(5, host.touringIndex);
+            Assert.True(fridgeDoor.IsOpen);
+            Engine.Run(1.1f);
+            Assert.False(fridgeDoor.IsOpen);
+            Assert.Null(PackageHost.Conversation);
+            scene.body.transform.position = new Vector3(0f, 0f, 4.5f);
+            Engine.Step();
+            Assert.Equal("Creepy Man Tour", PackageHost.Conversation);
+            Assert.Equal(5, DialogueLua.GetVariable("TouringIndex").asInt);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheHostSwitchesTheBasementLightOnAndTheSwitchTogglesTheRoomsLights()
+        {
+            var scene = CabinDayScene.Build(s =>
+            {
+                s.host.basementLightSwitch = SceneKit.Make<LightSwitch>("BasementLightSwitch");
+            }).Start().OutOfTruck();
+            Host host = scene.host;
+            LightSwitch lightSwitch = host.basementLightSwitch;
+            var lamp = new GameObject("BasementLamp");
+            Set(lightSwitch, "lightGameobjects", new[] { lamp });
+            lamp.SetActive(false);
+            Material bulb = Get<Material>(lightSwitch, "bulbMaterial");
+            int on = 0, off = 0;
+            lightSwitch.OnLightTurnedOn += () => on++;
+            lightSwitch.OnLightTurnedOff += () => off++;
+            Point(host, "waypointBasementLight", 0f, 3f);
+            Point(host, "waypointBasement", 2f, 3f);
+
+            host.GoToBasementLight();
+            Assert.True(Engine.RunUntil(() => host.state == Host.State.LookingInLight, 2f));
+            Engine.Run(1.1f);
+            Assert.True(lightSwitch.isOn && lamp.activeSelf && bulb.IsKeywordEnabled("_EMISSION"));
+            Assert.True(Played(Get<AudioSource>(lightSwitch, "switchAS")));
+            Assert.Equal(1, on);
+            Assert.Equal(Host.State.TourGoingToNextPoint, host.state);
+            Assert.Equal(host.waypointBasement, host.nextTourDestination);
+
+            scene.Click(lightSwitch.gameObject);
+            Assert.False(lightSwitch.isOn || lamp.activeSelf || bulb.IsKeywordEnabled("_EMISSION"));
+            Assert.Equal(2, Engine.Played.FindAll(p => p.source == Get<AudioSource>(lightSwitch, "switchAS")).Count);
+            lightSwitch.TurnOff();
+            Assert.Equal(1, off);
+            scene.Click(lightSwitch.gameObject);
+            Assert.True(lamp.activeSelf);
+            Assert.Equal(2, on);
             Assert.Empty(Engine.Exceptions);
         }
     }
