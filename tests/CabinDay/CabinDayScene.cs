@@ -300,16 +300,19 @@ namespace Tests.CabinDay
             manager.ConvoOver();
         }
 
-        /// <summary>Puts the object at the distance in front of the player's eyes and clicks it.</summary>
+        /// <summary>Puts the object at the distance in front of the player's eyes and clicks it; an
+        /// object that stays where it was put goes back to its place afterwards.</summary>
         public void Click(GameObject target, float distance = 1.5f)
         {
-            Transform eye = body.playerCamera.transform;
-            target.transform.position = eye.position + eye.forward * distance;
+            Transform eye = body.playerCamera.transform, parent = target.transform.parent;
+            Vector3 place = target.transform.position, front = eye.position + eye.forward * distance;
+            target.transform.position = front;
             if (target.GetComponent<Collider>() == null) target.AddComponent<BoxCollider>();
             Engine.Press(KeyCode.Mouse0);
             Engine.Step();
             Engine.Release(KeyCode.Mouse0);
             Engine.Step();
+            if (target.transform.parent == parent && target.transform.position == front) target.transform.position = place;
         }
 
         /// <summary>The first-person cursor: locked in the middle of the screen.</summary>
