@@ -95,6 +95,68 @@ namespace Tests.CabinDay
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void TheMenusFishingEpisodeStartsAfterTheShowerWithTheTruckParkedAndMikeWaitingWithTheRod()
+        {
+            Scenes.Install();
+            CabinDayScene scene = null;
+            InteractableTV tv = null;
+            CabinFridge fridge = null;
+            Engine.SceneBuilder = name =>
+            {
+                Scenes.Build(name);
+                if (name != "CabinScene") return;
+                scene = new CabinDayScene().Make();
+                tv = scene.LivingRoomTV();
+                fridge = scene.Fridge();
+                scene.RickChat();
+                scene.house.toiletManager = SceneKit.Make<ToiletManager>();
+                Set(scene.house.toiletManager, "cabinGameManager", scene.manager);
+                Set(scene.house, "toiletShower", SceneKit.Make<ToiletShower>());
+                scene.house.downstairsTvVolumeControl = SceneKit.Make<TvVolumeController>();
+                scene.house.outsideLights = SceneKit.Make<OutsideLights>();
+                var starts = new Transform[18];
+                starts[(int)CabinSceneSequences.StartAfterShower] = new GameObject("StartAfterShower").transform;
+                starts[6].position = new Vector3(5f, 0f, 4f);
+                Set(scene.manager, "cabinStartPoints", starts);
+                scene.truck.TruckPositionOutsideCabin.position = new Vector3(20f, 0f, 0f);
+                Get<Transform>(scene.mike, "waypointPostShower").position = new Vector3(5f, 0f, 8f);
+                scene.mike.fishingRod.SetActive(false);
+                CabinDayScene.GiveClips();
+            };
+            Engine.StartScene("MainMenu");
+            Engine.Step();
+            Object.FindObjectOfType<UIManagerMainMenu>().LoadFishing();
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "CabinScene", 10f));
+            Engine.Run(0.6f);
+
+            Assert.Equal(SequenceType.StartAfterShower, scene.manager.CurrentSequence);
+            Assert.Equal(CabinGameManager.PlayerState.Normal, scene.manager.currentPlayerState);
+            Assert.True(scene.body.isActiveAndEnabled);
+            Assert.False(scene.driving.activeSelf);
+            Assert.Equal(new Vector3(5f, 0f, 4f), scene.body.transform.position);
+            Assert.Equal(new Vector3(20f, 0f, 0f), scene.truck.transform.position);
+            Assert.Equal(TruckController.RVState.GotUp, scene.truck.rvState);
+            Assert.True(scene.manager.carIsInParkingLot && scene.mainDoor.hasKey);
+            Assert.True(scene.house.toiletManager.peeingDone);
+            Assert.True(Get<ToiletShower>(scene.house, "toiletShower").canShower);
+            Assert.False(scene.cooler.gameObject.activeSelf);
+            Assert.Same(Get<AudioSource>(fridge, "eggsParent").transform, scene.cooler.miniCoolerItems[6].transform.parent);
+            Assert.True(Get<bool>(tv, "isTurnedOn"));
+            Assert.Equal(MikeCabin.State.AtAfterShowerPoint, scene.mike.state);
+            Assert.True(scene.mike.fishingRod.activeSelf);
+            Assert.Equal(new Vector3(5f, 0f, 8f), scene.mike.transform.position);
+
+            Assert.True(Engine.RunUntil(() => scene.phone.allowPhone, 10f));
+            Engine.Step();
+            Assert.Equal(0, PlayerPrefs.GetInt("FromMenu"));
+            Assert.Null(PackageHost.Conversation);
+            scene.body.transform.position = new Vector3(5f, 0f, 7f);
+            Engine.Step();
+            Assert.Equal("Mike Fishing Conversation", PackageHost.Conversation);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         static void Tap(KeyCode key) => Engine.Tap(key);
     }
 }

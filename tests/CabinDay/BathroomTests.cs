@@ -66,16 +66,7 @@ namespace Tests.CabinDay
                 wash = SceneKit.Make<ToiletWash>("Sink");
                 Set(wash, "cabinGameManager", s.manager);
 
-                var notifications = SceneKit.Make<NotifSystem>("NotifSystem");
-                notifications.phone = s.phone;
-                rickReply = new List<GameObject> { new GameObject("PlayerToRick1"), new GameObject("PlayerToRick2") };
-                notifications.characters.Add(new Character
-                {
-                    characterName = Character.CharacterName.Rick,
-                    characterPanel = SceneKit.Make<setAsLastSibling>("RickPanel"),
-                    batches = new List<BatchOfMessages> { new BatchOfMessages { message = rickReply, replyBatch = true } },
-                });
-                s.phone.notifSystem = notifications;
+                rickReply = s.RickChat();
             });
             scene.Start().OutOfTruck();
         }

@@ -255,6 +255,34 @@ namespace Tests.CabinDay
 
         static UnityEngine.Video.VideoClip Video(string name, float seconds) => Engine.CreateAsset<UnityEngine.Video.VideoClip>(name, seconds);
 
+        /// <summary>The kitchen fridge with its door (and light) and a slot for each grocery.</summary>
+        public CabinFridge Fridge()
+        {
+            var fridge = SceneKit.Make<CabinFridge>("Fridge");
+            fridge.fridgeDoor = SceneKit.Make<CabinDoorWithLight>("FridgeDoor");
+            fridge.fridgeDoor.cabinGameManager = manager;
+            Set(fridge, "cabinGameManager", manager);
+            Set(fridge, "miniCooler", cooler);
+            house.cabinFridge = fridge;
+            return fridge;
+        }
+
+        /// <summary>The phone's chat with Rick, whose first batch is the player's reply.</summary>
+        public System.Collections.Generic.List<GameObject> RickChat()
+        {
+            var notifications = SceneKit.Make<NotifSystem>("NotifSystem");
+            notifications.phone = phone;
+            var reply = new System.Collections.Generic.List<GameObject> { new GameObject("PlayerToRick1"), new GameObject("PlayerToRick2") };
+            notifications.characters.Add(new global::Character
+            {
+                characterName = global::Character.CharacterName.Rick,
+                characterPanel = SceneKit.Make<setAsLastSibling>("RickPanel"),
+                batches = new System.Collections.Generic.List<BatchOfMessages> { new BatchOfMessages { message = reply, replyBatch = true } },
+            });
+            phone.notifSystem = notifications;
+            return reply;
+        }
+
         public CabinDoor Door(string name)
         {
             var door = SceneKit.Make<CabinDoor>(name);

@@ -71,13 +71,7 @@ namespace Tests.CabinDay
         public void OnTheTourTheHostWaitsForAPlayerLeftBehindAndShowsTheFridgeBeforeTalking()
         {
             CabinDoorWithLight fridgeDoor = null;
-            var scene = CabinDayScene.Build(s =>
-            {
-                var fridge = SceneKit.Make<CabinFridge>("Fridge");
-                fridge.fridgeDoor = fridgeDoor = SceneKit.Make<CabinDoorWithLight>("FridgeDoor");
-                fridgeDoor.cabinGameManager = s.manager;
-                s.house.cabinFridge = fridge;
-            }).Start().OutOfTruck(new Vector3(0f, 0f, -5f));
+            var scene = CabinDayScene.Build(s => fridgeDoor = s.Fridge().fridgeDoor).Start().OutOfTruck(new Vector3(0f, 0f, -5f));
             Host host = scene.host;
             host.touringIndex = 4;
             Point(host, "waypointKitchenFridge", 0f, 6f);

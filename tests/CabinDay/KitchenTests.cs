@@ -18,15 +18,10 @@ namespace Tests.CabinDay
         {
             scene = CabinDayScene.Build(s =>
             {
-                fridge = SceneKit.Make<CabinFridge>("Fridge");
-                fridgeDoor = SceneKit.Make<CabinDoorWithLight>("FridgeDoor");
-                fridgeDoor.cabinGameManager = s.manager;
-                fridge.fridgeDoor = fridgeDoor;
-                Set(fridge, "cabinGameManager", s.manager);
-                Set(fridge, "miniCooler", s.cooler);
+                fridge = s.Fridge();
+                fridgeDoor = fridge.fridgeDoor;
                 fridgeInside = SceneKit.Make<FridgeClickable>("FridgeInside");
                 Set(fridgeInside, "cabinFridge", fridge);
-                s.house.cabinFridge = fridge;
                 s.toiletDoor.mikeIsInside = s.toiletDoor.isLocked = true;
             });
             scene.Start().OutOfTruck();
