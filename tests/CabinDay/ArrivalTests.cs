@@ -157,6 +157,64 @@ namespace Tests.CabinDay
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void CheckingInSmellsOfWoodAndUnlocksCheckedInAndTheHouseSwitchesBlindsPortalsAndLights()
+        {
+            OcclusionPortal hall = null;
+            DoubleDoorManager doubleDoor = null;
+            CabinDoor left = null, right = null;
+            OutsideLights porch = null;
+            var scene = CabinDayScene.Build(s =>
+            {
+                SceneKit.Make<SteamManager>();
+                SceneKit.Make<steamAch>();
+                Set(s.house, "windowOcclusionPortals", new[] { SceneKit.Make<OcclusionPortal>("FrontWindowPortal") });
+                doubleDoor = SceneKit.Make<DoubleDoorManager>();
+                hall = Get<OcclusionPortal>(doubleDoor, "portal");
+                Set(doubleDoor, "doors", new[] { left = s.Door("BackDoorLeft"), right = s.Door("BackDoorRight") });
+                porch = s.house.outsideLights = SceneKit.Make<OutsideLights>();
+                porch.light1Intensity = 2f;
+                porch.light2Intensity = 3f;
+            }).Start().OutOfTruck();
+
+            scene.house.SubForInsideCabin(); // the hall's trigger, on the way in
+            Engine.Run(2.1f);
+            Assert.Equal("WoodySmell", scene.Subtitle);
+            Assert.True(new Steamworks.Data.Achievement("CHECKEDIN").State);
+
+            var blinds = Get<GameObject>(scene.house, "frontWindowBlinds");
+            var blindsOutside = Get<GameObject>(scene.house, "frontWindowBlindsOutside");
+            var window = Get<OcclusionPortal[]>(scene.house, "windowOcclusionPortals")[0];
+            scene.house.DisableBlinds();
+            Assert.False(blinds.activeSelf || window.open);
+            Assert.True(blindsOutside.activeSelf);
+            scene.house.EnableBlinds();
+            Assert.True(blinds.activeSelf && window.open);
+            Assert.False(blindsOutside.activeSelf);
+
+            hall.open = false;
+            left.OpenDoor();
+            right.OpenDoor();
+            Assert.True(hall.open);
+            left.CloseDoor();
+            Engine.Run(0.6f);
+            Assert.True(hall.open);
+            right.CloseDoor();
+            Engine.Run(0.6f);
+            Assert.False(hall.open);
+
+            porch.DisableLights();
+            Engine.Run(0.5f);
+            Assert.InRange(porch.outsideLight1.intensity, 0.7f, 1.3f);
+            Engine.Run(0.6f);
+            Assert.False(porch.outsideLight1.gameObject.activeSelf || porch.outsideLight2.gameObject.activeSelf);
+            porch.EnableLights();
+            Engine.Run(1.1f);
+            Assert.True(porch.outsideLight2.gameObject.activeSelf);
+            Assert.Equal(3f, porch.outsideLight2.intensity);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         static void Tap(KeyCode key) => Engine.Tap(key);
     }
 }
