@@ -215,6 +215,75 @@ namespace Tests.CabinDay
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void DrivingOffTheMapOrIntoThingsMakesMikeSpeakAndTheTruckDoorTakesThePlayerBackIn()
+        {
+            MapExit mapExit = null;
+            CollisionCheck bumper = null;
+            CabinTruckDoor door = null;
+            var scene = CabinDayScene.Build(s =>
+            {
+                mapExit = SceneKit.Make<MapExit>("MapExit", s.truck.transform);
+                mapExit.cabinGameManager = s.manager;
+                bumper = SceneKit.Make<CollisionCheck>("Bumper", s.truck.transform);
+                bumper.truck = s.truck;
+                bumper.mikeCabin = s.mike;
+                door = SceneKit.Make<CabinTruckDoor>("TruckDoor", s.truck.transform);
+                door.cabinGameManager = s.manager;
+            }).Start();
+            Engine.SetAxis("Vertical", 1f);
+            Engine.Step();
+
+            var mapEnd = new GameObject("MapEnd", typeof(BoxCollider)) { tag = "MapEnd" };
+            Engine.Trigger(mapExit.gameObject, mapEnd.GetComponent<Collider>());
+            Assert.True(scene.manager.playerTriedCrossingMapEnd);
+            Assert.False(mapEnd.activeSelf);
+            Assert.Equal("Mike Cabin Conversations", PackageHost.Conversation);
+            Assert.Equal(6, PixelCrushers.DialogueSystem.DialogueLua.GetVariable("MikeCabinConvoIndex").asInt);
+            scene.EndConversation();
+            var mapEndBack = new GameObject("MapEnd", typeof(BoxCollider)) { tag = "MapEnd" };
+            Engine.Trigger(mapExit.gameObject, mapEndBack.GetComponent<Collider>());
+            Assert.False(scene.manager.playerTriedCrossingMapEnd);
+
+            // A fence hit at speed (the wheel speed the physics would report): a crash and Mike's line,
+            // his line at most once in twenty seconds; trigger volumes are no obstacles.
+            var fence = new GameObject("Fence", typeof(BoxCollider)).GetComponent<Collider>();
+            scene.truck.avgRPM = 80f;
+            Engine.Trigger(bumper.gameObject, fence);
+            Assert.True(bumper.frontCollision.isPlaying);
+            Assert.Equal(CabinGameManager.PlayerState.TalkingDriving, scene.manager.currentPlayerState);
+            Assert.True(scene.manager.playerTalking);
+            scene.EndConversation();
+            Engine.Run(5f);
+            scene.truck.avgRPM = -80f;
+            Engine.Trigger(bumper.gameObject, fence);
+            scene.truck.avgRPM = -80f;
+            Engine.Trigger(bumper.gameObject, new GameObject("ParkingTrigger", typeof(BoxCollider)).GetComponent<Collider>());
+            Assert.Single(Engine.Played, p => p.source == bumper.backCollision);
+            Assert.Null(PackageHost.Conversation);
+            Assert.Equal(2, PackageHost.ConversationsStarted.Count);
+
+            // Parked and out, the truck takes the player back only once Mike has the cooler.
+            Engine.SetAxis("Vertical", 0f);
+            scene.Park();
+            Engine.Tap(KeyCode.Space);
+            Engine.Run(1.6f);
+            scene.Click(door.gameObject);
+            Assert.Equal("MikeMiniCooler", scene.Subtitle);
+            Assert.Equal(CabinGameManager.PlayerState.Normal, scene.manager.currentPlayerState);
+            scene.mike.pickedUpCooler = true;
+            scene.Click(door.gameObject);
+            Engine.Run(1.1f);
+            Assert.Equal(CabinGameManager.PlayerState.Driving, scene.manager.currentPlayerState);
+            Assert.True(scene.driving.activeSelf);
+            Assert.False(scene.body.gameObject.activeSelf);
+            Assert.Equal(TruckController.RVState.StoppedRV, scene.truck.rvState);
+            Assert.True(Get<AudioSource>(scene.truck, "idleAS").isPlaying);
+            Assert.Equal("Drive", scene.controls.text);
+            Assert.NotEqual(MikeCabin.State.SittingInTruck, scene.mike.state);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         static void Tap(KeyCode key) => Engine.Tap(key);
     }
 }
