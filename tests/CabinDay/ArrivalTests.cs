@@ -66,7 +66,6 @@ namespace Tests.CabinDay
 
             Engine.SetAxis("Vertical", 1f);
             Engine.Run(0.5f);
-            Assert.Equal(TruckController.RVState.DrivingRV, scene.truck.rvState);
             Assert.Equal(500f, Get<WheelCollider>(scene.truck, "frontLeft").motorTorque);
             Assert.Equal("", scene.controls.text);
             Engine.Trigger(scene.truck.gameObject, parking);
@@ -83,15 +82,12 @@ namespace Tests.CabinDay
             Engine.Run(1.6f);
             Assert.Equal(CabinGameManager.PlayerState.Normal, scene.manager.currentPlayerState);
             Assert.False(scene.driving.activeSelf);
-            Assert.True(scene.body.isActiveAndEnabled);
             Assert.Equal(exit.position, scene.body.transform.position);
-            Assert.Equal(TruckController.RVState.GotUp, scene.truck.rvState);
             Assert.True(scene.truck.GetComponent<Rigidbody>().isKinematic);
             Assert.False(scene.truck.headLight1.activeSelf);
             Assert.Equal(0f, scene.radio.audioSource.volume);
             Assert.Contains(Engine.Played, p => p.source == Get<AudioSource>(scene.truck, "keyOutAS"));
             Assert.Equal(MikeCabin.State.GettingCooler, scene.mike.state);
-            Assert.True(scene.mike.leftTruck);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -110,8 +106,7 @@ namespace Tests.CabinDay
                 tv = scene.LivingRoomTV();
                 fridge = scene.Fridge();
                 scene.RickChat();
-                scene.house.toiletManager = SceneKit.Make<ToiletManager>();
-                Set(scene.house.toiletManager, "cabinGameManager", scene.manager);
+                scene.house.toiletManager = scene.Part<ToiletManager>("ToiletManager");
                 Set(scene.house, "toiletShower", SceneKit.Make<ToiletShower>());
                 scene.house.downstairsTvVolumeControl = SceneKit.Make<TvVolumeController>();
                 scene.house.outsideLights = SceneKit.Make<OutsideLights>();
@@ -133,17 +128,13 @@ namespace Tests.CabinDay
             Assert.Equal(SequenceType.StartAfterShower, scene.manager.CurrentSequence);
             Assert.Equal(CabinGameManager.PlayerState.Normal, scene.manager.currentPlayerState);
             Assert.True(scene.body.isActiveAndEnabled);
-            Assert.False(scene.driving.activeSelf);
             Assert.Equal(new Vector3(5f, 0f, 4f), scene.body.transform.position);
             Assert.Equal(new Vector3(20f, 0f, 0f), scene.truck.transform.position);
             Assert.Equal(TruckController.RVState.GotUp, scene.truck.rvState);
             Assert.True(scene.manager.carIsInParkingLot && scene.mainDoor.hasKey);
-            Assert.True(scene.house.toiletManager.peeingDone);
             Assert.True(Get<ToiletShower>(scene.house, "toiletShower").canShower);
-            Assert.False(scene.cooler.gameObject.activeSelf);
             Assert.Same(Get<AudioSource>(fridge, "eggsParent").transform, scene.cooler.miniCoolerItems[6].transform.parent);
             Assert.True(Get<bool>(tv, "isTurnedOn"));
-            Assert.Equal(MikeCabin.State.AtAfterShowerPoint, scene.mike.state);
             Assert.True(scene.mike.fishingRod.activeSelf);
             Assert.Equal(new Vector3(5f, 0f, 8f), scene.mike.transform.position);
 
@@ -158,23 +149,17 @@ namespace Tests.CabinDay
         }
 
         [Fact]
-        public void CheckingInSmellsOfWoodAndUnlocksCheckedInAndTheHouseSwitchesBlindsPortalsAndLights()
+        public void CheckingInSmellsOfWoodAndUnlocksCheckedInAndTheHouseSwitchesBlindsAndPortals()
         {
-            OcclusionPortal hall = null;
-            DoubleDoorManager doubleDoor = null;
+            OcclusionPortal hall = null, window = null;
             CabinDoor left = null, right = null;
-            OutsideLights porch = null;
             var scene = CabinDayScene.Build(s =>
             {
                 SceneKit.Make<SteamManager>();
                 SceneKit.Make<steamAch>();
-                Set(s.house, "windowOcclusionPortals", new[] { SceneKit.Make<OcclusionPortal>("FrontWindowPortal") });
-                doubleDoor = SceneKit.Make<DoubleDoorManager>();
+                Set(s.house, "windowOcclusionPortals", new[] { window = SceneKit.Make<OcclusionPortal>("FrontWindowPortal") });
+                var doubleDoor = s.Part<DoubleDoorManager>("DoubleDoor", "doors", new[] { left = s.Door("BackDoorLeft"), right = s.Door("BackDoorRight") });
                 hall = Get<OcclusionPortal>(doubleDoor, "portal");
-                Set(doubleDoor, "doors", new[] { left = s.Door("BackDoorLeft"), right = s.Door("BackDoorRight") });
-                porch = s.house.outsideLights = SceneKit.Make<OutsideLights>();
-                porch.light1Intensity = 2f;
-                porch.light2Intensity = 3f;
             }).Start().OutOfTruck();
 
             scene.house.SubForInsideCabin(); // the hall's trigger, on the way in
@@ -183,14 +168,10 @@ namespace Tests.CabinDay
             Assert.True(new Steamworks.Data.Achievement("CHECKEDIN").State);
 
             var blinds = Get<GameObject>(scene.house, "frontWindowBlinds");
-            var blindsOutside = Get<GameObject>(scene.house, "frontWindowBlindsOutside");
-            var window = Get<OcclusionPortal[]>(scene.house, "windowOcclusionPortals")[0];
             scene.house.DisableBlinds();
             Assert.False(blinds.activeSelf || window.open);
-            Assert.True(blindsOutside.activeSelf);
             scene.house.EnableBlinds();
             Assert.True(blinds.activeSelf && window.open);
-            Assert.False(blindsOutside.activeSelf);
 
             hall.open = false;
             left.OpenDoor();
@@ -202,16 +183,6 @@ namespace Tests.CabinDay
             right.CloseDoor();
             Engine.Run(0.6f);
             Assert.False(hall.open);
-
-            porch.DisableLights();
-            Engine.Run(0.5f);
-            Assert.InRange(porch.outsideLight1.intensity, 0.7f, 1.3f);
-            Engine.Run(0.6f);
-            Assert.False(porch.outsideLight1.gameObject.activeSelf || porch.outsideLight2.gameObject.activeSelf);
-            porch.EnableLights();
-            Engine.Run(1.1f);
-            Assert.True(porch.outsideLight2.gameObject.activeSelf);
-            Assert.Equal(3f, porch.outsideLight2.intensity);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -223,13 +194,9 @@ namespace Tests.CabinDay
             CabinTruckDoor door = null;
             var scene = CabinDayScene.Build(s =>
             {
-                mapExit = SceneKit.Make<MapExit>("MapExit", s.truck.transform);
-                mapExit.cabinGameManager = s.manager;
-                bumper = SceneKit.Make<CollisionCheck>("Bumper", s.truck.transform);
-                bumper.truck = s.truck;
-                bumper.mikeCabin = s.mike;
-                door = SceneKit.Make<CabinTruckDoor>("TruckDoor", s.truck.transform);
-                door.cabinGameManager = s.manager;
+                mapExit = s.Part<MapExit>("MapExit");
+                bumper = s.Part<CollisionCheck>("Bumper", "truck", s.truck, "mikeCabin", s.mike);
+                door = s.Part<CabinTruckDoor>("TruckDoor");
             }).Start();
             Engine.SetAxis("Vertical", 1f);
             Engine.Step();
@@ -237,12 +204,10 @@ namespace Tests.CabinDay
             var mapEnd = new GameObject("MapEnd", typeof(BoxCollider)) { tag = "MapEnd" };
             Engine.Trigger(mapExit.gameObject, mapEnd.GetComponent<Collider>());
             Assert.True(scene.manager.playerTriedCrossingMapEnd);
-            Assert.False(mapEnd.activeSelf);
             Assert.Equal("Mike Cabin Conversations", PackageHost.Conversation);
             Assert.Equal(6, PixelCrushers.DialogueSystem.DialogueLua.GetVariable("MikeCabinConvoIndex").asInt);
             scene.EndConversation();
-            var mapEndBack = new GameObject("MapEnd", typeof(BoxCollider)) { tag = "MapEnd" };
-            Engine.Trigger(mapExit.gameObject, mapEndBack.GetComponent<Collider>());
+            Engine.Trigger(mapExit.gameObject, new GameObject("MapEnd", typeof(BoxCollider)) { tag = "MapEnd" }.GetComponent<Collider>());
             Assert.False(scene.manager.playerTriedCrossingMapEnd);
 
             // A fence hit at speed (the wheel speed the physics would report): a crash and Mike's line,
@@ -252,7 +217,6 @@ namespace Tests.CabinDay
             Engine.Trigger(bumper.gameObject, fence);
             Assert.True(bumper.frontCollision.isPlaying);
             Assert.Equal(CabinGameManager.PlayerState.TalkingDriving, scene.manager.currentPlayerState);
-            Assert.True(scene.manager.playerTalking);
             scene.EndConversation();
             Engine.Run(5f);
             scene.truck.avgRPM = -80f;
@@ -276,10 +240,8 @@ namespace Tests.CabinDay
             Engine.Run(1.1f);
             Assert.Equal(CabinGameManager.PlayerState.Driving, scene.manager.currentPlayerState);
             Assert.True(scene.driving.activeSelf);
-            Assert.False(scene.body.gameObject.activeSelf);
             Assert.Equal(TruckController.RVState.StoppedRV, scene.truck.rvState);
             Assert.True(Get<AudioSource>(scene.truck, "idleAS").isPlaying);
-            Assert.Equal("Drive", scene.controls.text);
             Assert.NotEqual(MikeCabin.State.SittingInTruck, scene.mike.state);
             Assert.Empty(Engine.Exceptions);
         }

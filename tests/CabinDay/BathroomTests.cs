@@ -27,45 +27,31 @@ namespace Tests.CabinDay
         {
             scene = CabinDayScene.Build(s =>
             {
-                toilet = SceneKit.Make<ToiletManager>("ToiletManager");
-                Set(toilet, "cabinGameManager", s.manager);
-                Set(toilet, "toiletDoor", s.toiletDoor);
+                toilet = s.Part<ToiletManager>("ToiletManager", "toiletDoor", s.toiletDoor);
                 var rig = SceneKit.Make<FovZoom>("ToiletSitting");
                 var sitting = SceneKit.Make<SittingCam>("ToiletCamera", rig.transform);
-                sitting.gameObject.AddComponent<Camera>().tag = "MainCamera";
+                rig.thisCam = sitting.gameObject.AddComponent<Camera>();
+                rig.thisCam.tag = "MainCamera";
                 sitting.playerBody = rig.transform;
-                rig.thisCam = sitting.GetComponent<Camera>();
-                rig.gameObject.SetActive(false);
-                seated = rig.gameObject;
+                (seated = rig.gameObject).SetActive(false);
+                toiletClick = s.Part<ToiletClick>("ToiletClick", "toiletManager", toilet);
+                toilet.toiletClickSphereCollider = toiletClick.gameObject.AddComponent<SphereCollider>();
+                seat = s.Part<ToiletSeat>("ToiletSeat", "toiletManager", toilet);
+                lid = s.Part<ToiletLid>("ToiletLid", "toiletManager", toilet);
                 Set(toilet, "sittingCameraParent", seated);
                 Set(toilet, "sittingCam", sitting);
                 Set(toilet, "fovZoom", rig);
-                toiletClick = SceneKit.Make<ToiletClick>("ToiletClick");
-                Set(toiletClick, "toiletManager", toilet);
-                toilet.toiletClickSphereCollider = toiletClick.gameObject.AddComponent<SphereCollider>();
-                seat = SceneKit.Make<ToiletSeat>("ToiletSeat");
-                Set(seat, "toiletManager", toilet);
                 Set(toilet, "toiletSeat", seat);
-                lid = SceneKit.Make<ToiletLid>("ToiletLid");
-                Set(lid, "toiletManager", toilet);
                 Set(toilet, "toiletLid", lid);
-                flush = SceneKit.Make<ToiletFlush>("ToiletFlush");
                 s.house.toiletManager = toilet;
-
+                flush = s.Part<ToiletFlush>("ToiletFlush");
                 showerDoor = s.Door("ShowerDoor");
-                shower = SceneKit.Make<ToiletShower>("Shower");
-                Set(shower, "cabinGameManager", s.manager);
-                Set(shower, "bathroomDoor", s.toiletDoor);
-                Set(shower, "showerDoor", showerDoor);
+                shower = s.Part<ToiletShower>("Shower", "bathroomDoor", s.toiletDoor, "showerDoor", showerDoor);
                 Set(s.house, "toiletShower", shower);
                 s.house.mikeGoToPostShowerTriggers = new[] { new GameObject("MikeGoToPostShowerTrigger") };
                 s.house.mikeGoToPostShowerTriggers[0].SetActive(false);
-                towel = SceneKit.Make<ToiletTowel>("Towel");
-                Set(towel, "cabinGameManager", s.manager);
-                Set(towel, "toiletShower", shower);
-                wash = SceneKit.Make<ToiletWash>("Sink");
-                Set(wash, "cabinGameManager", s.manager);
-
+                towel = s.Part<ToiletTowel>("Towel", "toiletShower", shower);
+                wash = s.Part<ToiletWash>("Sink");
                 rickReply = s.RickChat();
             });
             scene.Start().OutOfTruck();

@@ -3,12 +3,14 @@
 // the driving rig, the truck with its radio and back door, Mike, the host, the house with its doors,
 // the cooler, the subtitles and the scene's audio references. The player starts in the truck.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Animations.Rigging;
+using UnityEngine.Video;
 using Object = UnityEngine.Object;
 
 namespace Tests.CabinDay
@@ -66,15 +68,12 @@ namespace Tests.CabinDay
             SceneKit.Make<GenericAudioReferences>();
 
             driving = new GameObject("PlayerDriving");
-            var drivingCamera = SceneKit.Make<Camera>("DrivingCamera", driving.transform);
-            drivingCamera.tag = "MainCamera";
+            SceneKit.Make<Camera>("DrivingCamera", driving.transform).tag = "MainCamera";
             Set(manager, "playerDriving", driving);
 
             house = SceneKit.Make<CabinHouseManager>("CabinHouseManager");
-            mainDoor = Door("MainDoor");
-            toiletDoor = Door("ToiletDoor");
-            house.mainDoor = mainDoor;
-            house.toiletDoor = toiletDoor;
+            house.mainDoor = mainDoor = Door("MainDoor");
+            house.toiletDoor = toiletDoor = Door("ToiletDoor");
             house.upstairsBedroomDoor = Door("UpstairsBedroomDoor");
             Set(house, "cabinGameManager", manager);
 
@@ -90,8 +89,7 @@ namespace Tests.CabinDay
                 zone.AddComponent<BoxCollider>().isTrigger = true;
             house.cabinSuitcase = suitcase;
             mike = Character<MikeCabin>("Mike");
-            var aim = Get<MultiAimConstraint>(mike, "aimConstraint");
-            aim.data.sourceObjects = new WeightedTransformArray(1);
+            Get<MultiAimConstraint>(mike, "aimConstraint").data.sourceObjects = new WeightedTransformArray(1);
             Set(mike, "minicooler", cooler);
             Set(mike, "cooler", cooler.transform);
             mike.gameObject.AddComponent<AudioSource>();
@@ -101,19 +99,15 @@ namespace Tests.CabinDay
             mike.footstepSystem = mike.gameObject.AddComponent<FootstepSystem>();
             Set(mike.footstepSystem, "navAgent", mike.GetComponent<NavMeshAgent>());
             mike.footstepSystem.GroundTypes.Add(new FirstPersonController.GroundType
-            {
-                name = "CabinFloor",
-                footstepSounds = new[] { Engine.CreateAsset<AudioClip>("Step1", 0.3f), Engine.CreateAsset<AudioClip>("Step2", 0.3f) },
-            });
+                { name = "CabinFloor", footstepSounds = new[] { Clip("Step1", 0.3f), Clip("Step2", 0.3f) } });
             Set(house, "mike", mike);
             host = Character<Host>("Host");
             host.headTransform.SetParent(host.transform, false);
             host.headTransform.localPosition = new Vector3(0f, 1.7f, 0f);
             house.host = host;
 
-            var sinkHost = SceneKit.Make<HostFixingSink>("HostFixingSink");
-            sinkHost.gameObject.SetActive(false);
-
+            manager.hostFixingSink = SceneKit.Make<HostFixingSink>();
+            manager.hostFixingSink.gameObject.SetActive(false);
             manager.playerController = player;
             manager.uiManager = ui;
             manager.inputManager = input;
@@ -122,22 +116,25 @@ namespace Tests.CabinDay
             manager.mikeCabin = mike;
             manager.mikeObject = mike.gameObject;
             manager.hostObject = host.gameObject;
-            manager.hostFixingSink = sinkHost;
             GiveClips();
             return this;
         }
 
-        /// <summary>Each sound source gets its clip, as the scene's have (named after its object), to play
-        /// when the game asks.</summary>
+        /// <summary>The scene's content: each sound source has its clip (named after its object) to play
+        /// when the game asks, each UI text its font.</summary>
         public static void GiveClips()
         {
             foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>(true))
             {
                 if (source.clip != null) continue;
-                source.clip = Engine.CreateAsset<AudioClip>(source.name, 3f);
+                source.clip = Clip(source.name, 3f);
                 source.playOnAwake = false;
             }
+            foreach (UnityEngine.UI.Text text in Object.FindObjectsOfType<UnityEngine.UI.Text>(true))
+                if (text.font == null) text.font = new Font("Arial");
         }
+
+        static AudioClip Clip(string name, float seconds) => Engine.CreateAsset<AudioClip>(name, seconds);
 
         void MakePlayer()
         {
@@ -201,8 +198,8 @@ namespace Tests.CabinDay
             truck.rvExternal.sharedMaterial = truck.rvExternalEmissive;
             radio = SceneKit.Make<Radio>("Radio", truck.transform);
             radio.cabinGameManager = manager;
-            radio.radioClips = new[] { Engine.CreateAsset<AudioClip>("RadioSong1", 30f), Engine.CreateAsset<AudioClip>("RadioSong2", 30f) };
-            radio.beSincereRadioClip = Engine.CreateAsset<AudioClip>("BeSincere", 20f);
+            radio.radioClips = new[] { Clip("RadioSong1", 30f), Clip("RadioSong2", 30f) };
+            radio.beSincereRadioClip = Clip("BeSincere", 20f);
             Set(truck, "radio", radio);
             truck.truckBackDoor = SceneKit.Make<TruckBackDoor>("TruckBackDoor", truck.transform);
         }
@@ -245,15 +242,13 @@ namespace Tests.CabinDay
         {
             var tv = SceneKit.Make<InteractableTV>("LivingRoomTV");
             Set(tv, "type", InteractableTV.Type.LivingRoom);
-            Set(tv, "nonEatingSequenceVideos", new System.Collections.Generic.List<UnityEngine.Video.VideoClip>
-                { Video("Show1", 20f), Video("Show2", 30f), Video("Show3", 40f) });
-            Set(tv, "eatingSequenceVideos", new System.Collections.Generic.List<UnityEngine.Video.VideoClip>
-                { Video("Eating1", 20f), Video("Eating2", 25f) });
+            Set(tv, "nonEatingSequenceVideos", new List<VideoClip> { Video("Show1", 20f), Video("Show2", 30f), Video("Show3", 40f) });
+            Set(tv, "eatingSequenceVideos", new List<VideoClip> { Video("Eating1", 20f), Video("Eating2", 25f) });
             Set(mike, "livingRoomTv", tv);
             return tv;
         }
 
-        static UnityEngine.Video.VideoClip Video(string name, float seconds) => Engine.CreateAsset<UnityEngine.Video.VideoClip>(name, seconds);
+        static VideoClip Video(string name, float seconds) => Engine.CreateAsset<VideoClip>(name, seconds);
 
         /// <summary>The kitchen fridge with its door (and light) and a slot for each grocery.</summary>
         public CabinFridge Fridge()
@@ -268,27 +263,34 @@ namespace Tests.CabinDay
         }
 
         /// <summary>The phone's chat with Rick, whose first batch is the player's reply.</summary>
-        public System.Collections.Generic.List<GameObject> RickChat()
+        public List<GameObject> RickChat()
         {
             var notifications = SceneKit.Make<NotifSystem>("NotifSystem");
             notifications.phone = phone;
-            var reply = new System.Collections.Generic.List<GameObject> { new GameObject("PlayerToRick1"), new GameObject("PlayerToRick2") };
+            var reply = new List<GameObject> { new GameObject("PlayerToRick1"), new GameObject("PlayerToRick2") };
             notifications.characters.Add(new global::Character
             {
                 characterName = global::Character.CharacterName.Rick,
                 characterPanel = SceneKit.Make<setAsLastSibling>("RickPanel"),
-                batches = new System.Collections.Generic.List<BatchOfMessages> { new BatchOfMessages { message = reply, replyBatch = true } },
+                batches = new List<BatchOfMessages> { new BatchOfMessages { message = reply, replyBatch = true } },
             });
             phone.notifSystem = notifications;
             return reply;
         }
 
-        public CabinDoor Door(string name)
+        /// <summary>An object of the game's own class, wired to the coordinator when it has that field and
+        /// to the given references (field name, value, ...).</summary>
+        public T Part<T>(string name, params object[] references) where T : Component
         {
-            var door = SceneKit.Make<CabinDoor>(name);
-            door.cabinGameManager = manager;
-            return door;
+            T part = SceneKit.Make<T>(name);
+            for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+                if (t.GetField("cabinGameManager", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly) != null)
+                    Set(part, "cabinGameManager", manager);
+            for (int i = 0; i < references.Length; i += 2) Set(part, (string)references[i], references[i + 1]);
+            return part;
         }
+
+        public CabinDoor Door(string name) => Part<CabinDoor>(name);
 
         /// <summary>Runs the scene's start: the drive begins, the intro (no texts) fades in.</summary>
         public CabinDayScene Start()
@@ -336,10 +338,7 @@ namespace Tests.CabinDay
             Vector3 place = target.transform.position, front = eye.position + eye.forward * distance;
             target.transform.position = front;
             if (target.GetComponent<Collider>() == null) target.AddComponent<BoxCollider>();
-            Engine.Press(KeyCode.Mouse0);
-            Engine.Step();
-            Engine.Release(KeyCode.Mouse0);
-            Engine.Step();
+            Engine.Tap(KeyCode.Mouse0);
             if (target.transform.parent == parent && target.transform.position == front) target.transform.position = place;
         }
 
@@ -364,10 +363,7 @@ namespace Tests.CabinDay
         public static void ClickAt(Vector3 world)
         {
             PointAt(world);
-            Engine.Press(KeyCode.Mouse0);
-            Engine.Step();
-            Engine.Release(KeyCode.Mouse0);
-            Engine.Step();
+            Engine.Tap(KeyCode.Mouse0);
         }
 
         public string Subtitle => Get<TMP_Text>(subtitles, "subText")?.text;

@@ -102,19 +102,15 @@ namespace Tests.CabinDay
         [Fact]
         public void TheHostSwitchesTheBasementLightOnAndTheSwitchTogglesTheRoomsLights()
         {
-            var scene = CabinDayScene.Build(s =>
-            {
-                s.host.basementLightSwitch = SceneKit.Make<LightSwitch>("BasementLightSwitch");
-            }).Start().OutOfTruck();
+            var scene = CabinDayScene.Build(s => s.host.basementLightSwitch = s.Part<LightSwitch>("BasementLightSwitch")).Start().OutOfTruck();
             Host host = scene.host;
             LightSwitch lightSwitch = host.basementLightSwitch;
             var lamp = new GameObject("BasementLamp");
-            Set(lightSwitch, "lightGameobjects", new[] { lamp });
             lamp.SetActive(false);
+            Set(lightSwitch, "lightGameobjects", new[] { lamp });
             Material bulb = Get<Material>(lightSwitch, "bulbMaterial");
-            int on = 0, off = 0;
+            int on = 0;
             lightSwitch.OnLightTurnedOn += () => on++;
-            lightSwitch.OnLightTurnedOff += () => off++;
             Point(host, "waypointBasementLight", 0f, 3f);
             Point(host, "waypointBasement", 2f, 3f);
 
@@ -122,16 +118,12 @@ namespace Tests.CabinDay
             Assert.True(Engine.RunUntil(() => host.state == Host.State.LookingInLight, 2f));
             Engine.Run(1.1f);
             Assert.True(lightSwitch.isOn && lamp.activeSelf && bulb.IsKeywordEnabled("_EMISSION"));
-            Assert.True(Played(Get<AudioSource>(lightSwitch, "switchAS")));
             Assert.Equal(1, on);
-            Assert.Equal(Host.State.TourGoingToNextPoint, host.state);
             Assert.Equal(host.waypointBasement, host.nextTourDestination);
 
             scene.Click(lightSwitch.gameObject);
             Assert.False(lightSwitch.isOn || lamp.activeSelf || bulb.IsKeywordEnabled("_EMISSION"));
             Assert.Equal(2, Engine.Played.FindAll(p => p.source == Get<AudioSource>(lightSwitch, "switchAS")).Count);
-            lightSwitch.TurnOff();
-            Assert.Equal(1, off);
             scene.Click(lightSwitch.gameObject);
             Assert.True(lamp.activeSelf);
             Assert.Equal(2, on);

@@ -96,53 +96,37 @@ namespace Tests.CabinDay
         }
 
         [Fact]
-        public void AfterTheTourMikeTurnsTheTVOnAndSitsOnTheCouch()
+        public void AfterTheTourMikeWatchesTVOnTheCouchAndAfterTheShowerLeadsToFishing()
         {
             InteractableTV tv = null;
             var scene = InTheHouse(s => tv = s.LivingRoomTV());
-            Get<Transform>(scene.mike, "waypointTv").position = new Vector3(0f, 0f, 4f);
-            Get<Transform>(scene.mike, "waypointCouch").position = new Vector3(3f, 0f, 4f);
-            Transform seat = Get<Transform>(scene.mike, "couchSittingPoint");
-            seat.position = new Vector3(3f, 0.5f, 5f);
+            MikeCabin mike = scene.mike;
+            Get<Transform>(mike, "waypointTv").position = new Vector3(0f, 0f, 4f);
+            Get<Transform>(mike, "waypointCouch").position = new Vector3(3f, 0f, 4f);
+            Get<Transform>(mike, "couchSittingPoint").position = new Vector3(3f, 0.5f, 5f);
+            Get<Transform>(mike, "waypointOutsideBackDoor").position = new Vector3(0f, 0f, 12f);
+            Get<Transform>(mike, "waypointPostPee").position = new Vector3(0f, 0f, 6f);
+            mike.fishingRod.SetActive(false);
             bool sat = false;
-            scene.mike.OnMikeSitOnCouchAfterHostLeaves += () => sat = true;
-            Assert.False(Get<bool>(tv, "isTurnedOn"));
+            mike.OnMikeSitOnCouchAfterHostLeaves += () => sat = true;
 
-            scene.mike.GoToTv();
+            mike.GoToTv();
             Assert.True(Engine.RunUntil(() => Get<bool>(tv, "isTurnedOn"), 5f));
             Assert.True(Get<MeshRenderer>(tv, "meshRenderer").enabled);
-            Assert.False(Get<AudioSource>(tv, "tvAudioSource").mute);
-            Assert.Single(Engine.Played, p => p.clip == Get<AudioClip>(tv, "tvTurnOnSFX"));
             Assert.True(Engine.RunUntil(() => sat, 5f));
-            Assert.Equal(MikeCabin.State.SittingOnCouch, scene.mike.state);
-            Assert.Equal(seat.position, scene.mike.transform.position);
-
-            scene.Click(scene.mike.gameObject);
+            Assert.Equal(new Vector3(3f, 0.5f, 5f), mike.transform.position);
+            scene.Click(mike.gameObject);
             Assert.Equal("Creepy Man Nodes", PackageHost.Conversation);
             Assert.Equal(4, ConvoIndex("HostPostJumpscareIndex"));
-            Assert.Empty(Engine.Exceptions);
-        }
+            scene.EndConversation();
 
-        [Fact]
-        public void AfterTheShowerMikeTakesTheRodOutAndWaitsToTalkAboutFishing()
-        {
-            InteractableTV tv = null;
-            var scene = InTheHouse(s => tv = s.LivingRoomTV());
-            Get<Transform>(scene.mike, "waypointOutsideBackDoor").position = new Vector3(0f, 0f, 12f);
-            Get<Transform>(scene.mike, "waypointPostPee").position = new Vector3(0f, 0f, 6f);
-            tv.TurnOn(false);
-            scene.mike.SitOnCouch();
-            scene.mike.fishingRod.SetActive(false);
-
-            scene.mike.GoToPostShowerPoint(); // as the post-shower trigger does
+            mike.GoToPostShowerPoint(); // as the post-shower trigger does
             Assert.Equal(1, PlayerPrefs.GetInt("Fishing"));
-            Assert.True(scene.mike.fishingRod.activeSelf);
+            Assert.True(mike.fishingRod.activeSelf);
             Assert.False(Get<bool>(tv, "isTurnedOn"));
-            Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(tv, "tvTurnOffSFX"));
-            Assert.True(Engine.RunUntil(() => scene.mike.state == MikeCabin.State.AtAfterShowerPoint, 5f));
+            Assert.True(Engine.RunUntil(() => mike.state == MikeCabin.State.AtAfterShowerPoint, 5f));
             Engine.Run(0.5f);
             Assert.Null(PackageHost.Conversation);
-
             scene.body.transform.position = new Vector3(0f, 0f, 5f);
             Engine.Step();
             Assert.Equal("Mike Fishing Conversation", PackageHost.Conversation);

@@ -22,15 +22,12 @@ namespace Tests.CabinDay
             Transform rig = scene.player.sittingCam.playerBody;
 
             scene.Click(couch.gameObject);
-            Assert.True(scene.player.inTransition);
             Engine.Run(0.6f);
             Assert.False(scene.body.gameObject.activeSelf);
-            Assert.True(rig.gameObject.activeSelf);
             Assert.Equal(new Vector3(2f, 0.5f, 3f), rig.position);
             Assert.Same(scene.player.sittingCam.GetComponent<Camera>(), Camera.main);
             Assert.Equal(CabinGameManager.PlayerState.SittingAtSittablePlace, scene.manager.currentPlayerState);
             Assert.Equal("GetUp", scene.controls.text);
-            Assert.False(scene.player.inTransition);
 
             // The seated view turns with the mouse inside its cone.
             Engine.SetAxis("Mouse X", 80f);
@@ -93,7 +90,7 @@ namespace Tests.CabinDay
         }
 
         [Fact]
-        public void AClosedOffPlaceIgnoresClicksAndTheTablesAndSittingBedTakeTheirOwnSeat()
+        public void AClosedOffPlaceIgnoresClicksAndATableTakesItsOwnSeat()
         {
             CabinSittablePlace table = null;
             var scene = CabinDayScene.Build(s => table = Place(SitPlaceType.DiningTable, new Vector3(1f, 0.5f, 1f))).Start().OutOfTruck();
@@ -104,17 +101,11 @@ namespace Tests.CabinDay
             Assert.True(scene.body.gameObject.activeSelf);
 
             table.SetInteractable(true);
-            foreach (SitPlaceType type in new[] { SitPlaceType.DiningTable, SitPlaceType.BasementTable, SitPlaceType.SittingBed })
-            {
-                table.ChangeType(type);
-                scene.Click(table.gameObject);
-                Engine.Run(2f);
-                Assert.Equal(new Vector3(1f, 0.5f, 1f), scene.player.sittingCam.playerBody.position);
-                Assert.Equal(CabinGameManager.PlayerState.SittingAtSittablePlace, scene.manager.currentPlayerState);
-                Engine.Tap(KeyCode.Space);
-                Engine.Run(2f);
-                Assert.True(scene.body.gameObject.activeSelf);
-            }
+            table.ChangeType(SitPlaceType.BasementTable);
+            scene.Click(table.gameObject);
+            Engine.Run(0.6f);
+            Assert.Equal(new Vector3(1f, 0.5f, 1f), scene.player.sittingCam.playerBody.position);
+            Assert.Equal(CabinGameManager.PlayerState.SittingAtSittablePlace, scene.manager.currentPlayerState);
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -116,10 +116,16 @@ namespace Tests.CabinDay
         }
 
         [Fact]
-        public void TheBedroomTVTogglesItsVideoAndStaysOnWhileLocked()
+        public void TheBedroomTVTogglesItsVideoStaysOnWhileLockedAndIsHeardInTheRoomWithTheDoorOpen()
         {
             InteractableTVBedroom tv = null;
-            var scene = CabinDayScene.Build(s => tv = SceneKit.Make<InteractableTVBedroom>("BedroomTV")).Start().OutOfTruck();
+            TvVolumeController volume = null;
+            var scene = CabinDayScene.Build(s =>
+            {
+                tv = SceneKit.Make<InteractableTVBedroom>("BedroomTV");
+                s.house.usptairsTvVolumeControl = volume = SceneKit.Make<TvVolumeController>("BedroomTVVolume");
+                volume.insideRoomVolume = 0.8f;
+            }).Start().OutOfTruck();
             var player = Get<VideoPlayer>(tv, "videoPlayer");
             player.clip = Engine.CreateAsset<VideoClip>("LateShow", 60f);
             bool on = false;
@@ -135,6 +141,17 @@ namespace Tests.CabinDay
             scene.Click(tv.gameObject);
             Assert.False(on || player.isPlaying);
             Assert.Same(Get<Material>(tv, "tvOffMaterial"), Get<MeshRenderer>(tv, "meshRenderer").sharedMaterial);
+
+            volume.audioSource.volume = 0.1f;
+            scene.house.SetTvVolumeIfDoorOpen();
+            Engine.Run(1f);
+            Assert.Equal(0.1f, volume.audioSource.volume);
+            scene.house.upstairsBedroomDoor.OpenDoor();
+            scene.house.SetTvVolumeIfDoorOpen();
+            Engine.Run(1f);
+            Assert.InRange(volume.audioSource.volume, 0.3f, 0.6f);
+            Engine.Run(1.1f);
+            Assert.Equal(0.8f, volume.audioSource.volume, 2);
             Assert.Empty(Engine.Exceptions);
         }
     }
