@@ -187,7 +187,7 @@ namespace Tests.CabinDay
         }
 
         [Fact]
-        public void DrivingOffTheMapOrIntoThingsMakesMikeSpeakAndTheTruckDoorTakesThePlayerBackIn()
+        public void TheHornSoundsDrivingOffTheMapOrIntoThingsMakesMikeSpeakAndTheTruckDoorTakesThePlayerBackIn()
         {
             MapExit mapExit = null;
             CollisionCheck bumper = null;
@@ -200,6 +200,19 @@ namespace Tests.CabinDay
             }).Start();
             Engine.SetAxis("Vertical", 1f);
             Engine.Step();
+
+            // The horn sounds while the mouse is held on it, for at least a moment.
+            var hornButton = Get<GameObject>(scene.truck, "hornCollider");
+            hornButton.AddComponent<BoxCollider>().transform.position = new Vector3(0f, 0f, 0.6f);
+            Set(scene.truck, "layerMask", (LayerMask)1);
+            AudioSource horn = Get<AudioSource>(scene.truck, "HornAudioSource");
+            CabinDayScene.PointAt(hornButton.transform.position);
+            Engine.Press(KeyCode.Mouse0);
+            Engine.Run(1f);
+            Assert.True(horn.isPlaying);
+            Engine.Release(KeyCode.Mouse0);
+            Engine.Run(0.05f);
+            Assert.False(horn.isPlaying);
 
             var mapEnd = new GameObject("MapEnd", typeof(BoxCollider)) { tag = "MapEnd" };
             Engine.Trigger(mapExit.gameObject, mapEnd.GetComponent<Collider>());
