@@ -440,6 +440,31 @@ public class CabinGameManager : GameManager
     }
 
     /// <summary>
+    /// The end of a talk with Mike before the cooking (the dialogue calls it, as the other scene
+    /// managers' ConvoOver): the player gets the view back, on foot or at the fishing spot, and Mike
+    /// goes on with what the talk interrupted.
+    /// </summary>
+    public void ConvoOver()
+    {
+        playerTalking = false;
+        uiManager.inCoversation = false;
+        ChangePlayerState(PlayerState.Normal);
+        if (!isSittingFishing)
+        {
+            playerController.firstPersonController.enabled = true;
+        }
+
+        if (mikeFishing.gameObject.activeInHierarchy)
+        {
+            mikeFishing.EndConvo(null);
+        }
+        else
+        {
+            mikeCabin.EndConvo(null);
+        }
+    }
+
+    /// <summary>
     /// Also reached every frame from some of Mike's states; ignored while a talk runs.
     /// </summary>
     public void MikPostEatingTalks()

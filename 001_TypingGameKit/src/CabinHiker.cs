@@ -94,6 +94,7 @@ public class CabinHiker : MonoBehaviour, Iinteractable
         IEnumerator wait()
         {
             yield return new WaitForSeconds(5);
+            state = State.WalkingAcrossBridge;
             animator.SetInteger("State", 1);
             SetDestination(WaypointAcrossBridge);
         }

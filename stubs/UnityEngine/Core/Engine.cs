@@ -400,12 +400,13 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, Time.time + delay));
 
+        /// <summary>As in Unity, an invoke still runs when its object was deactivated meanwhile (unlike a coroutine).</summary>
         static void RunInvokes()
         {
             foreach (var inv in invokes.Where(i => i.due <= Time.time).ToArray())
             {
                 invokes.Remove(inv);
-                if (!inv.target.destroyed && inv.target.gameObject.activeInHierarchy) Message(inv.target, inv.method);
+                if (!inv.target.destroyed) Message(inv.target, inv.method);
             }
         }
 

@@ -1,0 +1,88 @@
+// Test helper: the cabin scene's core as its scene file holds it: the first-person player, the scene
+// manager with its UI (phone, controls text, black fade), the subtitles and the crosshair reporter that
+// the player's clicks go through. A job adds its own objects in the scene callback, before Awake.
+using System;
+using Player;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Tests.CabinGames
+{
+    internal sealed class CabinRig
+    {
+        public CabinPlayerController Player;
+        public CabinGameManager Manager;
+        public CabinUIManager Ui;
+        public InputManager Input;
+        public TMP_Text Subtitle;
+        public InteractablePhysicsObjectUI Crosshair;
+
+        public Transform Eye => Player.firstPersonController.playerCamera.transform;
+        public string Controls => GameTest.Get<TMP_Text>(Ui, "controlsText").text;
+
+        public static CabinRig Build(Action<CabinRig> scene = null)
+        {
+            var rig = new CabinRig();
+            Engine.Build(() =>
+            {
+                rig.Player = Rigs.Player<CabinPlayerController>();
+                rig.Input = GameTest.Get<InputManager>(rig.Player, "inputManager");
+                var crosshair = rig.Crosshair = new GameObject("Crosshair", typeof(RectTransform), typeof(Image)).AddComponent<InteractablePhysicsObjectUI>();
+                crosshair.mask = 1;
+                GameTest.Set(crosshair, "rayLength", 3f);
+                GameTest.Set(rig.Player, "interactableObjectUI", crosshair);
+                rig.Ui = SceneKit.Make<CabinUIManager>("CabinUI");
+                rig.Ui.phoneUI = SceneKit.Make<Phone>("Phone", new GameObject("PhoneCanvas").transform);
+                rig.Ui.disableIntro = true;
+                GameTest.Set(rig.Ui, "controlsText", new GameObject("ControlsText").AddComponent<TextMeshProUGUI>());
+                rig.Manager = SceneKit.Make<CabinGameManager>("CabinGameManager");
+                rig.Manager.uiManager = rig.Ui;
+                rig.Manager.playerController = rig.Player;
+                rig.Manager.inputManager = rig.Input;
+                GameTest.Set(rig.Player, "cabinGameManager", rig.Manager);
+                rig.Subtitle = new GameObject("Subtitle").AddComponent<TextMeshProUGUI>();
+                SceneKit.Fill(rig.Subtitle.gameObject.AddComponent<SubTextManager>());
+                scene?.Invoke(rig);
+            });
+            Engine.MoveMouse(new Vector3(Screen.width / 2f, Screen.height / 2f));
+            Engine.Step();
+            // The day scene starts in the truck; these jobs come after the drive, on foot.
+            rig.Manager.ChangePlayerState(CabinGameManager.PlayerState.Normal);
+            return rig;
+        }
+
+        /// <summary>Puts the object in front of the eyes until the crosshair reports it.</summary>
+        public void Aim(GameObject target, float distance = 1.5f)
+        {
+            target.transform.position = Eye.position + Eye.forward * distance;
+            if (target.GetComponent<Collider>() == null) target.AddComponent<BoxCollider>();
+            Engine.Run(0.05f);
+        }
+
+        /// <summary>Clicks the object in view, then puts it back where it stood.</summary>
+        public void Click(GameObject target)
+        {
+            Vector3 place = target.transform.position;
+            Aim(target);
+            Press(KeyCode.Mouse0);
+            if (target != null && target.transform.parent == null) target.transform.position = place;
+        }
+
+        public static void Press(KeyCode key)
+        {
+            Engine.Press(key);
+            Engine.Step();
+            Engine.Release(key);
+            Engine.Step();
+        }
+
+        /// <summary>The talk's last node, as the dialogue database ends it: the conversation closes and the scene hears of it.</summary>
+        public void EndTalk(Action sceneEnd = null)
+        {
+            PackageHost.EndConversation();
+            (sceneEnd ?? Manager.ConvoOver)();
+            Engine.Step();
+        }
+    }
+}
