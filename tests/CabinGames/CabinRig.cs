@@ -2,6 +2,7 @@
 // manager with its UI (phone, controls text, black fade), the subtitles and the crosshair reporter that
 // the player's clicks go through. A job adds its own objects in the scene callback, before Awake.
 using System;
+using System.Reflection;
 using Player;
 using TMPro;
 using UnityEngine;
@@ -50,6 +51,22 @@ namespace Tests.CabinGames
             // The day scene starts in the truck; these jobs come after the drive, on foot.
             rig.Manager.ChangePlayerState(CabinGameManager.PlayerState.Normal);
             return rig;
+        }
+
+        /// <summary>Fills the object's serialized engine references and gives its sounds clips, as the scene's have.</summary>
+        public static T Sounding<T>(T component) where T : Component
+        {
+            SceneKit.Fill(component);
+            for (Type t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(component);
+                    AudioClip clip = Engine.CreateAsset<AudioClip>(f.Name, 1f);
+                    if (value is AudioSource source && source.clip == null) source.clip = clip;
+                    else if (f.FieldType == typeof(AudioClip) && value == null) f.SetValue(component, clip);
+                    else if (f.FieldType == typeof(AudioClip[]) && (value as AudioClip[])?.Length is null or 0) f.SetValue(component, new[] { clip });
+                }
+            return component;
         }
 
         /// <summary>Puts the object in front of the eyes until the crosshair reports it.</summary>

@@ -31,8 +31,8 @@ namespace Tests.CabinGames
             rig = CabinRig.Build(r =>
             {
                 water = new GameObject("Stream");
-                water.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 10f);
-                water.transform.position = new Vector3(0f, -0.5f, 8f);
+                water.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 40f);
+                water.transform.position = new Vector3(0f, -0.5f, 22f);
                 water.layer = 4;
 
                 var rope = SceneKit.Make<RopePrefab>("Rope");
@@ -55,18 +55,17 @@ namespace Tests.CabinGames
 
                 var canvas = new GameObject("FishingMinigame");
                 canvas.SetActive(false);
-                reeling = SceneKit.Make<FishingUIManager>("Reeling", canvas.transform);
+                reeling = CabinRig.Sounding(SceneKit.Make<FishingUIManager>("Reeling", canvas.transform));
                 Set(reeling, "leftPivot", new GameObject("Left").transform);
                 Set(reeling, "rightPivot", new GameObject("Right").transform);
                 Get<Transform>(reeling, "leftPivot").localPosition = Vector3.left * 2f;
                 Get<Transform>(reeling, "rightPivot").localPosition = Vector3.right * 2f;
                 Get<RectTransform>(reeling, "hookFishBar").sizeDelta = new Vector2(11f, 1f);
                 Get<RectTransform>(reeling, "hookTransform").sizeDelta = new Vector2(1f, 1f);
-                Set(reeling, "splashSFXArray", new[] { Engine.CreateAsset<AudioClip>("Splash", 1f) });
 
                 caughtPanel = SceneKit.Make<FishCaughtUI>("FishCaught");
                 caughtPanel.fishName = new GameObject("FishName").AddComponent<TextMeshProUGUI>();
-                rod = SceneKit.Make<FishingRod>("FishingRod", r.Eye);
+                rod = CabinRig.Sounding(SceneKit.Make<FishingRod>("FishingRod", r.Eye));
                 rod.gameObject.SetActive(false);
                 rodModel = new GameObject("RodModel").AddComponent<FishingRodChild>();
                 rodModel.fishingRod = rod;
@@ -75,7 +74,6 @@ namespace Tests.CabinGames
                 rod.cabinUIManager = r.Ui;
                 rod.interactableObjectUI = r.Crosshair;
                 rod.firstPersonController = r.Player.firstPersonController;
-                rod.fishHitClips = new[] { Engine.CreateAsset<AudioClip>("Bite", 1f) };
                 rod.carpsInBucket = new[] { new GameObject("Carp1"), new GameObject("Carp2"), new GameObject("Carp3") };
                 foreach (var carp in rod.carpsInBucket) carp.SetActive(false);
                 rod.splashEffectPrefab = new GameObject("SplashFX", typeof(ParticleSystem));
@@ -136,6 +134,13 @@ namespace Tests.CabinGames
             rod.animator.ResetTrigger("Cast");
             rodModel.BringBack();
             rodModel.MoveFloater();
+        }
+
+        /// <summary>Tilts the standing player's view down by the given degrees (the mouse's Y axis).</summary>
+        static void LookDown(float degrees)
+        {
+            Engine.SetAxis("Mouse Y", -degrees / 2f);
+            Engine.Step();
         }
 
         /// <summary>Casts at the water ahead: the float flies, lands (the water's trigger) and bobs.</summary>
@@ -251,6 +256,134 @@ namespace Tests.CabinGames
             Assert.True(Engine.RunUntil(() => hiker == null, 6f));
             Assert.True(Logged("!Hiker stop and turn"));
             Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void CastsAreRefusedOnAnEmptyRodAtTheFeetAndBeyondFifteenMetresAndAFloatOnMikeMakesHimTalk()
+        {
+            BuildLake();
+            shed.pickedUpRodOnce = true;
+            rig.Click(shedRod.gameObject);
+            CabinRig.Press(KeyCode.Mouse0);
+            Assert.Equal("EmptyFishingRod", rig.Subtitle.text);
+            Assert.True(Get<AudioSource>(rod, "errorAS").isPlaying);
+
+            rod.SetLureOrBait(FishingRod.OnRod.Maggots);
+            LookDown(40f);
+            CabinRig.Press(KeyCode.Mouse0);
+            Assert.Equal("CloseToGround", rig.Subtitle.text);
+            LookDown(-36f);
+            CabinRig.Press(KeyCode.Mouse0);
+            Assert.Equal("TooFar", rig.Subtitle.text);
+            Assert.True(rod.canCast);
+
+            // Mike sits by the water, within reach; the float lands on him and comes back.
+            mike.gameObject.SetActive(true);
+            mike.satDownConvoDone = true;
+            mike.gameObject.AddComponent<BoxCollider>();
+            mike.transform.position = rig.Eye.position + rig.Eye.forward * 6f;
+            rod.mike = mike.gameObject;
+            CabinRig.Press(KeyCode.Mouse0);
+            CastAnimation();
+            Assert.True(Engine.RunUntil(() => PackageHost.Conversation != null, 2f));
+            Assert.Equal("Mike Fishing Hit", PackageHost.Conversation);
+            Assert.InRange(DialogueLua.GetVariable("MikeHitIndex").asInt, 1, 7);
+            Assert.True(rod.canCast);
+            Assert.False(rod.isKinematic);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AMissedBiteWaitsForTheNextAndAFishLostOnWrongBaitGetsMikesWrongBaitLine()
+        {
+            BuildLake();
+            shed.pickedUpRodOnce = true;
+            rig.Click(shedRod.gameObject);
+            rod.SetLureOrBait(FishingRod.OnRod.Maggots);
+            mike.gameObject.SetActive(true);
+            mike.satDownConvoDone = true;
+            rig.Click(seat.gameObject);
+            Assert.True(Engine.RunUntil(() => rig.Manager.isSittingFishing, 3f));
+            Engine.Run(1f);
+            CastIntoWater(1);
+
+            Assert.True(Engine.RunUntil(() => rod.fishHit, 13f));
+            Engine.Run(2.1f);
+            Assert.False(rod.fishHit);
+            Assert.Equal("", rig.Controls);
+            Assert.InRange(rod.fishTimer, 3f, 12f);
+
+            Assert.True(Engine.RunUntil(() => rod.fishHit, 13f));
+            CabinRig.Press(KeyCode.Mouse0);
+            Assert.True(Engine.RunUntil(() => reeling.isActiveAndEnabled, 2f));
+            Transform fish = Get<Transform>(reeling, "fishMarker"), hook = Get<RectTransform>(reeling, "hookTransform");
+            Assert.True(Engine.RunUntil(() =>
+            {
+                Engine.SetAxis("Horizontal", -Mathf.Sign(fish.localPosition.x - hook.localPosition.x));
+                return !rod.fishingMinigameCanvas.activeSelf;
+            }, 20f));
+            Engine.SetAxis("Horizontal", 0f);
+            Assert.True(Logged("Fish Lost"));
+            Assert.True(rod.fishLostAs.isPlaying);
+            Assert.True(rig.Player.lockCameraMovement.enabled);
+            Assert.Equal(CabinGameManager.PlayerState.Normal, rig.Manager.currentPlayerState);
+            Engine.Run(1.6f);
+            Assert.Equal("Mike Fishing Wrong Bait", PackageHost.Conversation);
+            Assert.InRange(DialogueLua.GetVariable("FishingConvoWrongBaitIndex").asInt, 1, 4);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void SweetCornBitesFollowTheBaitTableChubIncluded()
+        {
+            var rod = new GameObject("FishingRod").AddComponent<FishingRod>();
+            rod.onRod = FishingRod.OnRod.SweetCorn;
+            var caught = new System.Collections.Generic.Dictionary<FishingRod.Fish, int>();
+            Random.InitState(5);
+            for (int i = 0; i < 2000; i++)
+            {
+                rod.ChooseFish();
+                FishingRod.Fish fish = Get<FishingRod.Fish>(rod, "nextCatch");
+                caught.TryGetValue(fish, out int count);
+                caught[fish] = count + 1;
+            }
+            Assert.Equal(new[] { FishingRod.Fish.BlueGill, FishingRod.Fish.CommonCarp, FishingRod.Fish.Chub, FishingRod.Fish.GoldFish },
+                caught.OrderByDescending(c => c.Value).Select(c => c.Key));
+            Assert.InRange(caught[FishingRod.Fish.Chub], 140, 260);
+            Assert.InRange(caught[FishingRod.Fish.CommonCarp], 600, 800);
+        }
+
+        [Fact]
+        public void TheThirdCarpKeptEndsTheFishingWithMikesCookingTalk()
+        {
+            FishingRod.carpCaught = 2;
+            BuildLake();
+            mike.gameObject.SetActive(true);
+            mike.satDownConvoDone = true;
+            Set(rod, "nextCatch", FishingRod.Fish.CommonCarp);
+            rod.Keep();
+            Assert.True(rod.carpsInBucket[2].activeSelf);
+            Engine.Run(0.6f);
+            Assert.Equal("Mike Cooking Main", PackageHost.Conversation);
+            Assert.Equal(1, DialogueLua.GetVariable("MikeCookingConvoIndex").asInt);
+            Assert.True(rig.Manager.fishingDone);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheCatchPanelShowsOnlyTheLastFishAndAPikeUnlocksReel()
+        {
+            Steamworks.SteamClient.Init(0);
+            new GameObject("Steam").AddComponent<steamAch>();
+            var panel = SceneKit.Make<FishCaughtUI>();
+            panel.fishName = new GameObject("FishName").AddComponent<TextMeshProUGUI>();
+            panel.SetFish(FishingRod.Fish.Chub);
+            Assert.False(new Steamworks.Data.Achievement(steamAch.REEL).State);
+            panel.SetFish(FishingRod.Fish.NorthernPike);
+            Assert.Equal("Northern Pike", panel.fishName.text);
+            Assert.True(panel.northernPike.activeSelf);
+            Assert.False(panel.chub.activeSelf);
+            Assert.True(new Steamworks.Data.Achievement(steamAch.REEL).State);
         }
     }
 }
