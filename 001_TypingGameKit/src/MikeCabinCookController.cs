@@ -1084,9 +1084,11 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         currentBarkFunction = StartConvoMakeMarinade;
         bucketPickUp.Play();
         bucketHandle.localEulerAngles = new Vector3(0f, 0f, 0f);
-        // Both flags open the cooking interactions on the casserole and its marinade.
+        // Both flags open the cooking interactions on the casserole and its marinade. The casserole
+        // took the Ignore Raycast layer at Start, before the cooking began, so it is made clickable.
         casserole.cookingStarted = true;
         casserole.marinade.cookingStarted = true;
+        casserole.SetInteractable(true);
     }
 
     public void TurnToFridge()
