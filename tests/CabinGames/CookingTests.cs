@@ -179,5 +179,71 @@ namespace Tests.CabinGames
             Assert.True(ovenDoor.isInteractable);
             Assert.Empty(Engine.Exceptions);
         }
+    
+        [Fact]
+        public void MikeFetchesTheVeggiesTalksFacingTheChoppingBoardThenTurnsToThePlayerTheSceneGaveHim()
+        {
+            BuildKitchen();
+            Transform fridge = Get<Transform>(mike, "fridgeOpenPoint"), board = Get<Transform>(mike, "veggieChopPoint");
+            fridge.position = new Vector3(0f, 0f, 4f);
+            board.SetPositionAndRotation(new Vector3(4f, 0f, 4f), Quaternion.Euler(0f, 90f, 0f));
+            mike.transform.position = Get<Transform>(mike, "fishWashPoint").position;
+
+            mike.TurnToFridge(); // the fish-washing clip's last event
+            Assert.True(Engine.RunUntil(() => Vector3.Distance(mike.transform.position, fridge.position) < 0.2f, 6f));
+            Assert.False(Get<CabinDoor>(mike, "fridgeDoor").isInteractable);
+            mike.GoToChoppingTable(); // the bag clip's event
+            Assert.True(Engine.RunUntil(() => mike.transform.position == board.position, 6f));
+
+            // The scene hands Mike the seated player's body; the placing clip's event starts the chopping.
+            var seated = new GameObject("SittingRig").transform;
+            seated.position = new Vector3(4f, 0f, 0f);
+            mike.SetPlayerTransform(seated);
+            mike.StartChoppingVeggies();
+            Engine.Run(0.1f);
+            Assert.Equal("Mike Cooking", PackageHost.Conversation);
+            Assert.Equal(4, DialogueLua.GetVariable("MikeCookingConvoIndex").asInt);
+            Assert.True(Vector3.Angle(mike.transform.forward, board.forward) < 1f);
+            Engine.Run(2f);
+            Assert.True(Vector3.Angle(mike.transform.forward, seated.position - mike.transform.position) < 5f);
+
+            rig.EndTalk(mike.EndConvoCutVeggies);
+            Assert.True(Vector3.Angle(mike.transform.forward, board.forward) < 1f);
+            Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(mike, "veggieChoppingSFX"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheToDoListsFadeToTheirLowAlphasAndBackToTheirSoftOnes()
+        {
+            BuildKitchen();
+            Graphic[] marinadeList = bowl.images.Concat<Graphic>(bowl.cross).ToArray();
+            bowl.SetUITransparency(true); // the scene's call while the list is not in use
+            Assert.All(marinadeList, g => Assert.Equal(0.1f, g.color.a, 3));
+            bowl.SetUITransparency(false);
+            Assert.All(bowl.images, g => Assert.Equal(0.39f, g.color.a, 3));
+            Assert.All(bowl.cross, g => Assert.Equal(0.66f, g.color.a, 3));
+            mike.TurnToFridge(); // the casserole's list comes back as Mike leaves the sink
+            Assert.All(casserole.cross, g => Assert.Equal(0.39f, g.color.a, 3));
+        }
+
+        [Fact]
+        public void TheOvenTakesOnlyTheCasseroleAndAClosedEmptyOvenStaysOff()
+        {
+            BuildKitchen();
+            rig.Click(fish1.gameObject);
+            rig.Click(oven.gameObject);
+            Assert.Equal("DidNotGoThere", rig.Subtitle.text);
+            Assert.Same(fish1, rig.Player.currentHoldingObject);
+            rig.Click(ovenDoor.gameObject);
+            Engine.Run(0.6f);
+            rig.Click(ovenDoor.gameObject);
+            Engine.Run(3f);
+            Assert.False(ovenDoor.IsOpen);
+            Assert.True(ovenDoor.isInteractable);
+            Assert.False(Get<AudioSource>(oven, "ovenBeep").isPlaying);
+            Assert.False(Get<AudioSource>(oven, "audioSource").isPlaying);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
