@@ -1635,8 +1635,10 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         OnMikeTakeOutCasseroleAndPlaceItOnCounter?.Invoke();
         animator.SetLayerWeight(casseroleUpperBodyMaskLayerInt, 0);
         casserole.PlaceCasseroleAtPlacePoint(casserolePlacePoint);
-        // Activated after being positioned so it appears directly at the place point.
+        // Activated after being positioned so it appears directly at the place point; on the counter
+        // it can be served from again.
         casserole.gameObject.SetActive(true);
+        casserole.PlayCasserolePlacedOnCounterSFX();
         SetDestination(platePickupPoint, PickupPlateThenRotateTowardsCasserole);
     }
 

@@ -1,4 +1,4 @@
-// Test helper: the cabin scene's core as its scene file holds it: the first-person player, the scene
+// Test helper: the cabin scene's core as its scene file holds it: the cabin player, the scene
 // manager with its UI (phone, controls text, black fade), the subtitles and the crosshair reporter that
 // the player's clicks go through. A job adds its own objects in the scene callback, before Awake.
 using System;
@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace Tests.CabinGames
 {
-    internal sealed class CabinRig
+    public sealed class CabinRig
     {
         public CabinPlayerController Player;
         public CabinGameManager Manager;
@@ -27,8 +27,32 @@ namespace Tests.CabinGames
             var rig = new CabinRig();
             Engine.Build(() =>
             {
-                rig.Player = Rigs.Player<CabinPlayerController>();
-                rig.Input = GameTest.Get<InputManager>(rig.Player, "inputManager");
+                // The cabin player: the walking body (FPS controller and its camera) and the sitting
+                // camera rig are objects of their own, switched in turn under the player controller.
+                rig.Input = SceneKit.Make<InputManager>();
+                rig.Player = SceneKit.Make<CabinPlayerController>("Player");
+                var fpc = new GameObject("FPSController").AddComponent<FirstPersonController>();
+                fpc.transform.SetParent(rig.Player.transform, false);
+                fpc.playerCamera = Camera("PlayerCamera", fpc.transform);
+                fpc.playerCamera.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+                rig.Player.firstPersonController = fpc;
+                foreach (string hand in new[] { "rightHand", "leftHand" })
+                {
+                    var t = new GameObject(hand).transform;
+                    t.SetParent(fpc.playerCamera.transform, false);
+                    GameTest.Set(rig.Player, hand, t);
+                }
+                GameTest.Set(rig.Player, "inputManager", rig.Input);
+                var sittingRig = new GameObject("SittingRig").transform;
+                sittingRig.SetParent(rig.Player.transform, false);
+                Camera sitting = Camera("SittingCamera", sittingRig);
+                sitting.transform.localPosition = new Vector3(0f, 1.2f, 0f);
+                rig.Player.sittingCam = sitting.gameObject.AddComponent<SittingCam>();
+                rig.Player.sittingCam.playerBody = sittingRig;
+                rig.Player.sittingCamFov = sitting.gameObject.AddComponent<FovZoom>();
+                rig.Player.sittingCamFov.thisCam = sitting;
+                rig.Player.sittingCamFov.childCam = Camera("SittingOverlay", sitting.transform, false);
+                sittingRig.gameObject.SetActive(false);
                 var crosshair = rig.Crosshair = new GameObject("Crosshair", typeof(RectTransform), typeof(Image)).AddComponent<InteractablePhysicsObjectUI>();
                 crosshair.mask = 1;
                 GameTest.Set(crosshair, "rayLength", 3f);
@@ -53,7 +77,15 @@ namespace Tests.CabinGames
             return rig;
         }
 
-        /// <summary>Fills the object's serialized engine references and gives its sounds clips, as the scene's have.</summary>
+        static Camera Camera(string name, Transform parent, bool main = true)
+        {
+            var camera = new GameObject(name).AddComponent<Camera>();
+            if (main) camera.tag = "MainCamera";
+            camera.transform.SetParent(parent, false);
+            return camera;
+        }
+
+        /// <summary>Fills the object's serialized engine references and gives its sounds clips (played when the game asks), as the scene's have.</summary>
         public static T Sounding<T>(T component) where T : Component
         {
             SceneKit.Fill(component);
@@ -61,8 +93,12 @@ namespace Tests.CabinGames
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object value = f.GetValue(component);
-                    AudioClip clip = Engine.CreateAsset<AudioClip>(f.Name, 1f);
-                    if (value is AudioSource source && source.clip == null) source.clip = clip;
+                    AudioClip clip = Engine.CreateAsset<AudioClip>(f.Name, 30f);
+                    if (value is AudioSource source && source.clip == null)
+                    {
+                        source.clip = clip;
+                        source.playOnAwake = false;
+                    }
                     else if (f.FieldType == typeof(AudioClip) && value == null) f.SetValue(component, clip);
                     else if (f.FieldType == typeof(AudioClip[]) && (value as AudioClip[])?.Length is null or 0) f.SetValue(component, new[] { clip });
                 }
@@ -77,13 +113,14 @@ namespace Tests.CabinGames
             Engine.Run(0.05f);
         }
 
-        /// <summary>Clicks the object in view, then puts it back where it stood.</summary>
+        /// <summary>Clicks the object in view, then puts it back where it stood unless the click took it.</summary>
         public void Click(GameObject target)
         {
             Vector3 place = target.transform.position;
+            Transform parent = target.transform.parent;
             Aim(target);
             Press(KeyCode.Mouse0);
-            if (target != null && target.transform.parent == null) target.transform.position = place;
+            if (target != null && target.transform.parent == parent) target.transform.position = place;
         }
 
         public static void Press(KeyCode key)
