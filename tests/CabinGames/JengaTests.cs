@@ -54,6 +54,7 @@ namespace Tests.CabinGames
                 Set(startArea, "cursor", cursor);
                 dragGame.transform.position = new Vector3(0f, 1.2f, 2f);
 
+                SceneKit.Make<CabinSceneChecklist>();
                 jenga = CabinRig.Sounding(SceneKit.Make<JengaController>("Jenga"));
                 jenga.gameObject.SetActive(false);
                 Set(jenga, "pieces", pieces);
@@ -127,6 +128,55 @@ namespace Tests.CabinGames
             Assert.Equal("", rig.Controls);
             Engine.Release(KeyCode.Mouse0);
             Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void AfterMikesTurnTookASideBlockPullingTheMiddleOfThatRowDropsTheTower()
+        {
+            BuildTable();
+            var mikesTurns = new List<bool>();
+            jenga.OnMikesTurnEnded += mikesTurns.Add;
+            // The turn's coordinator hands the tower to Mike; his clip's event takes his block out.
+            jenga.StartMikesTurn();
+            Assert.Equal("JengaLean", rig.Controls);
+            Assert.Equal(2, pieces[0].gameObject.layer);
+            Random.InitState(1);
+            jenga.MikeSelectRandomPiece();
+            Assert.True(pieces[12].GetComponent<Outlinable>().enabled); // row 4, left
+            jenga.HandleTakeOutPiece();
+            Assert.False(pieces[12].gameObject.activeSelf);
+            Assert.Equal(new[] { true }, mikesTurns);
+
+            jenga.StartPlayersTurn();
+            Engine.Run(1.6f);
+            Assert.Equal("JengaSelect", rig.Controls);
+            Pull(pieces[13]);
+            Assert.Equal(new[] { false }, turnsEnded);
+            Assert.All(pieces, p => Assert.False(p.GetComponent<Rigidbody>().isKinematic));
+            Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(jenga, "jengaFallSFX"));
+            Assert.True(Get<BoxCollider>(jenga, "diningTableCollider").enabled);
+            Assert.Equal("", rig.Controls);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TowerStabilityNeedsBothSidesUnderAMissingMiddleBelowTheTopRow()
+        {
+            var table = new GameObject("Jenga");
+            table.SetActive(false);
+            var jenga = table.AddComponent<JengaController>();
+            int[,] Tower(params (int row, int column)[] missing)
+            {
+                var grid = new int[18, 3];
+                for (int i = 0; i < 54; i++) grid[i / 3, i % 3] = 1;
+                foreach (var m in missing) grid[m.row, m.column] = 0;
+                return grid;
+            }
+            Assert.True(jenga.IsTowerStable(Tower((3, 1))));
+            Assert.True(jenga.IsTowerStable(Tower((3, 0), (3, 2))));
+            Assert.False(jenga.IsTowerStable(Tower((3, 1), (3, 2))));
+            Assert.True(jenga.IsTowerStable(Tower((17, 0), (17, 1))));
+            Assert.False(jenga.IsTowerStable(new int[18, 2]));
         }
     }
 }
