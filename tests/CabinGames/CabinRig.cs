@@ -54,7 +54,7 @@ namespace Tests.CabinGames
                 rig.Player.sittingCamFov.childCam = Camera("SittingOverlay", sitting.transform, false);
                 sittingRig.gameObject.SetActive(false);
                 var crosshair = rig.Crosshair = new GameObject("Crosshair", typeof(RectTransform), typeof(Image)).AddComponent<InteractablePhysicsObjectUI>();
-                crosshair.mask = 1;
+                crosshair.mask = 1 | 1 << 18; // Default and the interactable layer
                 GameTest.Set(crosshair, "rayLength", 3f);
                 GameTest.Set(rig.Player, "interactableObjectUI", crosshair);
                 rig.Ui = SceneKit.Make<CabinUIManager>("CabinUI");

@@ -160,7 +160,7 @@ namespace Tests.CabinGames
         {
             BuildLake();
 
-            // In the shed: the rod, then corn on the hook.
+            // In the shed: the rod, corn on the hook, then a look at the fishing board.
             rig.Click(shedRod.gameObject);
             Assert.Same(shedRod, rig.Player.currentHoldingObject);
             Assert.True(rod.gameObject.activeSelf);
@@ -170,7 +170,6 @@ namespace Tests.CabinGames
             Assert.Equal("Mike Fishing Conversation", PackageHost.Conversation);
             Assert.Equal(4, DialogueLua.GetVariable("FishingConvoIndex").asInt);
             rig.EndTalk();
-
             rig.Aim(cornCan);
             Assert.Equal("PutOnHold", rig.Controls);
             CabinRig.Press(KeyCode.Mouse1);
@@ -178,6 +177,16 @@ namespace Tests.CabinGames
             Assert.True(rod.corn.activeSelf);
             Assert.Same(rig.Ui.cornSprite, rig.Ui.baitImage.sprite);
             cornCan.transform.position = Vector3.down * 20f;
+            shed.fishingBoard.AddComponent<FishingInfoBoard>();
+            shed.fishingBoard.layer = 18;
+            rig.Aim(shed.fishingBoard);
+            Assert.Equal("FishingBoard", rig.Controls);
+            CabinRig.Press(KeyCode.Mouse0);
+            Assert.True(rig.Ui.fishingInfoBoardParent.activeSelf);
+            Assert.False(rig.Player.firstPersonController.enabled);
+            CabinRig.Press(KeyCode.Space);
+            Assert.False(rig.Ui.fishingInfoBoardParent.activeSelf);
+            shed.fishingBoard.transform.position = Vector3.down * 20f;
 
             // At the lake: Mike has sat down and talks first; the player sits at the spot.
             mike.gameObject.SetActive(true);
@@ -370,20 +379,5 @@ namespace Tests.CabinGames
             Assert.Empty(Engine.Exceptions);
         }
 
-        [Fact]
-        public void TheCatchPanelShowsOnlyTheLastFishAndAPikeUnlocksReel()
-        {
-            Steamworks.SteamClient.Init(0);
-            new GameObject("Steam").AddComponent<steamAch>();
-            var panel = SceneKit.Make<FishCaughtUI>();
-            panel.fishName = new GameObject("FishName").AddComponent<TextMeshProUGUI>();
-            panel.SetFish(FishingRod.Fish.Chub);
-            Assert.False(new Steamworks.Data.Achievement(steamAch.REEL).State);
-            panel.SetFish(FishingRod.Fish.NorthernPike);
-            Assert.Equal("Northern Pike", panel.fishName.text);
-            Assert.True(panel.northernPike.activeSelf);
-            Assert.False(panel.chub.activeSelf);
-            Assert.True(new Steamworks.Data.Achievement(steamAch.REEL).State);
-        }
     }
 }

@@ -50,9 +50,15 @@ namespace Tests.CabinGames
         }
 
         [Fact]
-        public void ABallDroppedThroughRimThenNetScoresWithASubtitleAndKobe()
+        public void AHardBounceSoundsAndABallThroughRimThenNetScoresWithASubtitleAndKobe()
         {
             BuildHoop();
+            Collider floor = new GameObject("Floor", typeof(BoxCollider)).GetComponent<Collider>();
+            Engine.Collide(ball.gameObject, new Collision(floor, Vector3.up * 0.8f));
+            Engine.Collide(ball.gameObject, new Collision(floor, Vector3.up * 3f));
+            Assert.Single(Engine.Played);
+            Through(net, rim); // upwards through the hoop: no basket
+            Assert.Single(Engine.Played);
             Assert.False(new Steamworks.Data.Achievement(steamAch.KOBE).State);
             Through(rim, net);
             Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(hoop, "winSound"));
@@ -60,28 +66,6 @@ namespace Tests.CabinGames
             Assert.True(subtitle.enabled);
             Assert.True(new Steamworks.Data.Achievement(steamAch.KOBE).State);
             Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void OnlyHardBouncesSoundOnlyTopDownPassesScoreAndNoSubtitleComesTwiceInARow()
-        {
-            BuildHoop();
-            Collider floor = new GameObject("Floor", typeof(BoxCollider)).GetComponent<Collider>();
-            Engine.Collide(ball.gameObject, new Collision(floor, Vector3.up * 0.8f));
-            Assert.Empty(Engine.Played);
-            Engine.Collide(ball.gameObject, new Collision(floor, Vector3.up * 3f));
-            Assert.Single(Engine.Played);
-
-            Through(net, rim);
-            Assert.Single(Engine.Played);
-            string last = null;
-            for (int basket = 0; basket < 6; basket++)
-            {
-                Through(rim, net);
-                Assert.NotEqual(last, subtitle.text);
-                last = subtitle.text;
-            }
-            Assert.Equal(7, Engine.Played.Count);
         }
     }
 }

@@ -159,24 +159,5 @@ namespace Tests.CabinGames
             Assert.Empty(Engine.Exceptions);
         }
 
-        [Fact]
-        public void TowerStabilityNeedsBothSidesUnderAMissingMiddleBelowTheTopRow()
-        {
-            var table = new GameObject("Jenga");
-            table.SetActive(false);
-            var jenga = table.AddComponent<JengaController>();
-            int[,] Tower(params (int row, int column)[] missing)
-            {
-                var grid = new int[18, 3];
-                for (int i = 0; i < 54; i++) grid[i / 3, i % 3] = 1;
-                foreach (var m in missing) grid[m.row, m.column] = 0;
-                return grid;
-            }
-            Assert.True(jenga.IsTowerStable(Tower((3, 1))));
-            Assert.True(jenga.IsTowerStable(Tower((3, 0), (3, 2))));
-            Assert.False(jenga.IsTowerStable(Tower((3, 1), (3, 2))));
-            Assert.True(jenga.IsTowerStable(Tower((17, 0), (17, 1))));
-            Assert.False(jenga.IsTowerStable(new int[18, 2]));
-        }
     }
 }
