@@ -441,17 +441,24 @@ public class CabinGameManager : GameManager
 
     /// <summary>
     /// The end of a talk with Mike before the cooking (the dialogue calls it, as the other scene
-    /// managers' ConvoOver): the player gets the view back, on foot or at the fishing spot, and Mike
-    /// goes on with what the talk interrupted.
+    /// managers' ConvoOver): the player gets the view back, in the truck, on foot or at the fishing
+    /// spot, and Mike goes on with what the talk interrupted.
     /// </summary>
     public void ConvoOver()
     {
         playerTalking = false;
         uiManager.inCoversation = false;
-        ChangePlayerState(PlayerState.Normal);
-        if (!isSittingFishing)
+        if (currentPlayerState == PlayerState.TalkingDriving)
         {
-            playerController.firstPersonController.enabled = true;
+            ChangePlayerState(PlayerState.Driving);
+        }
+        else
+        {
+            ChangePlayerState(PlayerState.Normal);
+            if (!isSittingFishing)
+            {
+                playerController.firstPersonController.enabled = true;
+            }
         }
 
         if (mikeFishing.gameObject.activeInHierarchy)
