@@ -1084,9 +1084,11 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         currentBarkFunction = StartConvoMakeMarinade;
         bucketPickUp.Play();
         bucketHandle.localEulerAngles = new Vector3(0f, 0f, 0f);
-        // Both flags open the cooking interactions on the casserole and its marinade.
+        // Both flags open the cooking interactions on the casserole and its marinade. The casserole
+        // took the Ignore Raycast layer at Start, before the cooking began, so it is made clickable.
         casserole.cookingStarted = true;
         casserole.marinade.cookingStarted = true;
+        casserole.SetInteractable(true);
     }
 
     public void TurnToFridge()
@@ -1633,8 +1635,10 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         OnMikeTakeOutCasseroleAndPlaceItOnCounter?.Invoke();
         animator.SetLayerWeight(casseroleUpperBodyMaskLayerInt, 0);
         casserole.PlaceCasseroleAtPlacePoint(casserolePlacePoint);
-        // Activated after being positioned so it appears directly at the place point.
+        // Activated after being positioned so it appears directly at the place point; on the counter
+        // it can be served from again.
         casserole.gameObject.SetActive(true);
+        casserole.PlayCasserolePlacedOnCounterSFX();
         SetDestination(platePickupPoint, PickupPlateThenRotateTowardsCasserole);
     }
 
