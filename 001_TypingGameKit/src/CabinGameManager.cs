@@ -438,39 +438,8 @@ public class CabinGameManager : GameManager
 
         if (BeginTalk())
         {
+            endTalk = mikeFishing.EndConvo;
             mikeFishing.PlayerTalkToMike();
-        }
-    }
-
-    /// <summary>
-    /// The end of a talk with Mike before the cooking (the dialogue calls it, as the other scene
-    /// managers' ConvoOver): the player gets the view back, in the truck, on foot or at the fishing
-    /// spot, and Mike goes on with what the talk interrupted.
-    /// </summary>
-    public void ConvoOver()
-    {
-        playerTalking = false;
-        uiManager.inCoversation = false;
-        if (currentPlayerState == PlayerState.TalkingDriving)
-        {
-            ChangePlayerState(PlayerState.Driving);
-        }
-        else
-        {
-            ChangePlayerState(PlayerState.Normal);
-            if (!isSittingFishing)
-            {
-                playerController.firstPersonController.enabled = true;
-            }
-        }
-
-        if (mikeFishing.gameObject.activeInHierarchy)
-        {
-            mikeFishing.EndConvo(null);
-        }
-        else
-        {
-            mikeCabin.EndConvo(null);
         }
     }
 
@@ -533,8 +502,9 @@ public class CabinGameManager : GameManager
     }
 
     /// <summary>
-    /// The end of a day talk with Mike or the host (the conversation's end, wired in the scene): the
-    /// partner goes back to his errand and the player gets the truck or the walk back.
+    /// The end of a day talk with Mike or the host (the conversation's end, wired in the scene, as the
+    /// other scene managers' ConvoOver): the partner goes on with what the talk interrupted and the
+    /// player gets the truck, the walk or the fishing spot back.
     /// </summary>
     public void ConvoOver()
     {
@@ -547,7 +517,10 @@ public class CabinGameManager : GameManager
         else if (currentPlayerState == PlayerState.Talking)
         {
             ChangePlayerState(PlayerState.Normal);
-            playerController.firstPersonController.enabled = true;
+            if (!isSittingFishing)
+            {
+                playerController.firstPersonController.enabled = true;
+            }
         }
         endTalk?.Invoke(null);
         endTalk = null;
