@@ -918,25 +918,6 @@ public class CabinGameManager : GameManager
         yield return StartCoroutine(cabinUIManager.FadeOutBlackScreen2(endSceneFadeDuration));
         cabinUIManager.epilogueUIManager.StartEpilogue();
     }
-
-    void LoadSceneAsync(string sceneName)
-    {
-        StartCoroutine(_LoadSceneAsync2(sceneName));
-    }
-
-    /// <summary>
-    /// The target goes to PlayerPrefs under NextScene for the LoadingScreen scene to read.
-    /// </summary>
-    IEnumerator _LoadSceneAsync2(string sceneName)
-    {
-        PlayerPrefs.SetString("NextScene", sceneName);
-        AsyncOperation asyncLoad = SceneManager.LoadSceneAsync("LoadingScreen");
-
-        while (!asyncLoad.isDone)
-        {
-            yield return null;
-        }
-    }
     #endregion
 
     #region Story Start Points

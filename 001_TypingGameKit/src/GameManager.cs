@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Base of the scene managers: the scene's player and UI, the pause and talk flags, the black fades
@@ -48,6 +49,15 @@ public abstract class GameManager : MonoBehaviour
     {
         playerController.firstPersonController.enabled = true;
         CursorModeUtility.HideCursor();
+    }
+
+    /// <summary>
+    /// Leaves the scene through the LoadingScreen scene, which reads the target under NextScene.
+    /// </summary>
+    protected void LoadSceneAsync(string sceneName)
+    {
+        PlayerPrefs.SetString("NextScene", sceneName);
+        SceneManager.LoadSceneAsync("LoadingScreen");
     }
 
     /// <summary>

@@ -143,23 +143,4 @@ public class ParkingLotGameManager : GameManager
         yield return StartCoroutine(RequestFadeOut(sceneFadeOutDuration));
         LoadSceneAsync(SceneNameKeys.ROAD_TRIP_LOOP_SCENE);
     }
-
-    public void LoadSceneAsync(string sceneName)
-    {
-        StartCoroutine(_LoadSceneAsync2(sceneName));
-    }
-
-    /// <summary>
-    /// The target goes to PlayerPrefs under NextScene for the LoadingScreen scene to read.
-    /// </summary>
-    IEnumerator _LoadSceneAsync2(string sceneName)
-    {
-        PlayerPrefs.SetString("NextScene", sceneName);
-        AsyncOperation asyncLoad = SceneManager.LoadSceneAsync("LoadingScreen");
-
-        while (!asyncLoad.isDone)
-        {
-            yield return null;
-        }
-    }
 }
