@@ -43,7 +43,6 @@ namespace Player
 
         static void BuildMainMenu()
         {
-            Engine.AddResource("AudioMixer/Main", MainMixer());
             var camera = SceneKit.Make<Camera>("Main Camera");
             camera.tag = "MainCamera";
             SceneKit.Make<MainMenuChecklist>(); // the scene's test panel, idle unless global testing is on
@@ -71,7 +70,7 @@ namespace Player
         }
 
         /// <summary>The game's main mixer with the parameters the code sets exposed.</summary>
-        static AudioMixer MainMixer()
+        public static AudioMixer MainMixer()
         {
             var mixer = Resources.Load<AudioMixer>("AudioMixer/Main");
             Engine.Expose(mixer, "GameVolume", "AmbienceVolume", "FootstepsVolume", "Game", "Ambience");

@@ -45,7 +45,7 @@ namespace Tests.ParkingRoad
 
         void Build()
         {
-            mixer = SceneParts.Mixer();
+            mixer = Scenes.MainMixer();
             player = Rigs.Player<ParkingLotPlayerController>();
             input = Get<InputManager>(player, "inputManager");
             ui = SceneParts.Ui<ParkingLotUIManager>(out phone, 1);

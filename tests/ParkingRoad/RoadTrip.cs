@@ -33,7 +33,7 @@ namespace Tests.ParkingRoad
 
         void Build()
         {
-            mixer = SceneParts.Mixer();
+            mixer = Scenes.MainMixer();
             road = SceneKit.Make<PathCreator>("Road");
             PackageHost.SetPath(road, Vector3.zero, new Vector3(0f, 0f, 3000f));
             truck = SceneKit.Make<MikeTruckInLoopScene>("MikeTruck");

@@ -67,14 +67,6 @@ namespace Tests.ParkingRoad
             return subs;
         }
 
-        /// <summary>The main mixer that AudioMixerManager loads, with the parameters the code sets.</summary>
-        public static AudioMixer Mixer()
-        {
-            var mixer = Resources.Load<AudioMixer>("AudioMixer/Main");
-            Engine.Expose(mixer, "GameVolume", "AmbienceVolume", "FootstepsVolume");
-            return mixer;
-        }
-
         /// <summary>Gives the scene's UI texts the font a scene gives them (the font plug-in reads it).</summary>
         public static void Fonts()
         {

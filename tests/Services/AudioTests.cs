@@ -10,7 +10,7 @@ namespace Tests.Services
         [Fact]
         public void OfficeAmbienceStartsAtItsLevelFadesOutAtTheComputerAndBack()
         {
-            ServiceKit.Mixer();
+            Scenes.MainMixer();
             OfficeSceneAmbienceUpdater ambience = null;
             Engine.Build(() =>
             {

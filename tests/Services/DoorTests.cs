@@ -22,7 +22,7 @@ namespace Tests.Services
                 Set(sounds, "doorAudios", new List<DoorAudios> { new DoorAudios { doorType = DoorType.Rotate, openSoundList = new[] { open }, closeSoundList = new[] { close } } });
                 Set(sounds, "doors", new[] { door });
             });
-            ServiceKit.Mixer();
+            Scenes.MainMixer();
             var events = new List<string>();
             door.OnDoorClosed += () => events.Add("closed");
             door.OnAfterDoorClosed += () => events.Add("after");
@@ -63,7 +63,7 @@ namespace Tests.Services
                 foreach (string zone in new[] { "inside", "outside" })
                     Set(door, zone + "Trigger", new GameObject(zone, typeof(BoxCollider)).AddComponent<PlayerInsideTrigger>());
             });
-            ServiceKit.Mixer();
+            Scenes.MainMixer();
             Get<PlayerInsideTrigger>(door, "insideTrigger").isPlayerInside = true;
             Engine.Step();
 
@@ -91,7 +91,7 @@ namespace Tests.Services
             shed.isLocked = true;
             var diner = SceneKit.Make<PizzeriaDoor>("DinerDoor");
             Set(diner, "switchObjectLayer", diner.gameObject.AddComponent<SwitchObjectLayer>());
-            ServiceKit.Mixer();
+            Scenes.MainMixer();
             Engine.Step();
             ((Iinteractable)shed).Clicked();
             Assert.False(shed.IsOpen);

@@ -21,7 +21,7 @@ namespace Tests.Services
         /// <summary>Builds the scene; the chats get one character per list of batch sizes (messages named "Mike 0.1"...).</summary>
         public ParkingLotRig(string[] introLines, params (string name, int[] batches)[] chats)
         {
-            ServiceKit.Mixer();
+            Scenes.MainMixer();
             player = Rigs.Player<ParkingLotPlayerController>();
             player.firstPersonController.enabled = false;
             Engine.Build(() =>

@@ -17,14 +17,6 @@ namespace Tests.Services
             return subtitles;
         }
 
-        /// <summary>The game's main mixer (Resources "AudioMixer/Main") with the parameters it exposes, at 0 dB.</summary>
-        public static AudioMixer Mixer()
-        {
-            var mixer = Resources.Load<AudioMixer>("AudioMixer/Main");
-            Engine.Expose(mixer, "GameVolume", "AmbienceVolume", "FootstepsVolume");
-            return mixer;
-        }
-
         public static float Level(string parameter)
         {
             Resources.Load<AudioMixer>("AudioMixer/Main").GetFloat(parameter, out float value);
