@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The cat in the attic: it jumps out at the player, meows, and walks over to eat a carp dropped
-/// for it. Animator "State": 0 idle, 1 walking, 2 eating.
+/// for it (PURR). Animator "State": 0 idle, 1 walking, 2 eating.
 /// </summary>
 public class AtticCat : MonoBehaviour
 {
@@ -45,6 +45,11 @@ public class AtticCat : MonoBehaviour
         yield return new WaitForSeconds(eatSeconds);
         carp.gameObject.SetActive(false);
         animator.SetInteger("State", 0);
+        // A fed cat purrs: the PURR achievement, which nothing else unlocks.
+        if (steamAch.Instance != null)
+        {
+            steamAch.Instance.UnlockPurrAch();
+        }
     }
 
     public void PlayMeow()

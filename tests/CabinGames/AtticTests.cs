@@ -20,6 +20,7 @@ namespace Tests.CabinGames
             r.Ui.stoolPickUpSlider = SceneKit.Make<StoolPickUpSlider>("PickUpSlider");
             r.Ui.stoolPutDownSlider = SceneKit.Make<StoolPutDownSlider>("PutDownSlider");
             r.Ui.dotRotate = new GameObject("Dot", typeof(RectTransform), typeof(Image)).AddComponent<DotRotate>();
+            SceneKit.Make<SteamManager>().gameObject.AddComponent<steamAch>();
             cat = CabinRig.Sounding(SceneKit.Make<AtticCat>("AtticCat"));
             cat.transform.position = new Vector3(3f, 0f, 3f);
             r.Manager.cabinHouseManager = SceneKit.Make<CabinHouseManager>();
@@ -73,6 +74,7 @@ namespace Tests.CabinGames
             Engine.Run(5.1f);
             Assert.False(carp.gameObject.activeSelf);
             Assert.Equal(0, catAnimator.GetInteger("State"));
+            Assert.True(new Steamworks.Data.Achievement(steamAch.PURR).State);
 
             PickUpStool();
             Assert.Same(stool, rig.Player.currentHoldingObject);
