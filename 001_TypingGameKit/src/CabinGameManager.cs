@@ -61,6 +61,7 @@ public class CabinGameManager : GameManager
     public MikeCabin mikeCabin;
     public MikeFishing mikeFishing;
     [SerializeField] MikeCabinCookController mikeCabinCookController;
+    [SerializeField] JengaController jengaController;
     public MikePostEating mikePostEating;
     public MikeAfterHiding mikeAfterHiding;
     public HostFixingSink hostFixingSink;
@@ -146,6 +147,12 @@ public class CabinGameManager : GameManager
         {
             mikeRizzlerController.OnMikeSitInTruck += MikeDroveOff;
         }
+        else if (jengaController != null)
+        {
+            // Mike answers the player's Jenga turn and pulls his own block when his turn starts.
+            jengaController.OnPlayersTurnEnded += mikeCabinCookController.RespondToTurnEnd;
+            jengaController.OnMikesTurnStarted += mikeCabinCookController.TakeOutJengaBlock;
+        }
     }
 
     private void OnDisable()
@@ -154,6 +161,11 @@ public class CabinGameManager : GameManager
         if (currentCabinSceneType == CabinSceneType.CabinSceneDark)
         {
             mikeRizzlerController.OnMikeSitInTruck -= MikeDroveOff;
+        }
+        else if (jengaController != null)
+        {
+            jengaController.OnPlayersTurnEnded -= mikeCabinCookController.RespondToTurnEnd;
+            jengaController.OnMikesTurnStarted -= mikeCabinCookController.TakeOutJengaBlock;
         }
         StopMicListening();
     }

@@ -34,7 +34,16 @@ namespace Tests.CabinGames
             yes.position = new Vector3(-0.3f, 0f, 0.2f);
             board.OnReachingYesPoint += () => yesReached++;
             board.OnRoundEnd += roundsEnded.Add;
+            jenga = SceneKit.Make<JengaController>("Jenga");
+            jenga.gameObject.SetActive(false);
+            Set(r.Manager, "jengaController", jenga);
         });
+
+        JengaController jenga;
+
+        /// <summary>Ends a Jenga turn as the tower's check does: the controller raises its event.</summary>
+        void EndTurn(string turnEvent, params object[] args)
+            => ((System.Delegate)typeof(JengaController).GetField(turnEvent, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(jenga)).DynamicInvoke(args);
 
         /// <summary>After the oven, Mike waits outside the kitchen and sends the player for a board game.</summary>
         void PickingBoardGames()
@@ -104,20 +113,22 @@ namespace Tests.CabinGames
         }
 
         [Fact]
-        public void MikePraisesAStableTurnAndTeasesAFallenTowerAfterAMoment()
+        public void MikeAnswersTheJengaTurnsPraisingAStableOneTeasingAFallenTowerAndPullingHisBlock()
         {
             BuildBasement();
             PickingBoardGames();
-            mike.RespondToTurnEnd(true);
+            EndTurn("OnPlayersTurnEnded", true);
             Assert.InRange(DialogueLua.GetVariable("BoardGameConvoIndex").asInt, 31, 38);
             rig.EndTalk(mike.EndConvo);
             DialogueLua.SetVariable("BoardGameConvoIndex", 0);
-            mike.RespondToTurnEnd(false);
+            EndTurn("OnPlayersTurnEnded", false);
             Engine.Run(1.4f);
             Assert.Null(PackageHost.Conversation);
             Engine.Run(0.2f);
             Assert.Equal("Board Game Seq", PackageHost.Conversation);
             Assert.InRange(DialogueLua.GetVariable("BoardGameConvoIndex").asInt, 39, 43);
+            EndTurn("OnMikesTurnStarted");
+            Assert.Equal("RemoveJengaBlock", Get<object>(mike, "currentState").ToString());
             Assert.Empty(Engine.Exceptions);
         }
     }
