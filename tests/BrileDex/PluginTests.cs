@@ -55,9 +55,9 @@ namespace Tests.BrileDex
             var go = new GameObject("Label");
             go.SetActive(false);
             var text = go.AddComponent<Text>();
-            text.font = new Font("Arial");
+            text.font = new Font("Dogica");
             go.SetActive(true);
-            Assert.Equal("Inter-Medium", text.font.name);
+            Assert.Equal("Dogica-Regular", text.font.name);
         }
 
         [Fact]
@@ -68,15 +68,15 @@ namespace Tests.BrileDex
             go.SetActive(false);
             var tmp = go.AddComponent<TextMeshProUGUI>();
             tmp.font = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            tmp.font.name = "LiberationSans SDF";
+            tmp.font.name = "dogica-pixel SDF";
             go.SetActive(true);
-            Assert.Equal("Inter-Medium", tmp.font.name);
+            Assert.Equal("DogicaPixel-Regular", tmp.font.name);
 
             var late = new GameObject("Late").AddComponent<TextMeshProUGUI>();
             late.font = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            late.font.name = "VCR FONT SDF";
+            late.font.name = "dogicapixel SDF";
             Engine.Step();
-            Assert.Equal("VCR FONT", late.font.name);
+            Assert.Equal("DogicaPixel-Regular", late.font.name);
         }
     }
 }

@@ -120,10 +120,10 @@ namespace BrileDex
             string fontName = __instance.font.name?.ToLower()?.Replace("ı", "i")?.Replace(" sdf", "");
             if (fontName != null)
             {
-                // Matches when an alias contains the current name, taking the first hit in
-                // dictionary order; for example "inter" matches "inter-bold" or "inter-light",
-                // whichever comes first.
-                var font = osFonts?.FirstOrDefault(x => x.Key.Contains(fontName)).Value;
+                // An exact alias finds its own font; otherwise the first alias containing the
+                // current name, in dictionary order; for example "inter" matches "inter-bold" or
+                // "inter-light", whichever comes first.
+                var font = osFonts.TryGetValue(fontName, out var exact) ? exact : osFonts?.FirstOrDefault(x => x.Key.Contains(fontName)).Value;
                 if (font != null)
                 {
                     __instance.font = font;
@@ -141,7 +141,7 @@ namespace BrileDex
             string fontName = __instance.font.name?.ToLower()?.Replace("ı", "i")?.Replace(" sdf", "");
             if (fontName != null)
             {
-                var font = fontAssets?.FirstOrDefault(x => x.Key.Contains(fontName)).Value;
+                var font = fontAssets.TryGetValue(fontName, out var exact) ? exact : fontAssets?.FirstOrDefault(x => x.Key.Contains(fontName)).Value;
                 if (font != null)
                 {
                     __instance.font = font;
@@ -160,7 +160,7 @@ namespace BrileDex
             string fontName = __instance.font.name?.ToLower()?.Replace("ı", "i")?.Replace(" sdf", "");
             if (fontName != null)
             {
-                var font = fontAssets?.FirstOrDefault(x => x.Key.Contains(fontName)).Value;
+                var font = fontAssets.TryGetValue(fontName, out var exact) ? exact : fontAssets?.FirstOrDefault(x => x.Key.Contains(fontName)).Value;
                 if (font != null)
                 {
                     __instance.font = font;
