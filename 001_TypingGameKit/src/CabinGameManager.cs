@@ -147,8 +147,12 @@ public class CabinGameManager : GameManager
         {
             mikeRizzlerController.OnMikeSitInTruck += MikeDroveOff;
         }
-        else if (jengaController != null)
+        else if (mikeCabinCookController != null)
         {
+            // Mike leaves the cooking once the dish is in the oven, and the oven finishes when he
+            // goes to take it out.
+            oven.OnCasserolePlacedInOven += mikeCabinCookController.OnCasserolePlacedInOven;
+            mikeCabinCookController.OnMikeGoToOven += oven.OvenComplete;
             // Mike answers the player's Jenga turn and pulls his own block when his turn starts.
             jengaController.OnPlayersTurnEnded += mikeCabinCookController.RespondToTurnEnd;
             jengaController.OnMikesTurnStarted += mikeCabinCookController.TakeOutJengaBlock;
@@ -162,8 +166,10 @@ public class CabinGameManager : GameManager
         {
             mikeRizzlerController.OnMikeSitInTruck -= MikeDroveOff;
         }
-        else if (jengaController != null)
+        else if (mikeCabinCookController != null)
         {
+            oven.OnCasserolePlacedInOven -= mikeCabinCookController.OnCasserolePlacedInOven;
+            mikeCabinCookController.OnMikeGoToOven -= oven.OvenComplete;
             jengaController.OnPlayersTurnEnded -= mikeCabinCookController.RespondToTurnEnd;
             jengaController.OnMikesTurnStarted -= mikeCabinCookController.TakeOutJengaBlock;
         }
@@ -462,6 +468,7 @@ public class CabinGameManager : GameManager
     {
         if (BeginTalk())
         {
+            endTalk = mikePostEating.EndConvo;
             mikePostEating.PlayerTalkToMike();
         }
     }
@@ -470,6 +477,7 @@ public class CabinGameManager : GameManager
     {
         if (BeginTalk())
         {
+            endTalk = mikeAfterHiding.EndConvo;
             mikeAfterHiding.PlayerTalkToMike();
         }
     }
@@ -487,6 +495,7 @@ public class CabinGameManager : GameManager
     {
         if (BeginTalk())
         {
+            endTalk = hostFixingSink.EndConvo;
             hostFixingSink.PlayerTalkToHost();
         }
     }
@@ -553,14 +562,15 @@ public class CabinGameManager : GameManager
     }
 
     /// <summary>
-    /// End of a hide-and-seek talk: the player gets the couch or the walk back. When Mike has gone to
-    /// hide, the get-up key starts the player's count.
+    /// End of a hide-and-seek talk: the character who had it goes on and the player gets the couch or
+    /// the walk back. When Mike has gone to hide, the get-up key starts the player's count.
     /// </summary>
     public void ConvoOverPostEating()
     {
         playerTalking = false;
         uiManager.inCoversation = false;
-        mikePostEating.EndConvo(null);
+        endTalk?.Invoke(null);
+        endTalk = null;
 
         if (currentPlayerState == PlayerState.TalkingCouch)
         {

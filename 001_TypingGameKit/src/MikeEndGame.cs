@@ -81,6 +81,7 @@ public class MikeEndGame : MonoBehaviour
 
     public void StartRingingBell()
     {
+        cabinGameManager.cabinHouseManager.mainDoor.OnDoorOpened += OnMainDoorOpen;
         StartCoroutine(RingBell());
     }
 

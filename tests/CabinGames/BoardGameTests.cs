@@ -34,9 +34,7 @@ namespace Tests.CabinGames
             yes.position = new Vector3(-0.3f, 0f, 0.2f);
             board.OnReachingYesPoint += () => yesReached++;
             board.OnRoundEnd += roundsEnded.Add;
-            jenga = SceneKit.Make<JengaController>("Jenga");
-            jenga.gameObject.SetActive(false);
-            Set(r.Manager, "jengaController", jenga);
+            jenga = Get<JengaController>(r.Manager, "jengaController");
         });
 
         JengaController jenga;

@@ -78,6 +78,10 @@ namespace Tests.CabinGames
             Assert.Null(rig.Player.currentHoldingObject);
             Assert.Same(Get<Transform>(oven, "placePoint"), casserole.transform.parent);
             Assert.True(casserole.isPlacedInOven);
+            // With the dish in, Mike is done with the cooking: no click replays it, and his next talk is the board games.
+            rig.Click(mike.gameObject);
+            Assert.Null(PackageHost.Conversation);
+            Assert.Equal("Board Game Seq", Get<string>(mike, "currentConvoKey"));
             rig.Click(ovenDoor.gameObject);
             Engine.Run(2.6f);
             AudioSource running = Get<AudioSource>(oven, "audioSource");
@@ -88,7 +92,9 @@ namespace Tests.CabinGames
             Assert.False(ovenDoor.isInteractable);
 
             oven.SetCasseroleIsCooked(); // the cooking time is up (the scene's timer)
-            oven.OvenComplete();
+            mike.EndConvoGoToOven(); // the end of the talk that sends Mike for the dish: the oven has finished
+            Assert.Contains(Engine.Played, p => p.clip == Get<AudioClip>(oven, "ovenCompleteClip"));
+            Assert.False(Get<Light>(ovenDoor, "pointLight").enabled);
             Assert.False(running.isPlaying);
             Assert.True(casserole.canHold);
             Engine.Run(2.1f);

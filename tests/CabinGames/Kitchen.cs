@@ -23,7 +23,13 @@ namespace Tests.CabinGames
         protected CabinDoorWithLight ovenDoor;
         protected InteractableTV tv;
 
-        protected static Image[] Ticks(int count) => Enumerable.Range(0, count).Select(i => new GameObject("Tick", typeof(RectTransform)).AddComponent<Image>()).ToArray();
+        /// <summary>To-do list images; the ticks are hidden until their ingredient is in, as the game expects them.</summary>
+        protected static Image[] Ticks(int count, bool shown = false) => Enumerable.Range(0, count).Select(i =>
+        {
+            var tick = new GameObject("Tick", typeof(RectTransform));
+            tick.SetActive(shown);
+            return tick.AddComponent<Image>();
+        }).ToArray();
 
         /// <summary>Something the player can carry (the cooler's groceries), tagged as an ingredient.</summary>
         protected static MiniCoolerItems Item<TTag>(string name, Action<TTag> tag) where TTag : Component
@@ -50,7 +56,7 @@ namespace Tests.CabinGames
                 bowl.cabinGameManager = r.Manager;
                 bowl.layerMask = 1;
                 bowl.cross = Ticks(7);
-                bowl.images = Ticks(2);
+                bowl.images = Ticks(2, true);
                 Set(bowl, "ingredients", Enum.GetValues(typeof(MarinadeRecipe)).Cast<MarinadeRecipe>()
                     .Select(t => new MarinadeIngredient { type = t, gameObject = new GameObject(t + "InBowl"), addSFX = Engine.CreateAsset<AudioClip>(t + "SFX", 1f) }).ToArray());
                 spices = Enum.GetValues(typeof(MarinadeRecipe)).Cast<MarinadeRecipe>()
@@ -99,6 +105,10 @@ namespace Tests.CabinGames
                 Get<Transform>(mike, "bucketPickupPoint").position = new Vector3(3f, 0f, 0f);
                 Get<Transform>(mike, "fishWashPoint").position = new Vector3(3f, 0f, 3f);
                 Set(r.Manager, "mikeCabinCookController", mike);
+                Set(r.Manager, "oven", oven);
+                var jenga = SceneKit.Make<JengaController>("Jenga");
+                jenga.gameObject.SetActive(false);
+                Set(r.Manager, "jengaController", jenga);
                 livingRoom?.Invoke(r);
             });
         }

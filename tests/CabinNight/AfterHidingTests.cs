@@ -86,6 +86,13 @@ namespace Tests.CabinNight
             Rigs.Click(n.player, mike.gameObject);
             Assert.Equal(19, DialogueLua.GetVariable("HideSeekConvoIndex").asInt);
             Assert.Equal(MikeAfterHiding.State.Talking, mike.state);
+
+            // When the talk ends, Mike's head turns back from the player to the host.
+            PackageHost.EndConversation();
+            n.game.ConvoOverPostEating();
+            Engine.Run(0.6f);
+            Assert.Equal(0f, Get<UnityEngine.Animations.Rigging.Rig>(mike, "headRig").weight);
+            Assert.Equal(1f, Get<UnityEngine.Animations.Rigging.Rig>(mike, "headRigHost").weight);
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,12 @@ namespace Tests.CabinNight
             mike.StartRingingBell();
             Assert.Contains(Engine.Played, p => p.source == mike.shoutAS);
             Assert.True(Engine.RunUntil(() => Engine.Played.Exists(p => p.source == mike.doorBellAS), 11f));
+
+            // The player opens the main door: the bell stops.
+            n.house.mainDoor.OpenDoor(true);
+            int rings = Engine.Played.Count(p => p.source == mike.doorBellAS);
+            Engine.Run(11f);
+            Assert.Equal(rings, Engine.Played.Count(p => p.source == mike.doorBellAS));
 
             // Down by the door (the trigger there), he starts hitting it, and breaks it when seen.
             mike.StartBreakingDoor();
