@@ -18,8 +18,7 @@ public class CabinTrafficTrigger : MonoBehaviour {
         if (other.gameObject == playerTruck) {
             // Call the SendACar function in the TrafficController  
             Debug.Log("Vehicle Spawned!");
-            // With overrideSpeed off, carSpeed is not passed, so the controller's own default
-            // speed applies.
+            // With overrideSpeed off, carSpeed is not passed, so the car's own speed applies.
             if (overrideSpeed) {
                 cabinTrafficController.SendACar(splineDisplacement, carSpeed);
                 if (onlyOnce) {

@@ -29,16 +29,15 @@ public class CarInALoop : MonoBehaviour
     public float endOfSplineDistance;
 
     /// <summary>
-    /// Without carSpeed, currentSpeed keeps its old value, which is 0 on a fresh component, so the
-    /// car sits still until started gradually.
+    /// Without carSpeed, the car runs at its own serialized speed.
     /// </summary>
     public void SetCarInAPath(float carPoint, PathCreator path,float? carSpeed = null)
     {
         if (carSpeed != null)
         {
             speed = (float)carSpeed;
-            currentSpeed = speed;
         }
+        currentSpeed = speed;
         startingPoint = carPoint;
         pathCreator = path;
         transform.position = pathCreator.path.GetPointAtDistance(startingPoint);

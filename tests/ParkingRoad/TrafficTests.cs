@@ -62,6 +62,7 @@ namespace Tests.ParkingRoad
                 Set(trigger, "roadTripTrafficController", traffic);
                 Set(trigger, "playerTruck", truck);
                 trigger.splineDisplacement = 100f;
+                trigger.overrideSpeed = false; // the car runs at its own speed (1 m/s)
             });
             Engine.Step();
             Assert.Equal(10, Object.FindObjectsOfType<CarInALoop>(true).Count(c => c.name == "Car(Clone)"));
@@ -75,7 +76,7 @@ namespace Tests.ParkingRoad
             Assert.Equal(2f, Mathf.Abs(car.transform.position.x));
             Assert.Equal(100f, car.transform.position.z);
             Engine.Run(1f);
-            Assert.Equal(107f, car.transform.position.z, 0.2f);
+            Assert.Equal(101f, car.transform.position.z, 0.2f);
             Engine.Run(8.8f);
             Assert.True(car.gameObject.activeSelf);
             Engine.Run(0.4f);
