@@ -97,7 +97,11 @@ public class PizzeriaTV : MonoBehaviour
     
     public void PlayNewsClip()
     {
-        // News sets the wider range at once; a fade still running can overwrite it.
+        // News sets the wider range at once, stopping an advert's fade still running.
+        if (rangeLerpCoroutine != null)
+        {
+            StopCoroutine(rangeLerpCoroutine);
+        }
         tvAudioSource.maxDistance = newBroadCastMaxRange;
         currentVideolength = (float)newsClip.length;
         videoTimer = 0;

@@ -40,10 +40,14 @@ namespace Tests.Pizzeria
             Assert.Equal(15.5f, sound.maxDistance);
             Engine.Run(2.1f);
             Assert.Same(adverts[1], video.clip);
+            // News right after an advert change keeps its range: the advert's fade is stopped.
+            tv.PlayNewsClip();
+            Engine.Run(1f);
+            Assert.Equal(15.5f, sound.maxDistance);
+            Engine.Run(2.1f);
+            Assert.Same(adverts[0], video.clip);
             Engine.Run(3.1f);
             Assert.Equal(11.5f, sound.maxDistance, 3);
-            Engine.Run(2f);
-            Assert.Same(adverts[0], video.clip);
 
             tv.ToggleTV();
             Engine.Run(0.1f);
