@@ -7,9 +7,8 @@ using UnityEngine;
 /// </summary>
 public class RoadTripPlayerController : PlayerController
 {
-    [SerializeField] private CameraShake cameraShake;
+    [SerializeField] private PerlinCameraShake perlinCameraShake;
     [SerializeField] private float bumpShakeDuration = 0.2f;
-    [SerializeField] private float bumpShakeMagnitude = 0.03f;
 
     public void SetCameraForPlayer(LookAtFromCar.CameraLookAtItems item, Action onLooked, bool releaseAfterLook)
     {
@@ -29,6 +28,6 @@ public class RoadTripPlayerController : PlayerController
 
     public void ShakeCamera()
     {
-        StartCoroutine(cameraShake.Shake(bumpShakeDuration, bumpShakeMagnitude));
+        StartCoroutine(perlinCameraShake.BurstShake(bumpShakeDuration));
     }
 }

@@ -122,7 +122,11 @@ namespace Tests.ParkingRoad
             player.lookAt = null; // set only while something holds the view
             Set(player, "inputManager", SceneKit.Make<InputManager>());
             Set(player, "drivingCam", drivingCam);
-            Set(player, "cameraShake", camera.gameObject.AddComponent<CameraShake>());
+            // The shake moves a camera of its own under the view, so it never fights the mouse look.
+            var shake = SceneKit.Make<Camera>("ShakeCamera", camera.transform).gameObject.AddComponent<PerlinCameraShake>();
+            Set(shake, "bumpTrauma", 1f); // the scene's "Bump Shake" values
+            Set(shake, "bumpFrequency", 30f);
+            Set(player, "perlinCameraShake", shake);
             Set(player, "raycastCar", ray);
         }
 

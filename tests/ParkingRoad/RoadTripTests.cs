@@ -46,10 +46,11 @@ namespace Tests.ParkingRoad
             Engine.Tap(KeyCode.Escape);
             Assert.False(trip.phone.isPaused || trip.drivingCam.FreezeCam);
 
-            // A road bump within 20 s shakes the camera and the bobble head.
-            var eye = trip.drivingCam.transform;
-            bool shaken = false;
-            Assert.True(Engine.RunUntil(() => (shaken |= eye.localPosition != Vector3.zero) && eye.localPosition == Vector3.zero, 21f));
+            // A road bump within 20 s runs the burst shake on the camera and shakes the bobble head.
+            var shake = trip.drivingCam.GetComponentInChildren<PerlinCameraShake>();
+            Assert.True(Engine.RunUntil(() => shake.Trauma == 1f, 21f));
+            Engine.Step();
+            Assert.NotEqual(Vector3.zero, shake.transform.localPosition);
             Assert.True(Get<Animator>(trip.bobbleHead, "bobbleHeadAnimator").GetBool("Shake"));
 
             trip.Pass(trip.busTrigger);

@@ -71,25 +71,8 @@ namespace Tests.Services
         }
 
         [Fact]
-        public void RoadBumpAndTraumaShakesJitterTheCameraThenPutItBack()
+        public void TraumaShakesJitterTheCameraThenPutItBack()
         {
-            RoadTripPlayerController player = null;
-            CameraShake shake = null;
-            Engine.Build(() =>
-            {
-                player = Rigs.Player<RoadTripPlayerController>();
-                shake = player.firstPersonController.playerCamera.gameObject.AddComponent<CameraShake>();
-                Set(player, "cameraShake", shake);
-            });
-            Engine.Step();
-            Vector3 rest = shake.transform.localPosition;
-            player.ShakeCamera(); // RoadTripGameManager.HitARoadBump
-            Engine.Run(0.1f);
-            Assert.NotEqual(rest, shake.transform.localPosition);
-            Assert.InRange((shake.transform.localPosition - rest).magnitude, 0f, 0.05f);
-            Engine.Run(0.15f);
-            Assert.Equal(rest, shake.transform.localPosition);
-
             PerlinCameraShake perlin = null;
             Engine.Build(() => perlin = SceneKit.Make<PerlinCameraShake>("ShakeCam"));
             perlin.transform.localPosition = new Vector3(0f, 1f, 0f);
