@@ -109,6 +109,7 @@ public class CabinHouseManager : MonoBehaviour
     public CabinDoor backDoor;
     public Light backyardLight;
     public float backyardLightIntensity;
+    Coroutine backyardLightFade;
 
     public GameObject milkInBasement;
     public CabinDoor basementDoor;
@@ -1040,16 +1041,16 @@ public class CabinHouseManager : MonoBehaviour
     }
 
     /// <summary>
-    /// StopAllCoroutines halts every coroutine on this component, including the jumpscare,
-    /// heartbeat, stairs-repeat and subtitle coroutines, not just a running light fade. The
+    /// Only a running backyard light fade is stopped; the jumpscare, heartbeat, stairs-repeat and
+    /// subtitle coroutines keep running. The
     /// activeSelf guard stops a second fade out once the light is already off.
     /// </summary>
     public void DisableBackyardLight()
     {
         if (backyardLight.transform.gameObject.activeSelf)
         {
-            StopAllCoroutines();
-            StartCoroutine(LowerLight());
+            if (backyardLightFade != null) StopCoroutine(backyardLightFade);
+            backyardLightFade = StartCoroutine(LowerLight());
         }
 
     }
@@ -1058,8 +1059,8 @@ public class CabinHouseManager : MonoBehaviour
     {
         if (!backyardLight.transform.gameObject.activeSelf)
         {
-            StopAllCoroutines();
-            StartCoroutine(IncerseLight());
+            if (backyardLightFade != null) StopCoroutine(backyardLightFade);
+            backyardLightFade = StartCoroutine(IncerseLight());
         }
     }
 
