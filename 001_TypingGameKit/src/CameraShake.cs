@@ -48,6 +48,8 @@ public class CameraShake : MonoBehaviour
             yield return 0;
         }
 
+        transform.localPosition = orignalPosition;
+
         // Invokes the method when the shake is complete
         onComplete?.Invoke();
     }
