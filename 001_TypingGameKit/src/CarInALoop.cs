@@ -149,6 +149,7 @@ public class CarInALoop : MonoBehaviour
     private IEnumerator StartVehicleInSeconds(float seconds, System.Action callback)
     {
         float thisTimer = 0;
+        carIsActive = false; // The coroutine moves the car while it ramps up.
         float initialSpeed = currentSpeed;
 
         while (currentSpeed < speed)
