@@ -131,11 +131,12 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
             return;
         }
         // Tea and lid items show the condition hint, then still fall through to
-        // ProcessCoffeeSequence below.
+        // ProcessCoffeeSequence below unless that click already started a brew.
         if (holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsTea ||
         holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsLid)
         {
             HandleClickBasedOnCondition();
+            if (brewingCoffee) return;
         }
         // Assumes every held object carries an ICoffeeSequenceItem component; GetComponent returns
         // null otherwise.
