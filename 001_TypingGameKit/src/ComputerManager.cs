@@ -151,7 +151,7 @@ public class ComputerManager : MonoBehaviour
             {
                 SearchButton();
             }
-            if (Input.GetKeyDown(printKey)) {
+            if (Input.GetKeyDown(printKey) && !inputField.isFocused && !inputFieldCabin.isFocused && !typingShooterComputerManager.insideMiniGame) {
                 PrintButton();
             }
         } 
@@ -243,8 +243,8 @@ public class ComputerManager : MonoBehaviour
             
             
             
-            // A field longer than searchString would make Substring throw.
-            int stringLength = inputField.text.Length;
+            // The length is capped at searchString's length so Substring stays in range.
+            int stringLength = Mathf.Min(inputField.text.Length, searchString.Length);
             searchBarText.text = searchString.Substring(0, stringLength); 
             inputField.text = searchString.Substring(0, stringLength); 
         }

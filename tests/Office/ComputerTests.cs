@@ -46,14 +46,18 @@ namespace Tests.Office
             Engine.Tap(KeyCode.A);
             Assert.Contains(Engine.Played, p => p.source == pc.keyboardAS);
 
-            // Before the coffee, the call and the restroom, the keys spell nothing.
+            // Before the coffee, the call and the restroom, the keys spell nothing, and a "k" typed
+            // in the search does not print.
             pc.inputField.ActivateInputField();
-            TypeEach(1);
+            Engine.Tap(KeyCode.K);
+            Engine.Run(0.2f);
+            Assert.True(office.Player.enabled);
+            TypeEach(15);
             Assert.Equal("", pc.searchBarText.text);
             Assert.True(Logged("coffee or restroom use or mike's call not done"));
-            pc.inputField.text = "";
+            // Once they are done, a field typed past the site's name spells all of it.
             pc.coffeeDone = pc.callDone = office.Table.usedRestroom = true;
-            TypeEach(14);
+            TypeEach(1);
             Assert.Equal("Rentacabin.com", pc.searchBarText.text);
             Assert.False(pc.inputField.interactable);
             Engine.Tap(KeyCode.KeypadEnter);
