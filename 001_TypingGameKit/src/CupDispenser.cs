@@ -29,7 +29,7 @@ public class CupDispenser : MonoBehaviour, Iinteractable
         }
         CoffeeCup fetchedCoffee = coffeeInstances[instanceIndex];
         // A cup still in use, such as one under the machine, is skipped for the next slot,
-        // wrapping from 4 to 0; the replacement is not checked.
+        // wrapping from 4 to 0; a replacement also in use is not handed out.
         if (!fetchedCoffee.gameObject.GetComponent<Holdable>().IsInUse())
         {
             fetchedCoffee.gameObject.SetActive(false);
@@ -40,6 +40,7 @@ public class CupDispenser : MonoBehaviour, Iinteractable
             if (instanceIndex < coffeeInstanceLength - 1)
             {
                 fetchedCoffee = coffeeInstances[++instanceIndex];
+                if (fetchedCoffee.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 fetchedCoffee.gameObject.SetActive(false);
                 playerController.HoldObject(fetchedCoffee);
 
@@ -48,6 +49,7 @@ public class CupDispenser : MonoBehaviour, Iinteractable
             {
                 instanceIndex = 0;
                 fetchedCoffee = coffeeInstances[instanceIndex];
+                if (fetchedCoffee.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 fetchedCoffee.gameObject.SetActive(false);
                 playerController.HoldObject(fetchedCoffee);
             }
