@@ -537,6 +537,7 @@ public class DeathManager : MonoBehaviour
         {
             timer += Time.deltaTime;
             yield return null;
+            if (!hostIsChasing) yield break;
             hostEndGame.FaceTarget(cabinGameManager.playerController.firstPersonController.transform.position, 3f);
         }
 
@@ -580,6 +581,7 @@ public class DeathManager : MonoBehaviour
         {
             timer += Time.deltaTime;
             yield return null;
+            if (!hostIsChasing) yield break;
             hostEndGame.FaceTarget(cabinGameManager.playerController.firstPersonController.transform.position, 3f);
         }
         
