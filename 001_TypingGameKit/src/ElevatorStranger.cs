@@ -222,6 +222,7 @@ public class ElevatorStranger : MonoBehaviour, Iinteractable
         if (callHangUpBecauseOfStranger)
         {
             parkingLotManager.TriggerMikeText(parkingLotGamemanager.mikeNotifWaitTimeAfterHangUp);
+            callHangUpBecauseOfStranger = false;
         }
         
         if (parkingLotGamemanager.playerController.currentHoldingObject != null)
