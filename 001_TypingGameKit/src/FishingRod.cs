@@ -297,8 +297,8 @@ public class FishingRod : MonoBehaviour
             else
             {
                 // Clearing fishHit right after starting the minigame stops this block from running
-                // again. uiOn also goes true a second later in atr and keeps it off until the
-                // catch is resolved.
+                // again. uiOn goes true here as well, so no click pulls the line in before atr
+                // opens the minigame, and it keeps this off until the catch is resolved.
                 if (Input.GetMouseButtonDown(0))
                 {
                     cabinUIManager.ClearControlsText();
@@ -306,6 +306,7 @@ public class FishingRod : MonoBehaviour
                     animator.SetBool("Reeling", true);
                     FishHit();
                     fishHit = false;
+                    uiOn = true;
                 }
                 else
                 {
