@@ -291,8 +291,9 @@ public class FishingUIManager : MonoBehaviour
         // Exact float equality, so this is true only when the hook lies exactly on a bound.
         mIsHookOnEdgeOfBar = lhsOfHook == leftBounds || rhsOfHook == rightBounds;
 
-        // Once set, mIsHookMoving is never cleared and mHookVelocity keeps its last value, so the
-        // hook keeps drifting after input stops until it is clamped.
+        // Movement and velocity are cleared each frame, so the hook stops when input stops.
+        mIsHookMoving = false;
+        mHookVelocity = 0f;
         if (mouseX > 0 && mHookPosition != rhsOfHook)
         {
             mIsHookMoving = true;
