@@ -69,7 +69,7 @@ public class FovZoom : MonoBehaviour
         }
 
         //When not pressing right mouse button, smoothly sests FOV back to the initial (startFOV)
-        if (!dontZoom)
+        if (!dontZoom && !Input.GetMouseButton(1))
         {
             fov = Mathf.Lerp(gameObject.transform.GetChild(0).GetComponent<Camera>().fieldOfView, initialFOV, zoomSpeed * Time.deltaTime);
             thisCam.fieldOfView = fov;
