@@ -172,6 +172,11 @@ public class HikerCabinController : MonoBehaviour
                     OnHikerVisible?.Invoke();
                     playerCanSeeHiker = true;
                 }
+                else
+                {
+                    OnHikerNotVisible?.Invoke();
+                    playerCanSeeHiker = false;
+                }
             }
             else
             {
@@ -390,7 +395,7 @@ public class HikerCabinController : MonoBehaviour
         ChangeState(State.KnockingOnDoor, 0.05f);
         audioSource.PlayOneShot(currentDoorSoundsArray[UnityEngine.Random.Range(0, currentDoorSoundsArray.Length)], currentDoorSoundsVolume); ;
         LookAtPlayer();
-        ChangeState(State.Idle, 0.05f);
+        nextAnimationState = State.Idle;
     }
     
 
