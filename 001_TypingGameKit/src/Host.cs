@@ -220,6 +220,10 @@ public class Host : MonoBehaviour, Iinteractable
             {
                 navMeshAgent.enabled = false;
                 animator.SetInteger("State", 1);
+                if (state == State.LookingInLight)
+                {
+                    basementLightTurnedOn = false;
+                }
                 state = State.WaitForPlayer;
                 waitingForPlayer = true;
                 cabinGameManager.HostTalks();
@@ -231,6 +235,7 @@ public class Host : MonoBehaviour, Iinteractable
             FaceTarget(cabinGameManager.playerController.firstPersonController.transform.position);
             if (Vector3.Distance(transform.position, cabinGameManager.PlayerPosition()) < 3f)
             {
+                waitingForPlayer = false;
                 // A wait on the way to the light resumes through GoToBasementLight, because
                 // SetTourNextPoint would send index 6 to the basement waypoint instead.
                 if (touringIndex == 6 && nextTourDestination == waypointBasementLight)

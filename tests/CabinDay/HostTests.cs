@@ -114,7 +114,14 @@ namespace Tests.CabinDay
             Point(host, "waypointBasementLight", 0f, 3f);
             Point(host, "waypointBasement", 2f, 3f);
 
+            // The player is more than 6 m off as the host gets to the light, so he waits there and
+            // goes on to the light once the player is back beside him.
+            host.transform.position = new Vector3(0f, 0f, 3f);
+            scene.body.transform.position = new Vector3(0f, 0f, 10f);
             host.GoToBasementLight();
+            Assert.True(Engine.RunUntil(() => host.state == Host.State.WaitForPlayer, 1f));
+            scene.EndConversation();
+            scene.body.transform.position = new Vector3(0f, 0f, 1f);
             Assert.True(Engine.RunUntil(() => host.state == Host.State.LookingInLight, 2f));
             Engine.Run(1.1f);
             Assert.True(lightSwitch.isOn && lamp.activeSelf && bulb.IsKeywordEnabled("_EMISSION"));
