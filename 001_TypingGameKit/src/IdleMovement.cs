@@ -62,9 +62,9 @@ public class IdleMovement
         Vector3 newRotation = Head.localEulerAngles + new Vector3(noiseX, noiseY, noiseZ);
 
         // Clamp the rotation values to within the clamp range of the reference rotation
-        newRotation.x = Mathf.Clamp(newRotation.x, refAngleHead.x - clampX, refAngleHead.x + clampX);
-        newRotation.y = Mathf.Clamp(newRotation.y, refAngleHead.y - clampY, refAngleHead.y + clampY);
-        newRotation.z = Mathf.Clamp(newRotation.z, refAngleHead.z - clampZ, refAngleHead.z + clampZ);
+        newRotation.x = refAngleHead.x + Mathf.Clamp(Mathf.DeltaAngle(refAngleHead.x, newRotation.x), -clampX, clampX);
+        newRotation.y = refAngleHead.y + Mathf.Clamp(Mathf.DeltaAngle(refAngleHead.y, newRotation.y), -clampY, clampY);
+        newRotation.z = refAngleHead.z + Mathf.Clamp(Mathf.DeltaAngle(refAngleHead.z, newRotation.z), -clampZ, clampZ);
 
         // Apply the clamped rotation to the head
         Head.localRotation = Quaternion.Euler(newRotation);
