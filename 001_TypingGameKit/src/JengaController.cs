@@ -163,6 +163,7 @@ using System.Collections;
         private void MiniGameController_OnMiniGameLost()
         {
             HandleTowerFall();
+            OnPlayersTurnEnded?.Invoke(false);
             ChangeState(State.NotInGame);
         }
 
