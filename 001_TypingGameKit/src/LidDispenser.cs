@@ -44,13 +44,15 @@ public class LidDispenser : MonoBehaviour, Iinteractable
             currentLid.gameObject.SetActive(false);
             playerController.HoldObject(currentLid, true);
         }
-        else if (instanceIndex < lidInstanceLength - 1)
+        else if (instanceIndex < lidInstanceLength - 1
+                 && !lidInstances[instanceIndex + 1].gameObject.GetComponent<Holdable>().IsInUse())
         {
             currentLid = lidInstances[++instanceIndex];
             currentLid.gameObject.SetActive(false);
             playerController.HoldObject(currentLid, true);
         }
-        else if (instanceIndex == lidInstanceLength - 1)
+        else if (instanceIndex == lidInstanceLength - 1
+                 && !lidInstances[0].gameObject.GetComponent<Holdable>().IsInUse())
         {
             instanceIndex = 0;
             currentLid = lidInstances[instanceIndex];
