@@ -1078,6 +1078,11 @@ public class MikeCabin : MonoBehaviour, Iinteractable
                     GoToShedLight();
                 }
                 else
+                    if (fishingDestinationIndex == 1 && shedLightTurnedOn)
+                {
+                    SetFishingNextPoint(false);
+                }
+                else
                     if (fishingDestinationIndex == 2 && !isHoldingBucket)
                 {
                     GoToBucketPickUp();
@@ -2311,6 +2316,8 @@ public class MikeCabin : MonoBehaviour, Iinteractable
              {
                  GoToShedLight();
              }
+             else if (fishingDestinationIndex == 2 && nextFishingDestination == waypointBucket)
+                 GoToBucketPickUp();
              else
                  SetFishingNextPoint(false);
          }
