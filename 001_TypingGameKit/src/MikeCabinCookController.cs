@@ -1872,15 +1872,18 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
     /// </summary>
     void SetPerlinShakeActive(bool value)
     {
-        // With the shake on, HandleStateUpdate still turns the Animator off each frame, so this
-        // speed matters only after ChangeState turns it back on.
-        animator.speed = value ? 1 : 0;
+        // With the shake on, HandleStateUpdate turns the Animator off each frame; turning the
+        // shake off turns the Animator back on at normal speed.
+        animator.speed = value ? 0 : 1;
         applyingPerlinNoiseToAnimation = value;
         refAngleHead = headTransform.localEulerAngles;
         refAngleRightArm = rightArmTransform.localEulerAngles;
         refAngleLeftArm = leftArmTransform.localEulerAngles;
         if (!value)
+        {
+            animator.enabled = true;
             LookAwayFromPlayer();
+        }
     }
 
     /// <summary>
