@@ -258,7 +258,7 @@ public class MikePizzeria : MonoBehaviour, Iinteractable
 
                 // Lookpoints are compared by reference, so each destination needs its own
                 // Transform. If two share one, only the first matching branch runs.
-                if (lookAtPoint == dinerOrderWaitLookAtPoint)
+                if (lookAtPoint == dinerOrderWaitLookAtPoint && !goGetPizza)
                 {
                     state = State.InOrderConversation;
                     haveCounterConversation = true;
@@ -1504,7 +1504,7 @@ public class MikePizzeria : MonoBehaviour, Iinteractable
         yield return new WaitForSeconds(2f);
         SetDestination(dinerOrderWaitPoint);
         state = State.Walking;
-        lookAtPoint = dinerOrderWaitPoint;
+        lookAtPoint = dinerOrderWaitLookAtPoint;
     }
 
     private IEnumerator WalkToTrashCanAfterDelay()
