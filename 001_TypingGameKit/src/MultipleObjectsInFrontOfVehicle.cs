@@ -32,9 +32,9 @@ public class MultipleObjectsInFrontOfVehicle : MonoBehaviour {
         // list being enumerated would throw.
         foreach (GameObject obj in new List<GameObject>(objectsInTrigger)) {
             // Check if the object is still active
-            if (!obj.activeSelf) {
+            if (obj == null || !obj.activeSelf) {
                 // Perform your desired action here
-                Debug.Log("Game object toggled after entering traffic stopping trigger: " + obj.name);
+                Debug.Log("Game object toggled after entering traffic stopping trigger: " + (obj != null ? obj.name : "destroyed object"));
 
                 // Optionally, remove the object from the list if it's no longer needed
                 if (objectsInTrigger.Remove(obj)) {
