@@ -60,6 +60,7 @@ public class OfficeRadio : MonoBehaviour, Iinteractable
     {
         AudioAndVolume radioAudio = radioOffSFX;
         playButton.localPosition = localOffPosition;
+        CancelInvoke("PlayRandomTrack");
         radioAudioSource.Stop();
         PlayAudio(radioButtonAudioSource, radioAudio.audioClip, radioAudio.volume);
     }

@@ -87,6 +87,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+
         public static void print(object message) => Debug.Log(message);
     }
 }

@@ -402,6 +402,7 @@ namespace UnityEngine
         }
 
         internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, Time.time + delay));
+        internal static void CancelInvoke(MonoBehaviour target, string method) => invokes.RemoveAll(i => i.target == target && i.method == method);
 
         /// <summary>As in Unity, an invoke still runs when its object was deactivated meanwhile (unlike a coroutine).</summary>
         static void RunInvokes()
