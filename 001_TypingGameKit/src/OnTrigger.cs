@@ -14,6 +14,7 @@ public class OnTrigger : MonoBehaviour
     /// </summary>
     public bool onlyOnce;
     bool entered;
+    bool exitFired;
 
     void OnTriggerEnter(Collider other)
     {
@@ -26,9 +27,9 @@ public class OnTrigger : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.gameObject == enterGameObject && entered)
+        if (other.gameObject == enterGameObject && entered && !exitFired)
         {
-            if(!onlyOnce) { entered = false; }
+            if(!onlyOnce) { entered = false; } else { exitFired = true; }
 
             triggerEventExit.Invoke();
         }
