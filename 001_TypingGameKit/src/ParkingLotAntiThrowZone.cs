@@ -94,6 +94,7 @@ public class ParkingLotAntiThrowZone : MonoBehaviour
             parkingLotUIManager.EnableItemUse();
         }
 
+        triggerd = false;
         gameObject.SetActive(false);
     }
 }
