@@ -43,6 +43,7 @@ public class ParkingLotUIManager : UIManager
         {
             EnableItemUse();
             ShowControlsText(F2FLocalizedText.GetLocalizedText("ep5_controls", "Throw"));
+            notifWasOnscreen = false;
         }
     }
 
