@@ -84,6 +84,8 @@ public class PizzeriaDoor : MonoBehaviour, Iinteractable {
     /// </summary>
     public void Close() {
         isOpen = false;
+        isInteractible = false;
+        switchObjectLayer.SwitchToCustomLayer();
         transform.DOLocalRotate(new Vector3(0, 0, 0), 1.0f).onComplete = () => { AmbSet(); InteractibleTrue(); };
         StartCoroutine(_Close());
     }
