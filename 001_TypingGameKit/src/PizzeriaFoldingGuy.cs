@@ -287,7 +287,7 @@ private IEnumerator _LookAwayAndDown()
         float noiseZ = amplitudeHeadY * (Mathf.PerlinNoise(1, Time.time * frequencyHeadY) - 0.5f);
 
 
-        Vector3 newEulerAngleHead = new Vector3(headPosition.localEulerAngles.x + noiseX, headPosition.localEulerAngles.y +  noiseY, headPosition.localEulerAngles.z + noiseZ);
+        Vector3 newEulerAngleHead = new Vector3(refAngleHead.x + noiseX, refAngleHead.y +  noiseY, refAngleHead.z + noiseZ);
 
         headPosition.localRotation = Quaternion.Euler(newEulerAngleHead.x, newEulerAngleHead.y, newEulerAngleHead.z);
 
