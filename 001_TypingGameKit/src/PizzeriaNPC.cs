@@ -56,7 +56,7 @@ public class PizzeriaNPC : MonoBehaviour, Iinteractable
 
         clipsCount = eatingSounds.Length;
         // Eating starts at once; eatingSounds needs at least one clip.
-        PlayRandomEatingSound();
+        if (eatingAudioSource != null) PlayRandomEatingSound();
     }
     private void Update()
     {
@@ -96,7 +96,7 @@ public class PizzeriaNPC : MonoBehaviour, Iinteractable
     {
         if (!conversationDone)
         {
-            eatingAudioSource.Stop();
+            if (eatingAudioSource != null) eatingAudioSource.Stop();
             inConversation = true;
 
             DialogueLua.SetVariable("PizzeriaCivilianConversation", conversationaNumber);
@@ -142,7 +142,7 @@ public class PizzeriaNPC : MonoBehaviour, Iinteractable
         }
 
         inConversation = false;
-        eatingAudioSource.Play();
+        if (eatingAudioSource != null) eatingAudioSource.Play();
 
         // Counts toward the achievement once per diner; later talks with the same diner add
         // nothing. With no achievement set, the talk is still marked as counted.

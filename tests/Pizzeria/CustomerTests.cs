@@ -140,6 +140,7 @@ namespace Tests.Pizzeria
                 talkative = SceneKit.Make<TalkativeAchievement>();
             });
             PizzeriaNPC[] tables = { Table(1, talkative), Table(2, talkative), Table(3, talkative) };
+            tables[2].eatingAudioSource = null; // a table that eats without a sound still talks
             Engine.Step();
             void TalkWith(PizzeriaNPC npc)
             {
