@@ -84,7 +84,7 @@ public class PizzeriaTV : MonoBehaviour
 
         meshRenderer.material = tvOnMaterial;
 
-        OnTVTurnedOn?.Invoke();
+        if (isTurnedOn) { OnTVTurnedOn?.Invoke(); }
         
         if (videoPlayer != null)
         {
@@ -92,7 +92,7 @@ public class PizzeriaTV : MonoBehaviour
             videoPlayer.Play();
         }
         
-        if (tvLight != null) { tvLight.SetActive(true); }
+        if (tvLight != null && isTurnedOn) { tvLight.SetActive(true); }
     }
     
     public void PlayNewsClip()
@@ -108,14 +108,14 @@ public class PizzeriaTV : MonoBehaviour
 
         meshRenderer.material = tvOnMaterial;
 
-        OnTVTurnedOn?.Invoke();
+        if (isTurnedOn) { OnTVTurnedOn?.Invoke(); }
         
         if (videoPlayer != null)
         {
             videoPlayer.clip = newsClip;
             videoPlayer.Play();
         }
-        if (tvLight != null) { tvLight.SetActive(true); }
+        if (tvLight != null && isTurnedOn) { tvLight.SetActive(true); }
     }
 
     public void ToggleTV()
