@@ -52,6 +52,8 @@ public class SittingCam : MonoBehaviour
     public void ResetRotation()
     {
         Quaternion rot =Quaternion.Euler(0f, defaultYRotation, 0f);
+        xRotation = 0f;
+        yRotation = defaultYRotation;
         
         // Both turn in one second to the same rotation, pitch zero and yaw defaultYRotation.
         transform.DORotateQuaternion(rot, 1f);
