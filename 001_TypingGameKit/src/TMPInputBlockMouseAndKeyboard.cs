@@ -70,11 +70,11 @@ public class TMPInputBlockMouseAndKeyboard : MonoBehaviour, IPointerDownHandler,
  {
      if (inputField.isFocused)
      {
-         // Event.current may be null outside OnGUI; these Use calls rely on an event being present
-         // during the selected update.
+         // Event.current may be null outside OnGUI; these Use calls mark the selected update's
+         // event data instead.
          if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
          {
-             Event.current.Use(); // Consume the event to prevent further processing
+             eventData.Use(); // Consume the event to prevent further processing
              }
 
              // Block backspace key when this field is focused
@@ -89,7 +89,7 @@ public class TMPInputBlockMouseAndKeyboard : MonoBehaviour, IPointerDownHandler,
              // Block arrow keys (left and right)
          if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.LeftArrow))
          {
-             Event.current.Use(); // Consume the event to prevent further processing
+             eventData.Use(); // Consume the event to prevent further processing
              }
 
 
@@ -101,7 +101,7 @@ public class TMPInputBlockMouseAndKeyboard : MonoBehaviour, IPointerDownHandler,
                  GUIUtility.systemCopyBuffer = "";
                  if (Input.GetKeyDown(KeyCode.C) || Input.GetKeyDown(KeyCode.X) || Input.GetKeyDown(KeyCode.V) || Input.GetKeyDown(KeyCode.A))
                  {
-                     Event.current.Use(); // Consume the event to prevent further processing
+                     eventData.Use(); // Consume the event to prevent further processing
                  }
              }
      }
