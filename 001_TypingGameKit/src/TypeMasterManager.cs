@@ -134,6 +134,7 @@ private TMP_Text playerInputText;
     [SerializeField]
     private float keyTimeoutPeriod = 0.5f;
     public bool keyTimeOut;
+    private string lastScoredText = "";
     #endregion
 
     [Header("For score")]
@@ -213,6 +214,13 @@ private TMP_Text playerInputText;
                 if (pressedKey != KeyCode.None)
                 {
                     keyHeld = true;
+                    if (pressedKey == KeyCode.Backspace && !keyTimeOut)
+                    {
+                        HandleBackspace();
+                        DisableAbilityToType(playerInputField);
+                        lastKeyPressed = pressedKey;
+                        StartCoroutine(KeyHoldTimeoutCoroutine());
+                    }
                   string pressedKeyStr=    GetPressedAlphabetKeyLowered(pressedKey);
                     if (pressedKeyStr != string.Empty && !keyTimeOut)
                     {
@@ -248,7 +256,8 @@ private TMP_Text playerInputText;
             yield return null;
         }
 
-        AllowTypingAndFocusInputField(playerInputField);
+        if (state == State.Play)
+            AllowTypingAndFocusInputField(playerInputField);
         lastKeyPressed = KeyCode.None;
         keyHeld = false;
         keyTimeOut = false;
@@ -298,6 +307,7 @@ private TMP_Text playerInputText;
 
 
         playerInputField.text = newText;
+        lastScoredText = newText;
         currentCharIndex++;
 
     }
@@ -305,6 +315,7 @@ private TMP_Text playerInputText;
     private void HandleBackspace()
     {
         if(!canPlay)return;
+        playerInputField.text = lastScoredText;
         Debug.Log("Field " + playerInputField.text.Length.ToString());
         Debug.Log("Actual text " + playerInputText.text.Length.ToString());
         // Reads the rendered text, which TMP may show without the colour tags, so the limit counts
@@ -338,6 +349,7 @@ private TMP_Text playerInputText;
 
         // Clamped so repeated backspaces never move the index below the first character.
         currentCharIndex = Mathf.Max(currentCharIndex - 1, 0);
+        lastScoredText = playerInputField.text;
     }
 
     private bool CheckIfLastInputWasCorrect()
@@ -397,7 +409,7 @@ private TMP_Text playerInputText;
     }
 
     /// <summary>
-    /// Returns the first held key in KeyCode order. If that key is not a letter or space, the
+    /// Returns the first held key in KeyCode order. If that key is not a letter, space or backspace, the
     /// result is None even when a letter is also held.
     /// </summary>
     private KeyCode GetPressedKey()
@@ -416,6 +428,10 @@ private TMP_Text playerInputText;
                     return key;
                 }
                 if (key == KeyCode.Space)
+                {
+                    return key;
+                }
+                if (key == KeyCode.Backspace)
                 {
                     return key;
                 }
@@ -502,6 +518,7 @@ private TMP_Text playerInputText;
         startTime = Time.time;
         playerPlaceholderText.text = "";
         playerInputField.text = "";
+        lastScoredText = "";
         correctCharCount = 0;
         incorrectCharCount = 0;
         currentCharIndex = 0;

@@ -38,7 +38,7 @@ namespace Tests.Office
         /// <summary>A key press as the keyboard gives it: the key goes down and its character is typed.</summary>
         static void Key(char c)
         {
-            KeyCode key = c == ' ' ? KeyCode.Space : KeyCode.A + (c - 'a');
+            KeyCode key = c == ' ' ? KeyCode.Space : c == '\b' ? KeyCode.Backspace : KeyCode.A + (c - 'a');
             Engine.Press(key);
             Engine.Type(c.ToString());
             Engine.Step();
@@ -89,12 +89,13 @@ namespace Tests.Office
             Engine.Release(KeyCode.Alpha1);
             Engine.Run(0.6f);
             Assert.Equal(generated.text.Substring(0, 1), field.text);
-            Engine.Press(KeyCode.Backspace);
-            Engine.Type("\b");
-            Engine.Step();
-            Engine.Release(KeyCode.Backspace);
-            Engine.Run(0.6f);
+            Key('\b');
             Assert.Equal(generated.text.Substring(0, 1), field.text);
+            // Backspace takes back the last letter scored, and its count.
+            Key(generated.text[1]);
+            Key('\b');
+            Assert.Equal(generated.text.Substring(0, 1), field.text);
+            Assert.Equal(1, typeMaster.correctCharCount);
 
             GUIUtility.systemCopyBuffer = "pasted words";
             Engine.Press(KeyCode.LeftControl);
