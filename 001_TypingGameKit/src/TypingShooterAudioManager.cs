@@ -11,7 +11,8 @@ public class TypingShooterAudioManager : MonoBehaviour
     public AudioClip playStateClip;
     public AudioClip gameOverClip;
 
-    void Start()
+    // Awake, so the audio source is set before the states manager's Start plays the menu music.
+    void Awake()
     {
        
         if (audioSource == null)

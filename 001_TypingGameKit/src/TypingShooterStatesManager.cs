@@ -18,7 +18,7 @@ public class TypingShooterStatesManager : MonoBehaviour
     [SerializeField] private GameObject menuCanvas;
     [SerializeField] private GameObject scoreCanvas;
     public bool startFromMenu;
-    private void Awake()
+    private void Start()
     {
         // With this off, canvases and play objects keep their authored states.
         if (startFromMenu)
