@@ -198,6 +198,8 @@ public class JengaDragMiniGameController : MonoBehaviour
 
     private void Cursor_OnCollidedWithWall()
     {
+        if (hasWon)
+            return;
         statusText.text = "Game Lost";
         // Stops any running safe-area colour tween so it cannot finish after the fail colour and
         // overwrite it.
