@@ -31,7 +31,7 @@ public class CoffeePodDispenser : MonoBehaviour, Iinteractable
         CoffeePod fetchedPod = podInstances[instanceIndex];
         
         // If the slot's pod is still inside the machine, the next slot is used, wrapping from slot
-        // 4 to slot 0; that slot is not checked again.
+        // 4 to slot 0; a pod also in use there is not handed out.
         if (!fetchedPod.gameObject.GetComponent<Holdable>().IsInUse())
         {
             fetchedPod.gameObject.SetActive(false);
@@ -42,6 +42,7 @@ public class CoffeePodDispenser : MonoBehaviour, Iinteractable
             if (instanceIndex < podInstanceLength - 1)
             {
                 fetchedPod = podInstances[++instanceIndex];
+                if (fetchedPod.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 fetchedPod.gameObject.SetActive(false);
                 playerController.HoldObject(fetchedPod, true);
 
@@ -50,6 +51,7 @@ public class CoffeePodDispenser : MonoBehaviour, Iinteractable
             {
                 instanceIndex = 0;
                 fetchedPod = podInstances[instanceIndex];
+                if (fetchedPod.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 fetchedPod.gameObject.SetActive(false);
                 playerController.HoldObject(fetchedPod, true);
             }

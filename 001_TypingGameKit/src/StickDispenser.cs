@@ -49,6 +49,7 @@ public class StickDispenser : MonoBehaviour, Iinteractable
                 instanceIndex++;
                 
                 holdableStick = stickInstances[instanceIndex];
+                if (holdableStick.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 holdableStick.gameObject.SetActive(false);
                 playerController.HoldObject(holdableStick, true);
 			}
@@ -58,6 +59,7 @@ public class StickDispenser : MonoBehaviour, Iinteractable
                 instanceIndex = 0;
 
                 holdableStick = stickInstances[instanceIndex];
+                if (holdableStick.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 holdableStick.gameObject.SetActive(false);
                 playerController.HoldObject(holdableStick, true);
 			}

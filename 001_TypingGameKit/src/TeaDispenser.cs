@@ -34,7 +34,7 @@ public class TeaDispenser : MonoBehaviour, Iinteractable
 
             Tea newTeaBag = teaInstances[instanceIndex]; //referencing to instance
             // If the current slot is in use, the next slot is tried, wrapping from 4 back to 0.
-            // That slot is handed out without an in-use check.
+            // A bag also in use there is not handed out.
             if (!newTeaBag.gameObject.GetComponent<Holdable>().IsInUse())
             {
                 newTeaBag.gameObject.SetActive(false);
@@ -47,6 +47,7 @@ public class TeaDispenser : MonoBehaviour, Iinteractable
                     // The pre-increment moves the index before the final increment below. A bag
                     // from slot 2 leaves the index at 4, for example.
                     newTeaBag = teaInstances[++instanceIndex];
+                    if (newTeaBag.gameObject.GetComponent<Holdable>().IsInUse()) return;
                     newTeaBag.gameObject.SetActive(false);
                     playerController.HoldObject(newTeaBag,true);
                 }
@@ -54,6 +55,7 @@ public class TeaDispenser : MonoBehaviour, Iinteractable
                 {
                     instanceIndex = 0;
                     newTeaBag = teaInstances[instanceIndex];
+                    if (newTeaBag.gameObject.GetComponent<Holdable>().IsInUse()) return;
                     newTeaBag.gameObject.SetActive(false);
                     playerController.HoldObject(newTeaBag,true);
                 }
