@@ -73,7 +73,7 @@ public class LockCameraMovement : MonoBehaviour
         }
 
         // Eases back to the normal field of view while the right button is up.
-        if (dontZoom == false)
+        if (dontZoom == false && !Input.GetMouseButton(1))
         {
             fov = Mathf.Lerp(thisCam.fieldOfView, initialFOV, zoomSpeed * Time.deltaTime);
             thisCam.fieldOfView = fov;
