@@ -36,7 +36,7 @@ public class PizzeriaNPCOther : MonoBehaviour, Iinteractable
 
         // At least one eating clip is needed; the first one plays right away.
         clipsCount = eatingSounds.Length;
-        PlayRandomEatingSound();
+        if (eatingAudioSource != null) PlayRandomEatingSound();
 
     }
     private void Update()
@@ -74,7 +74,7 @@ public class PizzeriaNPCOther : MonoBehaviour, Iinteractable
         animator.speed = 1f;
         idleMovement.LookReset();
         inConversation = false;
-        eatingAudioSource.Play();
+        if (eatingAudioSource != null) eatingAudioSource.Play();
         pizzerriaUIManager.EnableControlTextAndItemUse();
     }
 
