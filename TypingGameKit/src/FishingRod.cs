@@ -297,8 +297,9 @@ public class FishingRod : MonoBehaviour
             else
             {
                 // Clearing fishHit right after starting the minigame stops this block from running
-                // again. uiOn goes true here as well, so no click pulls the line in before atr
-                // opens the minigame, and it keeps this off until the catch is resolved.
+                // again. uiOn goes true here as well, so no click pulls the line in before
+                // OpenMiniGameAfterStrike opens the minigame, and it keeps this off until the catch
+                // is resolved.
                 if (Input.GetMouseButtonDown(0))
                 {
                     cabinUIManager.ClearControlsText();
@@ -319,7 +320,7 @@ public class FishingRod : MonoBehaviour
 
     public void FishHit()
     {
-        StartCoroutine(atr());
+        StartCoroutine(OpenMiniGameAfterStrike());
     }
 
     // For transition animations
@@ -681,9 +682,9 @@ public class FishingRod : MonoBehaviour
         fishCaughtAs.Play();
         fishHit = false;
 
-        // After a one-second pause, ats shows the keep/release prompt. uiOn stays true until Keep
-        // or ThrowBack clears it.
-        StartCoroutine(ats());
+        // After a one-second pause, ShowCatchAfterDelay shows the keep/release prompt. uiOn stays
+        // true until Keep or ThrowBack clears it.
+        StartCoroutine(ShowCatchAfterDelay());
     }
 
     /// <summary>
@@ -1169,7 +1170,7 @@ public class FishingRod : MonoBehaviour
     /// drawn from the inspector ranges. It closes a paused phone first so it cannot cover the
     /// minigame.
     /// </summary>
-    IEnumerator atr()
+    IEnumerator OpenMiniGameAfterStrike()
     {
         yield return new WaitForSeconds(1);
 
@@ -1208,7 +1209,7 @@ public class FishingRod : MonoBehaviour
     /// Marks the player as in the catch state before the one-second pause, then shows the prompt
     /// with the cursor. The FOV is reset to 60 so the prompt is seen at the normal view.
     /// </summary>
-    IEnumerator ats()
+    IEnumerator ShowCatchAfterDelay()
     {
         (cabinGameManager.playerController as CabinPlayerController).inFishCaught = true;
         yield return new WaitForSeconds(1.0f);

@@ -1,5 +1,5 @@
 // Test helper: the parking lot scene's manager, UI, pause phone with its chats, and the white intro,
-// wired as the scene file wires them; the scene's services (J07, J09, J10) run on it.
+// wired as the scene file wires them; the scene's services run on it.
 using System.Collections.Generic;
 using Player;
 using TMPro;
