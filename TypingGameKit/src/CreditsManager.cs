@@ -10,7 +10,7 @@ public class CreditsManager : MonoBehaviour
         {
             // The coroutine belongs to this object, so leaving the scene within 8 seconds skips
             // the unlock.
-            StartCoroutine(boc());
+            StartCoroutine(UnlockZeroDeathsAfterDelay());
         }
 
         if(DontDestroyCreditsMusic.Instance != null)
@@ -19,7 +19,7 @@ public class CreditsManager : MonoBehaviour
         }
     }
 
-    internal static IEnumerator boc()
+    internal static IEnumerator UnlockZeroDeathsAfterDelay()
     {
         yield return new WaitForSeconds(8);
 

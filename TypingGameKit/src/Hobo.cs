@@ -321,10 +321,10 @@ public class Hobo : MonoBehaviour , Iinteractable
 
     public void Wave()
     {
-        StartCoroutine(ceu());
+        StartCoroutine(WaveForOneSecond());
     }
 
-    IEnumerator ceu()
+    IEnumerator WaveForOneSecond()
     {
         // Sets State 6 for one second, then returns to State 1.
         animator.SetInteger("State", 6);

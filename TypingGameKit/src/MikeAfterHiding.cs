@@ -160,7 +160,7 @@ public class MikeAfterHiding : MonoBehaviour, Iinteractable
     float currentWalkTimer;
     public void FollowHost()
     {
-        StartCoroutine(bav());
+        StartCoroutine(FollowHostAfterDelay());
     }
 
     public Transform waypointMakeSpaceForHost;
@@ -302,7 +302,7 @@ public class MikeAfterHiding : MonoBehaviour, Iinteractable
     /// switching to GotToHost. Until then, Update stays in WaitSpaceForHost and keeps turning him
     /// toward the host.
     /// </summary>
-    IEnumerator bav()
+    IEnumerator FollowHostAfterDelay()
     {
         followingHost = true;
         headRig.weight = 0;

@@ -21,7 +21,7 @@ public class OnClickFadeAndPlaySound : MonoBehaviour, Iinteractable
 
     public void FadeInOut() 
     {
-        StartCoroutine(csm());
+        StartCoroutine(FadeAndPlayWashSound());
     }
 
 
@@ -45,7 +45,7 @@ public class OnClickFadeAndPlaySound : MonoBehaviour, Iinteractable
     /// Blocks movement and repeat clicks for the whole 1 s fade-in plus blackScreenStayTime, then
     /// restores them.
     /// </summary>
-    private IEnumerator csm()
+    private IEnumerator FadeAndPlayWashSound()
     {
         //disable interactions while this script is active
         gameObject.layer = 1;

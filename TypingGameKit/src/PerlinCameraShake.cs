@@ -243,12 +243,12 @@ public class PerlinCameraShake : MonoBehaviour
                 _sharedSamplingPoint += Time.deltaTime * Mathf.Pow(_trauma, 0.3f) * _frequency;
                 if (shouldTranslate)
                 {
-                    Vector3 vector = new Vector3((_translateAxisX && _translateAxisXMultiplier > 0f) ? dec(100f, _translateAxisXMultiplier) : 0f, (_translateAxisY && _translateAxisYMultiplier > 0f) ? dec(200f, _translateAxisYMultiplier) : 0f, (_translateAxisZ && _translateAxisZMultiplier > 0f) ? dec(300f, _translateAxisZMultiplier) : 0f);
+                    Vector3 vector = new Vector3((_translateAxisX && _translateAxisXMultiplier > 0f) ? TranslationOffset(100f, _translateAxisXMultiplier) : 0f, (_translateAxisY && _translateAxisYMultiplier > 0f) ? TranslationOffset(200f, _translateAxisYMultiplier) : 0f, (_translateAxisZ && _translateAxisZMultiplier > 0f) ? TranslationOffset(300f, _translateAxisZMultiplier) : 0f);
                     _camera.transform.localPosition = vector + _originalCamPosition;
                 }
                 if (shouldRotate)
                 {
-                    Vector3 euler = new Vector3((_rotateAxisX && _rotateAxisXMultiplier > 0f) ? ded(400f, _rotateAxisXMultiplier) : 0f, (_rotateAxisY && _rotateAxisYMultiplier > 0f) ? ded(500f, _rotateAxisYMultiplier) : 0f, (_rotateAxisZ && _rotateAxisZMultiplier > 0f) ? ded(600f, _rotateAxisZMultiplier) : 0f);
+                    Vector3 euler = new Vector3((_rotateAxisX && _rotateAxisXMultiplier > 0f) ? RotationOffset(400f, _rotateAxisXMultiplier) : 0f, (_rotateAxisY && _rotateAxisYMultiplier > 0f) ? RotationOffset(500f, _rotateAxisYMultiplier) : 0f, (_rotateAxisZ && _rotateAxisZMultiplier > 0f) ? RotationOffset(600f, _rotateAxisZMultiplier) : 0f);
                     _camera.transform.localRotation = Quaternion.Euler(euler) * _originalCamRotation;
                 }
                 yield return null;
@@ -356,26 +356,26 @@ public class PerlinCameraShake : MonoBehaviour
         Trauma = 0f;
     }
 
-    private float dec(float seed, float multiplier)
+    private float TranslationOffset(float seed, float multiplier)
     {
         return GetPerlin(seed) * _translationMasterMagnitude * _trauma * multiplier;
     }
 
-    private float ded(float seed, float multiplier)
+    private float RotationOffset(float seed, float multiplier)
     {
         return GetPerlin(seed) * _rotationMasterMagnitude * _trauma * multiplier;
     }
 
     public void FrequencyToZero(float startValue, float time)
     {
-        StartCoroutine(dee(startValue, time));
+        StartCoroutine(FadeFrequencyToZero(startValue, time));
     }
 
     /// <summary>
     /// Lerps frequency from startValue to zero over the given time; the last step lands exactly on
     /// zero because timer/time reaches at least 1.
     /// </summary>
-    private IEnumerator dee(float startValue, float time)
+    private IEnumerator FadeFrequencyToZero(float startValue, float time)
     {
         float timer = 0f;
         while (timer < time)

@@ -108,14 +108,14 @@ public class PizzaBox : Holdable, Iinteractable
 
     public void Eat(PizzaSlice slice)
     {
-        StartCoroutine(cft(slice));
+        StartCoroutine(FinishEatingSlice(slice));
     }
 
     /// <summary>
     /// The 0.7 s delay lets the bite play before dialogue triggers. Slice counts pick events: 1
     /// starts a Mike talk, 4 sends the hiker, and 9 ends the meal.
     /// </summary>
-    private IEnumerator cft(PizzaSlice slice)
+    private IEnumerator FinishEatingSlice(PizzaSlice slice)
     {
         yield return new WaitForSeconds(0.7f);
         slicesEaten++;

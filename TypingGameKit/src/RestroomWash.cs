@@ -31,14 +31,14 @@ public class RestroomWash : MonoBehaviour, Iinteractable
 
     public void FadeInOutWash()
     {
-        StartCoroutine(cvl());
+        StartCoroutine(FadeAndPlayWashSound());
     }
 
     /// <summary>
     /// Layer 1 and the disabled controller keep the player from moving or re-using the sink during
     /// the fade; both are restored at the end.
     /// </summary>
-    private IEnumerator cvl()
+    private IEnumerator FadeAndPlayWashSound()
     {
         isInteractable = false;
         gameObject.layer = 1;

@@ -94,7 +94,7 @@ public class RoadTripGameManager : GameManager
     /// Phone notification sequence: waits until the phone is opened, replies 2.5 seconds later,
     /// then sends a second message after another 10 seconds.
     /// </summary>
-    IEnumerator clc()
+    IEnumerator SendRentACabinTexts()
     {
         if (roadTripUIManager.dockManager != null)
         {
@@ -127,7 +127,7 @@ public class RoadTripGameManager : GameManager
     }
     public void TriggerPhoneText()
     {
-        StartCoroutine(clc());
+        StartCoroutine(SendRentACabinTexts());
     }
     #endregion
 

@@ -152,7 +152,7 @@ public abstract class UIManager : MonoBehaviour
         // calls queue several waits.
         if (dialogCam.activeInHierarchy)
         {
-            StartCoroutine(dcn());
+            StartCoroutine(RestoreControlsTextAfterDialogue());
             return;
         }
 
@@ -163,7 +163,7 @@ public abstract class UIManager : MonoBehaviour
         }
     }
 
-    private IEnumerator dcn()
+    private IEnumerator RestoreControlsTextAfterDialogue()
     {
         yield return new WaitUntil(() => !dialogCam.activeInHierarchy);
 

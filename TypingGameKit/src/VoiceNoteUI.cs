@@ -87,7 +87,7 @@ public class VoiceNoteUI : MonoBehaviour
         playButton.SetActive(false);
 
         voiceNoteAudioSource.Play();
-        StartCoroutine(ddo());
+        StartCoroutine(NotifyIfStillPlayingAfterFiveSeconds());
     }
 
     public void PauseVoiceNote()
@@ -114,7 +114,7 @@ public class VoiceNoteUI : MonoBehaviour
     /// Fires only if the note is still playing five seconds after Play; every Play call starts
     /// another timer, so the event can fire more than once.
     /// </summary>
-    IEnumerator ddo()
+    IEnumerator NotifyIfStillPlayingAfterFiveSeconds()
     {
         yield return new WaitForSeconds(5);
         if (voiceNoteAudioSource.isPlaying)
