@@ -198,19 +198,19 @@ public class PerlinCameraShake : MonoBehaviour
     /// </summary>
     private bool CanShake()
     {
-        bool flag = _translateAxisX && _translateAxisXMultiplier > 0f;
-        bool flag2 = _translateAxisY && _translateAxisYMultiplier > 0f;
-        bool flag3 = _translateAxisZ && _translateAxisZMultiplier > 0f;
-        bool flag4 = flag || flag2 || flag3;
-        if (_translationMasterMagnitude > 0f && flag4)
+        bool translatesX = _translateAxisX && _translateAxisXMultiplier > 0f;
+        bool translatesY = _translateAxisY && _translateAxisYMultiplier > 0f;
+        bool translatesZ = _translateAxisZ && _translateAxisZMultiplier > 0f;
+        bool translatesAnyAxis = translatesX || translatesY || translatesZ;
+        if (_translationMasterMagnitude > 0f && translatesAnyAxis)
         {
             return true;
         }
-        bool flag5 = _rotateAxisX && _rotateAxisXMultiplier > 0f;
-        bool flag6 = _rotateAxisY && _rotateAxisYMultiplier > 0f;
-        bool flag7 = _rotateAxisZ && _rotateAxisZMultiplier > 0f;
-        bool flag8 = flag5 || flag6 || flag7;
-        if (_rotationMasterMagnitude > 0f && flag8)
+        bool rotatesX = _rotateAxisX && _rotateAxisXMultiplier > 0f;
+        bool rotatesY = _rotateAxisY && _rotateAxisYMultiplier > 0f;
+        bool rotatesZ = _rotateAxisZ && _rotateAxisZMultiplier > 0f;
+        bool rotatesAnyAxis = rotatesX || rotatesY || rotatesZ;
+        if (_rotationMasterMagnitude > 0f && rotatesAnyAxis)
         {
             return true;
         }
@@ -243,12 +243,12 @@ public class PerlinCameraShake : MonoBehaviour
                 _sharedSamplingPoint += Time.deltaTime * Mathf.Pow(_trauma, 0.3f) * _frequency;
                 if (shouldTranslate)
                 {
-                    Vector3 vector = new Vector3((_translateAxisX && _translateAxisXMultiplier > 0f) ? TranslationOffset(100f, _translateAxisXMultiplier) : 0f, (_translateAxisY && _translateAxisYMultiplier > 0f) ? TranslationOffset(200f, _translateAxisYMultiplier) : 0f, (_translateAxisZ && _translateAxisZMultiplier > 0f) ? TranslationOffset(300f, _translateAxisZMultiplier) : 0f);
-                    _camera.transform.localPosition = vector + _originalCamPosition;
+                    Vector3 translation = new Vector3((_translateAxisX && _translateAxisXMultiplier > 0f) ? TranslationOffset(TRANSLATION_X_SEED, _translateAxisXMultiplier) : 0f, (_translateAxisY && _translateAxisYMultiplier > 0f) ? TranslationOffset(TRANSLATION_Y_SEED, _translateAxisYMultiplier) : 0f, (_translateAxisZ && _translateAxisZMultiplier > 0f) ? TranslationOffset(TRANSLATION_Z_SEED, _translateAxisZMultiplier) : 0f);
+                    _camera.transform.localPosition = translation + _originalCamPosition;
                 }
                 if (shouldRotate)
                 {
-                    Vector3 euler = new Vector3((_rotateAxisX && _rotateAxisXMultiplier > 0f) ? RotationOffset(400f, _rotateAxisXMultiplier) : 0f, (_rotateAxisY && _rotateAxisYMultiplier > 0f) ? RotationOffset(500f, _rotateAxisYMultiplier) : 0f, (_rotateAxisZ && _rotateAxisZMultiplier > 0f) ? RotationOffset(600f, _rotateAxisZMultiplier) : 0f);
+                    Vector3 euler = new Vector3((_rotateAxisX && _rotateAxisXMultiplier > 0f) ? RotationOffset(ROTATION_X_SEED, _rotateAxisXMultiplier) : 0f, (_rotateAxisY && _rotateAxisYMultiplier > 0f) ? RotationOffset(ROTATION_Y_SEED, _rotateAxisYMultiplier) : 0f, (_rotateAxisZ && _rotateAxisZMultiplier > 0f) ? RotationOffset(ROTATION_Z_SEED, _rotateAxisZMultiplier) : 0f);
                     _camera.transform.localRotation = Quaternion.Euler(euler) * _originalCamRotation;
                 }
                 yield return null;
@@ -292,15 +292,15 @@ public class PerlinCameraShake : MonoBehaviour
     /// </summary>
     public bool ApproximatelyEqual(Vector3 firstVector, Vector3 secondVector)
     {
-        if (Mathf.Abs(firstVector.x - secondVector.x) > 0.001f)
+        if (Mathf.Abs(firstVector.x - secondVector.x) > VECTOR_EQUALITY_TOLERANCE)
         {
             return false;
         }
-        if (Mathf.Abs(firstVector.y - secondVector.y) > 0.001f)
+        if (Mathf.Abs(firstVector.y - secondVector.y) > VECTOR_EQUALITY_TOLERANCE)
         {
             return false;
         }
-        if (Mathf.Abs(firstVector.z - secondVector.z) > 0.001f)
+        if (Mathf.Abs(firstVector.z - secondVector.z) > VECTOR_EQUALITY_TOLERANCE)
         {
             return false;
         }
@@ -320,7 +320,7 @@ public class PerlinCameraShake : MonoBehaviour
         while (timer < duration)
         {
             timer += Time.deltaTime;
-            yield return (object)(0);
+            yield return null;
         }
         float timeToDecay = 2f;
         // Each rate covers the gap in two seconds, e.g. frequency 30 to 10 drops 10 per second.

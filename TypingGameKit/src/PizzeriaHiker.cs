@@ -126,7 +126,7 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
 
             // Arrival means within 0.1 units of the waypoint. While there he keeps turning toward
             // lookPos every frame.
-            if ((double)Vector3.Distance(this.navTarget, this.transform.position) <= 0.10000000149011612)
+            if (Vector3.Distance(this.navTarget, this.transform.position) <= 0.1f)
             {
                 FaceTarget(this.lookPos);
                 if (this.go)
@@ -141,7 +141,7 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
         {
             // Same 0.1 unit arrival test. Coroutines are stopped first so a pending Reached cannot
             // change the animator state once the talk is queued.
-            if ((double)Vector3.Distance(this.navTarget, this.transform.position) <= 0.10000000149011612)
+            if (Vector3.Distance(this.navTarget, this.transform.position) <= 0.1f)
             {
                 FaceTarget(this.lookPos);
                 if (this.go)
@@ -328,10 +328,10 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
     /// </summary>
     private void FaceTarget(Vector3 destination)
     {
-        Vector3 vector3 = destination - this.transform.position;
-        vector3.y = 0.0f;
-        Quaternion quaternion = Quaternion.LookRotation(vector3);
-        this.transform.rotation = Quaternion.Slerp(this.transform.rotation, quaternion, 3f * Time.deltaTime);
+        Vector3 direction = destination - this.transform.position;
+        direction.y = 0.0f;
+        Quaternion targetRotation = Quaternion.LookRotation(direction);
+        this.transform.rotation = Quaternion.Slerp(this.transform.rotation, targetRotation, 3f * Time.deltaTime);
     }
 
     /// <summary>
