@@ -431,13 +431,13 @@ public class DeathManager : MonoBehaviour
     
     public void GoToMainMenu()
     {
-        StartCoroutine(_LoadSceneAsync2("MainMenu"));
+        StartCoroutine(LoadThroughLoadingScreen("MainMenu"));
     }
     /// <summary>
     /// Stores the target scene and loads the loading screen, which is expected to read NextScene
     /// and continue to it.
     /// </summary>
-    private IEnumerator _LoadSceneAsync2(string sceneName)
+    private IEnumerator LoadThroughLoadingScreen(string sceneName)
     {
         PlayerPrefs.SetString("NextScene", sceneName);
         

@@ -46,7 +46,7 @@ public class EpilogueUIManager : MonoBehaviour
     {
         // Routes through the loading-screen path; _LoadSceneAsync, which loads the target
         // directly, is not called from here.
-        StartCoroutine(_LoadSceneAsync2(sceneName));
+        StartCoroutine(LoadThroughLoadingScreen(sceneName));
 
     }
 
@@ -81,7 +81,7 @@ public class EpilogueUIManager : MonoBehaviour
         Debug.Log("Scene fully loaded and activated.");
     }
 
-    IEnumerator _LoadSceneAsync2(string sceneName)
+    IEnumerator LoadThroughLoadingScreen(string sceneName)
     {
         // The loading screen reads the real target from PlayerPrefs under the key "NextScene", so
         // this must be written before it loads.

@@ -593,15 +593,15 @@ public class Host : MonoBehaviour, Iinteractable
 
 	public void ShowLight2()
 	{
-		StartCoroutine(Show2());
+		StartCoroutine(FadeInBasementLight());
 	}
 
 	public void HideLight2()
 	{
-		StartCoroutine(Hide2());
+		StartCoroutine(FadeOutBasementLight());
 	}
 
-	IEnumerator Show2()
+	IEnumerator FadeInBasementLight()
 	{
 		basementLight.gameObject.SetActive(true);
 		basementLight.intensity = 0f;
@@ -615,7 +615,7 @@ public class Host : MonoBehaviour, Iinteractable
 		basementLight.intensity = 0.1f;
 	}
 
-	IEnumerator Hide2()
+	IEnumerator FadeOutBasementLight()
 	{
 		var timer = 0f;
 		while (timer < 1f)

@@ -94,7 +94,7 @@ public class HostEndGame : MonoBehaviour, Iinteractable
     public Transform closeJumpscareLookAtPoint;
     bool goingToWaypointJumpscare1;
     bool playerAnim;
-    float timer3;
+    float closeLungeTimer;
     public Transform waypointHeardPhoneCall1;
     public Transform waypointHeardPhoneCall2;
     bool goingToWaypoint1;
@@ -146,7 +146,7 @@ public class HostEndGame : MonoBehaviour, Iinteractable
     float yPosHigher;
     float ytimer;
     [HideInInspector] public float timer;
-    float timer2;
+    float repathTimer;
     public bool speedIncreaseWhenEnterRoom;
 
     public void Start()
@@ -227,15 +227,15 @@ public class HostEndGame : MonoBehaviour, Iinteractable
         }
         else if (state == State.GoingToPlayer)
         {
-            // The path to the player is recomputed at most every 0.5 s, not every frame. timer2 is
-            // shared with GoingToPlayer2 and GoingToPlayer3 and is never reset between them, so
-            // the first re-path after a switch can come early.
-            if (timer2 > 0.5f)
+            // The path to the player is recomputed at most every 0.5 s, not every frame.
+            // repathTimer is shared with GoingToPlayer2 and GoingToPlayer3 and is never reset
+            // between them, so the first re-path after a switch can come early.
+            if (repathTimer > 0.5f)
             {
                 SetDestination(cabinGameManager.playerController.firstPersonController.transform);
-                timer2 = 0f;
+                repathTimer = 0f;
             }
-            timer2 += Time.deltaTime;
+            repathTimer += Time.deltaTime;
             if (Vector3.Distance(navTarget, transform.position) <= 1f)
             {
                 navMeshAgent.enabled = false;
@@ -290,12 +290,12 @@ public class HostEndGame : MonoBehaviour, Iinteractable
             }
             else
             {
-                if (timer2 > 0.5f)
+                if (repathTimer > 0.5f)
                 {
                     SetDestination(cabinGameManager.playerController.firstPersonController.transform);
-                    timer2 = 0f;
+                    repathTimer = 0f;
                 }
-                timer2 += Time.deltaTime;
+                repathTimer += Time.deltaTime;
                 if (Vector3.Distance(navTarget, transform.position) <= 1f)
                 {
                     navMeshAgent.enabled = false;
@@ -537,12 +537,12 @@ public class HostEndGame : MonoBehaviour, Iinteractable
         }
         else if (state == State.GoingToPlayer3)
         {
-            if (timer2 > 0.5f)
+            if (repathTimer > 0.5f)
             {
                 SetDestination(cabinGameManager.playerController.firstPersonController.transform);
-                timer2 = 0f;
+                repathTimer = 0f;
             }
-            timer2 += Time.deltaTime;
+            repathTimer += Time.deltaTime;
 
             if (CabinPosition.instance.playerArea == CabinPosition.instance.hostArea)
             {
@@ -895,16 +895,16 @@ public class HostEndGame : MonoBehaviour, Iinteractable
                 // Scripted move toward closeJumpscarePoint2 at 4 units/s, with the agent off.
                 float step = 4f * Time.deltaTime;
 
-                timer3 += Time.deltaTime;
+                closeLungeTimer += Time.deltaTime;
 
-                // The rotation blend uses timer3 / 2, so it is at 0.15 when the kill fires at 0.3
-                // s. Lerp moves part of the remaining angle each frame, so the turn is mostly done
-                // by then.
-                transform.localRotation = Quaternion.Lerp(transform.localRotation, closeJumpscarePoint2.localRotation, timer3 / 2f);
+                // The rotation blend uses closeLungeTimer / 2, so it is at 0.15 when the kill fires
+                // at 0.3 s. Lerp moves part of the remaining angle each frame, so the turn is
+                // mostly done by then.
+                transform.localRotation = Quaternion.Lerp(transform.localRotation, closeJumpscarePoint2.localRotation, closeLungeTimer / 2f);
                 transform.position = Vector3.MoveTowards(transform.position, closeJumpscarePoint2.position, step);
                 // goingToWaypointJumpscare1 is cleared in this block, so the kill trigger and the
                 // jumpscare coroutine start only once.
-                if (timer3 > 0.3f)
+                if (closeLungeTimer > 0.3f)
                 {
                     {
                         playerAnim = true;
@@ -1846,16 +1846,16 @@ public class HostEndGame : MonoBehaviour, Iinteractable
         cabinGameManager.cabinDarkHiddenDoor.OnDoorOpened -= CloseJumpscare;
         transform.position = closeJumpscarePoint1.position;
         // Snaps the host to the jumpscare start pose. The reveal happens when the player looks,
-        // handled in Relief2.
+        // handled in CloseJumpscareWindow.
         transform.localRotation = closeJumpscarePoint1.localRotation;
         // Layer 2 is Unity's built-in Ignore Raycast layer, so the door stops being hit by
         // interaction raycasts before its component is destroyed.
         cabinGameManager.cabinDarkHiddenDoor.gameObject.layer = 2;
         Destroy(cabinGameManager.cabinDarkHiddenDoor);
-        StartCoroutine(Relief2());
+        StartCoroutine(CloseJumpscareWindow());
     }
 
-    IEnumerator Relief2()
+    IEnumerator CloseJumpscareWindow()
     {
         // Ambience goes silent for the reveal. It is faded back to -10 when the window closes,
         // whether or not the jumpscare fired.
@@ -2006,10 +2006,10 @@ public class HostEndGame : MonoBehaviour, Iinteractable
 
     public void GoToBedroomLookAround1()
     {
-        StartCoroutine(Relief3());
+        StartCoroutine(SearchBedroomAfterPause());
     }
 
-    IEnumerator Relief3()
+    IEnumerator SearchBedroomAfterPause()
     {
         CabinDoor.hostWillClose = false;
         state = State.AtBedroomDoor;

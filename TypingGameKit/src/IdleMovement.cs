@@ -123,14 +123,14 @@ public class IdleMovement
     private IEnumerator _UpdateHeadRig(Rig head, float weight, float duration, bool disableAnim = false)
     {
         // If the animator was already off, the idle sway was running. Turning the animator back on
-        // and stopping the sway lets the rig blend over animated poses. "later" then blocks the
-        // disable step below, so a look that starts from the sway state does not switch the
-        // animator off again.
-        bool later = true;
+        // and stopping the sway lets the rig blend over animated poses. animatorWasOn, false then,
+        // blocks the disable step below, so a look that starts from the sway state does not
+        // switch the animator off again.
+        bool animatorWasOn = true;
         if (!characterAnimator.enabled)
         {
             characterAnimator.enabled = true;
-            later = false;
+            animatorWasOn = false;
             applyHeadMovement = false;
         }
 
@@ -149,7 +149,7 @@ public class IdleMovement
         {
             // The reference angles are captured right after the animator stops, so the sway and
             // its clamps are centred on the last animated pose.
-            if (later)
+            if (animatorWasOn)
             {
                 characterAnimator.enabled = false;
                 applyHeadMovement = true;

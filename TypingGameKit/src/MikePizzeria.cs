@@ -1257,12 +1257,12 @@ public class MikePizzeria : MonoBehaviour, Iinteractable
     /// </summary>
     private IEnumerator _UpdateHeadRig(Rig head, float weight, float duration, bool disableAnim = false)
     {
-        bool later = true;
+        bool animatorWasOn = true;
 
         if (animator.enabled == false)
         {
             animator.enabled = true;
-            later = false;
+            animatorWasOn = false;
             applyHeadMovement = false;
         }
 
@@ -1282,7 +1282,7 @@ public class MikePizzeria : MonoBehaviour, Iinteractable
 
         if (disableAnim)
         {
-            if (later)
+            if (animatorWasOn)
             {
                 animator.enabled = false;
                 applyHeadMovement = true;

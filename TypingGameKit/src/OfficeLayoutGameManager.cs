@@ -152,7 +152,7 @@ public class OfficeLayoutGameManager : GameManager
     }
     public void LoadSceneAsync(string sceneName)
     {
-        StartCoroutine(_LoadSceneAsync2(sceneName));
+        StartCoroutine(LoadThroughLoadingScreen(sceneName));
     }
 
     IEnumerator _LoadSceneAsync(string sceneName)
@@ -176,7 +176,7 @@ public class OfficeLayoutGameManager : GameManager
         Debug.Log("Scene fully loaded and activated.");
     }
 
-    IEnumerator _LoadSceneAsync2(string sceneName)
+    IEnumerator LoadThroughLoadingScreen(string sceneName)
     {
         // The target name must be saved before the loading screen starts loading, since only the
         // name of the loading screen scene is passed to the load call.

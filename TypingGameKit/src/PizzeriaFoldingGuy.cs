@@ -215,11 +215,11 @@ public class PizzeriaFoldingGuy : MonoBehaviour, Iinteractable
     private IEnumerator _UpdateHeadRig(Rig head, float weight, float duration, bool disableAnim = false)
     {
 
-        bool later = true;
+        bool animatorWasOn = true;
         if (!animator.enabled)
         {
             animator.enabled = true;
-            later = false;
+            animatorWasOn = false;
             applyHeadMovement = false;
         }
 
@@ -242,7 +242,7 @@ public class PizzeriaFoldingGuy : MonoBehaviour, Iinteractable
         {
             // The animator is turned off only after the blend, so the rig's final pose is what the
             // noise builds on.
-            if(later)
+            if(animatorWasOn)
             {
                 animator.enabled = false;
                 applyHeadMovement = true;

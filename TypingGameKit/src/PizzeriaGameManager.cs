@@ -629,7 +629,7 @@ public class PizzeriaGameManager : GameManager
 
     public void LoadSceneAsync(string sceneName)
     {
-        StartCoroutine(_LoadSceneAsync2(sceneName));
+        StartCoroutine(LoadThroughLoadingScreen(sceneName));
     }
 
     IEnumerator _LoadSceneAsync(string sceneName)
@@ -668,7 +668,7 @@ public class PizzeriaGameManager : GameManager
     /// This is the loader that LoadSceneAsync uses; the single-step loader above it is not called
     /// from this class.
     /// </summary>
-    IEnumerator _LoadSceneAsync2(string sceneName)
+    IEnumerator LoadThroughLoadingScreen(string sceneName)
     {
         // The target scene is passed through PlayerPrefs under "NextScene" and the loading screen
         // is loaded in its place, so the two must agree on that key.

@@ -501,7 +501,7 @@ public class RoadTripGameManager : GameManager
     #region Async Scene Loading
     public void LoadSceneAsync(string sceneName)
     {
-        StartCoroutine(_LoadSceneAsync2(sceneName));
+        StartCoroutine(LoadThroughLoadingScreen(sceneName));
     }
 
     IEnumerator _LoadSceneAsync(string sceneName)
@@ -530,7 +530,7 @@ public class RoadTripGameManager : GameManager
     /// The target scene name goes through PlayerPrefs under NextScene, so the loading screen scene
     /// can read it after this scene is unloaded.
     /// </summary>
-    IEnumerator _LoadSceneAsync2(string sceneName)
+    IEnumerator LoadThroughLoadingScreen(string sceneName)
     {
         PlayerPrefs.SetString("NextScene", sceneName);
 

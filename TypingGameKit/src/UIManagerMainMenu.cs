@@ -601,7 +601,7 @@ public class UIManagerMainMenu : MonoBehaviour
     /// </summary>
     public void LoadSceneAsync(string sceneName)
     {
-        StartCoroutine(_LoadSceneAsync2(sceneName));
+        StartCoroutine(LoadThroughLoadingScreen(sceneName));
     }
     
     IEnumerator _LoadSceneAsync(string sceneName)
@@ -633,7 +633,7 @@ public class UIManagerMainMenu : MonoBehaviour
         Debug.Log("Scene fully loaded and activated.");
     }
     
-    IEnumerator _LoadSceneAsync2(string sceneName)
+    IEnumerator LoadThroughLoadingScreen(string sceneName)
     {
         // The target scene name is stored under "NextScene" so the LoadingScreen scene can read it
         // after this scene is gone.

@@ -155,7 +155,7 @@ namespace BrileDex
         /// </summary>
         [HarmonyPrefix]
         [HarmonyPatch(typeof(TextMeshProUGUI), "InternalUpdate")]
-        public static void TMPFontPatch2(TextMeshProUGUI __instance)
+        public static void TMPFontUpdatePatch(TextMeshProUGUI __instance)
         {
             string fontName = __instance.font.name?.ToLower()?.Replace("ı", "i")?.Replace(" sdf", "");
             if (fontName != null)
