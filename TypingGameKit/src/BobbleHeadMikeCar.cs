@@ -7,7 +7,7 @@ public class BobbleHeadMikeCar : MonoBehaviour, Iinteractable
     [SerializeField]
     private SpringJoint playerSpring;
 
-    private int shakeHeadHash = Animator.StringToHash("Shake");
+    private int shakeHeadHash = Animator.StringToHash(shakeHead);
     private const string shakeHead = "Shake";
     [SerializeField]
     private Animator bobbleHeadAnimator;

@@ -193,8 +193,8 @@ public class CoffeeCup : Holdable, Iinteractable, ICoffeeSequenceItem
                      // The foam size may go negative; the check above reads that as the creamer
                      // limit.
                      currentCream -= creamContent;
-                     coffeeFillMesh.material.SetColor("_FoamColor", coffeeFoamEndColor);
-                     coffeeFillMesh.material.SetFloat("_FoamSize", currentCream);
+                     coffeeFillMesh.material.SetColor(foamColor, coffeeFoamEndColor);
+                     coffeeFillMesh.material.SetFloat(foamStrength, currentCream);
                  }
                  else if (tempItem != null && tempItem.coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsLid)
                  {

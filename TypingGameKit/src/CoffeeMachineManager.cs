@@ -32,7 +32,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
     /// Hashed form of the same "OpenPod" parameter as openPod, so the string and hash calls address
     /// one animator bool.
     /// </summary>
-    int openPodHash = Animator.StringToHash("OpenPod");
+    int openPodHash = Animator.StringToHash(openPod);
     #endregion
     #region edited properties
     [SerializeField] GameManager gameManager;

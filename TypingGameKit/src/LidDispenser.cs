@@ -8,7 +8,7 @@ public class LidDispenser : MonoBehaviour, Iinteractable
     [SerializeField] private Lid lid;
     [SerializeField] private PlayerController playerController;
 
-    private Lid[] lidInstances = new Lid[5];
+    private Lid[] lidInstances = new Lid[lidInstanceLength];
     private const int lidInstanceLength = 5;
     private int instanceIndex = 0;
 

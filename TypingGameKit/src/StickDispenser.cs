@@ -11,7 +11,7 @@ public class StickDispenser : MonoBehaviour, Iinteractable
 	/// <summary>
 	/// Pool of up to five sticks, created on first use and reused in turn.
 	/// </summary>
-	Stick[] stickInstances = new Stick[5];
+	Stick[] stickInstances = new Stick[stickInstanceLength];
 	const int stickInstanceLength = 5;
 	int instanceIndex = 0;
 

@@ -12,7 +12,7 @@ public class TeaDispenser : MonoBehaviour, Iinteractable
     /// <summary>
     /// The array size must match teaInstanceLength.
     /// </summary>
-    private Tea[] teaInstances= new Tea[5];
+    private Tea[] teaInstances= new Tea[teaInstanceLength];
     private const int teaInstanceLength = 5;
     private int instanceIndex=0;
 
