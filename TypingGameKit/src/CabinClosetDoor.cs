@@ -151,9 +151,9 @@ public class CabinClosetDoor : MonoBehaviour, Iinteractable
     /// <summary>
     /// Both inside handlers do nothing while this is false.
     /// </summary>
-    public void SetPlayerInside(bool setBool)
+    public void SetPlayerInside(bool inside)
     {
-        playerInside = setBool;
+        playerInside = inside;
     }
 
     public void DoorFade()

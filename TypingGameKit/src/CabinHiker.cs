@@ -57,7 +57,7 @@ public class CabinHiker : MonoBehaviour, Iinteractable
         }
     }
 
-    #region Ilimiting
+    #region Iinteractable
     public void Clicked(System.Action removedFromHand)
     {
         if (!cabinGameManager.playerTalking)
@@ -66,7 +66,7 @@ public class CabinHiker : MonoBehaviour, Iinteractable
         }
     }
     GameObject Iinteractable.gameObject { get { return base.gameObject; } }
-    #endregion /Ilimiting
+    #endregion /Iinteractable
 
     public enum State
     {

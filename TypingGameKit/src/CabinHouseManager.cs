@@ -555,10 +555,10 @@ public class CabinHouseManager : MonoBehaviour
 
     public void SubForInsideCabin()
     {
-        StartCoroutine(Wait3SecsSubForInsideCabin());
+        StartCoroutine(Wait2SecsSubForInsideCabin());
     }
 
-    IEnumerator Wait3SecsSubForInsideCabin()
+    IEnumerator Wait2SecsSubForInsideCabin()
     {
         yield return new WaitForSeconds(2f);
         SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "WoodySmell"), 5);

@@ -183,8 +183,8 @@ public class CoffeeCup : Holdable, Iinteractable, ICoffeeSequenceItem
         {
              if (holdingObject != null)
              {
-                 ICoffeeSequenceItem tempItem = holdingObject.GetComponent<ICoffeeSequenceItem>();
-                 if (tempItem != null && tempItem.coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsCreamer)
+                 ICoffeeSequenceItem heldSequenceItem = holdingObject.GetComponent<ICoffeeSequenceItem>();
+                 if (heldSequenceItem != null && heldSequenceItem.coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsCreamer)
                  {
                      holdingObject.GetComponent<Creamer>().SetForUse();
                      removedFromHand?.Invoke();
@@ -196,7 +196,7 @@ public class CoffeeCup : Holdable, Iinteractable, ICoffeeSequenceItem
                      coffeeFillMesh.material.SetColor(foamColor, coffeeFoamEndColor);
                      coffeeFillMesh.material.SetFloat(foamStrength, currentCream);
                  }
-                 else if (tempItem != null && tempItem.coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsLid)
+                 else if (heldSequenceItem != null && heldSequenceItem.coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsLid)
                  {
                      source.PlayOneShot(lidClose);
                      holdingObject.GetComponent<Lid>().SetForUse();

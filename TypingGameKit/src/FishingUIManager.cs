@@ -281,7 +281,7 @@ public class FishingUIManager : MonoBehaviour
     {
         HookMoveDirection moveDirection = HookMoveDirection.None;
 
-        float mouseX = Input.GetAxis("Horizontal");
+        float horizontalInput = Input.GetAxis("Horizontal");
 
         float leftBounds = leftPivot.localPosition.x + hookTransform.sizeDelta.x / 2f;
         float rightBounds = rightPivot.localPosition.x - hookTransform.sizeDelta.x / 2f;
@@ -294,13 +294,13 @@ public class FishingUIManager : MonoBehaviour
         // Movement and velocity are cleared each frame, so the hook stops when input stops.
         mIsHookMoving = false;
         mHookVelocity = 0f;
-        if (mouseX > 0 && mHookPosition != rhsOfHook)
+        if (horizontalInput > 0 && mHookPosition != rhsOfHook)
         {
             mIsHookMoving = true;
             moveDirection = HookMoveDirection.Right;
         }
 
-        if (mouseX < 0 && mHookPosition != lhsOfHook)
+        if (horizontalInput < 0 && mHookPosition != lhsOfHook)
         {
             mIsHookMoving = true;
             moveDirection = HookMoveDirection.Left;

@@ -284,10 +284,10 @@ public class InteractableTV : MonoBehaviour, Iinteractable
 
     public void SwitchToRandomVideo()
     {
-        int tempIndex = currentVideoIndex;
+        int previousIndex = currentVideoIndex;
         // A repeat steps to the next index; PlayVideo maps count back to 0.
         currentVideoIndex = UnityEngine.Random.Range(0, nonEatingSequenceVideosCount);
-        if (tempIndex == currentVideoIndex)
+        if (previousIndex == currentVideoIndex)
         {
             currentVideoIndex++;
             if (currentVideoIndex > nonEatingSequenceVideosCount)
@@ -302,11 +302,11 @@ public class InteractableTV : MonoBehaviour, Iinteractable
     public void SwitchToRandomEatingVideo()
     {
         Debug.Log("SwitchToRandomEatingVideo");
-        int tempIndex = currentVideoIndex;
+        int previousIndex = currentVideoIndex;
         // Same scheme over the eating list. The previous index may come from the other list,
         // because both share currentVideoIndex.
         currentVideoIndex = UnityEngine.Random.Range(0, eatingSequenceVideosCount);
-        if (tempIndex == currentVideoIndex)
+        if (previousIndex == currentVideoIndex)
         {
             currentVideoIndex++;
             if (currentVideoIndex > eatingSequenceVideosCount)

@@ -1349,7 +1349,7 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
 
     public void SetBarkOnPlayerGetUpAfterPlayingJengaAfterTime()
     {
-        StartCoroutine(SetBarkOnPlayerGetUpAfterPlayingJengaAfterThreeSecondsCo());
+        StartCoroutine(SetBarkOnPlayerGetUpAfterPlayingJengaAfterTwoSecondsCo());
     }
 
     public void StartConvoFunGameJenga()
@@ -1505,7 +1505,7 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         // player.
         shouldEnablePerlinShakeOnStartConvo = true;
         SetInteractable(false);
-        StartCoroutine(DontTakeHandsOffBoardAfterThreeSecondsCo());
+        StartCoroutine(DontTakeHandsOffBoardAfterTwoSecondsCo());
     }
 
     public void StartConvoOuijaYouGoFirst()
@@ -2339,7 +2339,7 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         ChangeState(State.Idle);
     }
 
-    IEnumerator SetBarkOnPlayerGetUpAfterPlayingJengaAfterThreeSecondsCo()
+    IEnumerator SetBarkOnPlayerGetUpAfterPlayingJengaAfterTwoSecondsCo()
     {
         yield return new WaitForSeconds(2f);
         hasConvoStarted = false;
@@ -2394,7 +2394,7 @@ public class MikeCabinCookController : MonoBehaviour, Iinteractable
         LookAtPlayer();
     }
 
-    IEnumerator DontTakeHandsOffBoardAfterThreeSecondsCo()
+    IEnumerator DontTakeHandsOffBoardAfterTwoSecondsCo()
     {
         yield return new WaitForSeconds(2f);
         StartConvo(currentConvoKey, currentConvoVariable, 50);

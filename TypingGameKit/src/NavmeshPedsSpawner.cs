@@ -38,10 +38,10 @@ public class NavmeshPedsSpawner : MonoBehaviour
                 pathIndex = Random.Range(0, possiblePath.Length);
             }
         }
-        WaypointsPath possibleWaypoint = possiblePath[pathIndex];
+        WaypointsPath chosenPath = possiblePath[pathIndex];
         GameObject pedObject = Instantiate(pedsPrefab[Random.Range(0, pedsPrefab.Length)],
-            possibleWaypoint.Waypoints[0].position, possibleWaypoint.Waypoints[0].rotation, transform);
+            chosenPath.Waypoints[0].position, chosenPath.Waypoints[0].rotation, transform);
         // Assigned right after Instantiate, before the agent's Start reads it.
-        pedObject.GetComponent<NavmeshPathAgent>().waypointsPath = possibleWaypoint;
+        pedObject.GetComponent<NavmeshPathAgent>().waypointsPath = chosenPath;
     }
 }

@@ -263,11 +263,11 @@ public class OfficeJanitor : MonoBehaviour, Iinteractable
         // off his flat forward direction.
         if (stopToTalkUnlockedJumpscare)
         {
-            Vector3 myForward = firstPersonController.transform.position - transform.position;
-            myForward.y = 0;
-            float dotProd = Vector3.Angle(transform.forward, myForward);
+            Vector3 toPlayer = firstPersonController.transform.position - transform.position;
+            toPlayer.y = 0;
+            float angleToPlayer = Vector3.Angle(transform.forward, toPlayer);
 
-            if (dotProd > 25)
+            if (angleToPlayer > 25)
             {
                 FaceTargetInsideUpdate(firstPersonController.transform.position);
             }

@@ -230,8 +230,8 @@ public class OfficeWorker : MonoBehaviour, Iinteractable
 		while (timer < lightFadeSpeed)
 		{
 			timer += Time.deltaTime;
-			float lig = Mathf.Lerp(0f, .42f, timer / lightFadeSpeed);
-			conversationLight.intensity = lig;
+			float intensity = Mathf.Lerp(0f, .42f, timer / lightFadeSpeed);
+			conversationLight.intensity = intensity;
 			yield return null;
 		}
 	}

@@ -209,9 +209,9 @@ public class OuijaController : MonoBehaviour
         if (currentTarget == null) return; 
 
         //Move the Ouija towards the target
-        var tempDistance = parentTransform.position;
+        var previousPosition = parentTransform.position;
         parentTransform.position = Vector3.MoveTowards(parentTransform.position, currentTarget.position, moveSpeed * Time.deltaTime);
-        parentIsMoving = tempDistance != parentTransform.position;
+        parentIsMoving = previousPosition != parentTransform.position;
 
         // The arrival branch runs every frame the board sits within 0.01 units of the target, not
         // just once.

@@ -48,22 +48,22 @@ public class RoadTripTrafficController : MonoBehaviour {
         }
         
         int c;
-        int previousInactiveSkip = -1;
+        int candidateIndex = -1;
         // Draws up to ten random slots and skips the slot used last time. It can run out of draws
         // while a car is still free, which ends in the log branch below.
         for (c = 0; c < carInstances.Length; c++) {
-            previousInactiveSkip = Random.Range(0, carInstances.Length);
-            if (previousInactiveSkip !=previousIndex && carInstances[previousInactiveSkip].gameObject.activeInHierarchy == false)
+            candidateIndex = Random.Range(0, carInstances.Length);
+            if (candidateIndex !=previousIndex && carInstances[candidateIndex].gameObject.activeInHierarchy == false)
                 break;
         }
 
         // c only stays below the length when the loop broke on a usable slot.
         if (c < carInstances.Length) {
-            carInstances[previousInactiveSkip].gameObject.SetActive(true);
-            carInstances[previousInactiveSkip].disableTimer = disableVehicleAfterSeconds;
-            carInstances[previousInactiveSkip].disableZRotation = disableZRotation;
-            carInstances[previousInactiveSkip].SetCarInAPath(splinePosition, pathToUse, carSpeed);
-            previousIndex = previousInactiveSkip;
+            carInstances[candidateIndex].gameObject.SetActive(true);
+            carInstances[candidateIndex].disableTimer = disableVehicleAfterSeconds;
+            carInstances[candidateIndex].disableZRotation = disableZRotation;
+            carInstances[candidateIndex].SetCarInAPath(splinePosition, pathToUse, carSpeed);
+            previousIndex = candidateIndex;
         }
         else {
             Debug.Log("No inactive cars available, need more cars.");

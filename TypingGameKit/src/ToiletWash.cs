@@ -31,12 +31,12 @@ public class ToiletWash : MonoBehaviour, Iinteractable
 
     public void FadeInOutWash()
     {
-        StartCoroutine(LoadYourAsyncScene());
+        StartCoroutine(WashHands());
     }
 
 
 
-    IEnumerator LoadYourAsyncScene()
+    IEnumerator WashHands()
     {
         // Clicks stay blocked and the player stays frozen for the full 5 seconds of waits (1 + 4).
         isInteractable = false;

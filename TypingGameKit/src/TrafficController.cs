@@ -44,19 +44,19 @@ public class TrafficController : MonoBehaviour {
         }
         
         int c;
-        int previousInactiveSkip = -1;
+        int candidateIndex = -1;
         // Ten random draws that exclude the last used slot. A free car can still go unpicked, and
         // that lands in the log branch.
         for (c = 0; c < carInstances.Length; c++) {
-            previousInactiveSkip = Random.Range(0, carInstances.Length);
-            if (previousInactiveSkip !=previousIndex && carInstances[previousInactiveSkip].gameObject.activeInHierarchy == false)
+            candidateIndex = Random.Range(0, carInstances.Length);
+            if (candidateIndex !=previousIndex && carInstances[candidateIndex].gameObject.activeInHierarchy == false)
                 break;
         }
 
         if (c < carInstances.Length) {
-            carInstances[previousInactiveSkip].gameObject.SetActive(true);
-            carInstances[previousInactiveSkip].SetCarInAPath(splinePosition, pathToUse, carSpeed);
-            previousIndex = previousInactiveSkip;
+            carInstances[candidateIndex].gameObject.SetActive(true);
+            carInstances[candidateIndex].SetCarInAPath(splinePosition, pathToUse, carSpeed);
+            previousIndex = candidateIndex;
         }
         else {
             Debug.Log("No inactive cars available, need more cars.");

@@ -226,7 +226,7 @@ private TMP_Text playerInputText;
                     {
                         // The field is rewritten here rather than by typing, so the red markup
                         // stays under this script's control.
-                        HandleIncorrectInput(pressedKeyStr);
+                        HandleTypedCharacter(pressedKeyStr);
 
                         DisableAbilityToType(playerInputField);
                         lastKeyPressed = pressedKey;
@@ -265,7 +265,7 @@ private TMP_Text playerInputText;
 
 
 
-    private void HandleIncorrectInput(string pressedKey)
+    private void HandleTypedCharacter(string pressedKey)
     {
         if (!canPlay) return;
         // currentCharIndex must stay below generatedTextLength; the length check in Update ends

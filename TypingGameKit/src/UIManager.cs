@@ -65,9 +65,9 @@ public abstract class UIManager : MonoBehaviour
         currentFadeCoroutine = StartCoroutine(FadeInBlackScreen(introFadeInScreenDuration));
     }
 
-    public void ShowFadeIn(float customValue)
+    public void ShowFadeIn(float duration)
     {
-        currentFadeCoroutine = StartCoroutine(FadeInBlackScreen(customValue));
+        currentFadeCoroutine = StartCoroutine(FadeInBlackScreen(duration));
     }
 
     //If transitioning to another scene, call this on last awake in last scene

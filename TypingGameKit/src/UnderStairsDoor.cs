@@ -85,9 +85,9 @@ public class UnderStairsDoor : CabinDoor
                 cabinGameManager.cabinHouseManager.lookAtStairsRepeat = false;
                 mikeTeleported = true;
                 cabinGameManager.mikePostEating.TeleportToBasementDoor(); 
-                foreach (GameObject ti in triggerHiding)
+                foreach (GameObject trigger in triggerHiding)
                 {
-                    ti.SetActive(false);
+                    trigger.SetActive(false);
                 }
                 
                 // Stairs stay blocked from this point on; nothing here turns them back off.
@@ -101,9 +101,9 @@ public class UnderStairsDoor : CabinDoor
         }
     }
 
-    public void SetPlayerInside(bool setBool)
+    public void SetPlayerInside(bool inside)
     {
-        this.playerInside = setBool;
+        this.playerInside = inside;
     }
 
 

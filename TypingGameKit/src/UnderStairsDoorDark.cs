@@ -87,9 +87,9 @@ public class UnderStairsDoorDark : CabinDoor
     }
 
 
-    public void SetPlayerInside(bool setBool)
+    public void SetPlayerInside(bool inside)
     {
-        this.playerInside = setBool;
+        this.playerInside = inside;
     }
 
     /// <summary>

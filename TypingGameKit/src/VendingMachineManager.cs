@@ -160,8 +160,8 @@ public class VendingMachineManager : MonoBehaviour
         currentSceneUIManager.SetYellowDialogueCanvas();
         dialogueCamera.SetActive(false);
 
-        if (currentSceneUIManager is PizzerriaUIManager officeUIManager) { officeUIManager.EnableControlTextAndItemUse(); }
-        else if (currentSceneUIManager is OfficeLayoutUIManager offceUIManager) { offceUIManager.EnableControlTextAndItemUse(); }
+        if (currentSceneUIManager is PizzerriaUIManager pizzeriaUIManager) { pizzeriaUIManager.EnableControlTextAndItemUse(); }
+        else if (currentSceneUIManager is OfficeLayoutUIManager officeUIManager) { officeUIManager.EnableControlTextAndItemUse(); }
 
 
         machineAudioSource.PlayOneShot(dropToFloorClip);
@@ -194,8 +194,8 @@ public class VendingMachineManager : MonoBehaviour
         currentSceneUIManager.inCoversation = false;
         dialogueCamera.SetActive(false);
 
-        if (currentSceneUIManager is PizzerriaUIManager officeUIManager) { officeUIManager.EnableControlTextAndItemUse(); }
-        else if (currentSceneUIManager is OfficeLayoutUIManager offceUIManager) { offceUIManager.EnableControlTextAndItemUse(); }
+        if (currentSceneUIManager is PizzerriaUIManager pizzeriaUIManager) { pizzeriaUIManager.EnableControlTextAndItemUse(); }
+        else if (currentSceneUIManager is OfficeLayoutUIManager officeUIManager) { officeUIManager.EnableControlTextAndItemUse(); }
 
         machineAudioSource.PlayOneShot(dropToSlotClip);
 

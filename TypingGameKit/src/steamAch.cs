@@ -101,10 +101,10 @@ public class steamAch : MonoBehaviour
             //Grab achievement by its Steam Achievement ID
 
             //Tells the steam API to unlock the achievemnet 
-            var play = new Steamworks.Data.Achievement(ID);
+            var achievement = new Steamworks.Data.Achievement(ID);
             // Passing true stores the stats right away, so no separate store call is needed. When
             // SteamClient is not valid, nothing is sent and nothing is logged.
-            play.Trigger(true);
+            achievement.Trigger(true);
 
             //Indicate in console that the achierment has bee completed and unlocked 
             Debug.Log("Achievemnet Unlocked: " + ID);
