@@ -91,7 +91,7 @@ public class CabinHiker : MonoBehaviour, Iinteractable
         // turn the hiker toward the player.
         navAgent.enabled = false;
         lookPos = player.transform.position;
-        IEnumerator wait()
+        IEnumerator ResumeWalkingAfterPause()
         {
             yield return new WaitForSeconds(5);
             state = State.WalkingAcrossBridge;
@@ -99,7 +99,7 @@ public class CabinHiker : MonoBehaviour, Iinteractable
             SetDestination(WaypointAcrossBridge);
         }
         // The coroutine stops if this object is disabled or destroyed before the 5 seconds pass.
-        StartCoroutine(wait());
+        StartCoroutine(ResumeWalkingAfterPause());
 
     }
     #endregion /State Changers

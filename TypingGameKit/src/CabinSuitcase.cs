@@ -124,9 +124,9 @@ public class CabinSuitcase : Holdable, Iinteractable
 
 	public void SetToDefault()
 	{
-		base.StartCoroutine(Default());
+		base.StartCoroutine(ResetLayerUnlessPickedUp());
 
-		IEnumerator Default()
+		IEnumerator ResetLayerUnlessPickedUp()
 		{
 			float timer = 0f;
 			bool pickedAgain = false;

@@ -14,7 +14,7 @@ public class CarInALoop : MonoBehaviour
     /// </summary>
     public bool carIsActive = false;
     private PathCreator pathCreator;
-    private float startingPoint; // Starting position along the spline
+    private float distanceAlongPath; // Current position along the spline
     [SerializeField]
     private float speed = 1f;
     [SerializeField]
@@ -38,9 +38,9 @@ public class CarInALoop : MonoBehaviour
             speed = (float)carSpeed;
         }
         currentSpeed = speed;
-        startingPoint = carPoint;
+        distanceAlongPath = carPoint;
         pathCreator = path;
-        transform.position = pathCreator.path.GetPointAtDistance(startingPoint);
+        transform.position = pathCreator.path.GetPointAtDistance(distanceAlongPath);
         carIsActive = true;
         // The lifetime countdown restarts on every placement.
         timer = disableTimer;
@@ -51,14 +51,14 @@ public class CarInALoop : MonoBehaviour
         if (carIsActive)
         {
             // Move the vehicle forward along the spline
-            startingPoint += currentSpeed * Time.deltaTime;
-            transform.position = pathCreator.path.GetPointAtDistance(startingPoint);
+            distanceAlongPath += currentSpeed * Time.deltaTime;
+            transform.position = pathCreator.path.GetPointAtDistance(distanceAlongPath);
 
             // Distance-limited cars ignore the timer and disable only at endOfSplineDistance.
-            if (disableOnReachingThisSplineDistance && startingPoint >= endOfSplineDistance) { carIsActive = false; gameObject.SetActive(false); }
+            if (disableOnReachingThisSplineDistance && distanceAlongPath >= endOfSplineDistance) { carIsActive = false; gameObject.SetActive(false); }
 
             // Rotate the vehicle to align with the spline's tangent
-            Vector3 currentRotation = pathCreator.path.GetRotationAtDistance(startingPoint).eulerAngles;
+            Vector3 currentRotation = pathCreator.path.GetRotationAtDistance(distanceAlongPath).eulerAngles;
             if (disableZRotation)
             {
                 currentRotation.z = 0;
@@ -103,11 +103,11 @@ public class CarInALoop : MonoBehaviour
         while (thisTimer < seconds)
         {
             // Move the vehicle forward along the spline
-            startingPoint += currentSpeed * Time.deltaTime;
-            transform.position = pathCreator.path.GetPointAtDistance(startingPoint);
+            distanceAlongPath += currentSpeed * Time.deltaTime;
+            transform.position = pathCreator.path.GetPointAtDistance(distanceAlongPath);
 
             // Rotate the vehicle to align with the spline's tangent
-            Vector3 currentRotation = pathCreator.path.GetRotationAtDistance(startingPoint).eulerAngles;
+            Vector3 currentRotation = pathCreator.path.GetRotationAtDistance(distanceAlongPath).eulerAngles;
             if (disableZRotation)
             {
                 currentRotation.z = 0;
@@ -121,11 +121,11 @@ public class CarInALoop : MonoBehaviour
 
         currentSpeed = 0;
         // Move the vehicle forward along the spline
-        startingPoint += currentSpeed * Time.deltaTime;
-        transform.position = pathCreator.path.GetPointAtDistance(startingPoint);
+        distanceAlongPath += currentSpeed * Time.deltaTime;
+        transform.position = pathCreator.path.GetPointAtDistance(distanceAlongPath);
 
         // Rotate the vehicle to align with the spline's tangent
-        Vector3 finalRotation = pathCreator.path.GetRotationAtDistance(startingPoint).eulerAngles;
+        Vector3 finalRotation = pathCreator.path.GetRotationAtDistance(distanceAlongPath).eulerAngles;
         if (disableZRotation)
         {
             finalRotation.z = 0;
@@ -155,11 +155,11 @@ public class CarInALoop : MonoBehaviour
         while (currentSpeed < speed)
         {
             // Move the vehicle forward along the spline
-            startingPoint += currentSpeed * Time.deltaTime;
-            transform.position = pathCreator.path.GetPointAtDistance(startingPoint);
+            distanceAlongPath += currentSpeed * Time.deltaTime;
+            transform.position = pathCreator.path.GetPointAtDistance(distanceAlongPath);
 
             // Rotate the vehicle to align with the spline's tangent
-            Vector3 currentRotation = pathCreator.path.GetRotationAtDistance(startingPoint).eulerAngles;
+            Vector3 currentRotation = pathCreator.path.GetRotationAtDistance(distanceAlongPath).eulerAngles;
             if (disableZRotation)
             {
                 currentRotation.z = 0;
@@ -172,11 +172,11 @@ public class CarInALoop : MonoBehaviour
         }
         currentSpeed = speed;
         // Move the vehicle forward along the spline
-        startingPoint += currentSpeed * Time.deltaTime;
-        transform.position = pathCreator.path.GetPointAtDistance(startingPoint);
+        distanceAlongPath += currentSpeed * Time.deltaTime;
+        transform.position = pathCreator.path.GetPointAtDistance(distanceAlongPath);
 
         // Rotate the vehicle to align with the spline's tangent
-        Vector3 finalRotation = pathCreator.path.GetRotationAtDistance(startingPoint).eulerAngles;
+        Vector3 finalRotation = pathCreator.path.GetRotationAtDistance(distanceAlongPath).eulerAngles;
         if (disableZRotation)
         {
             finalRotation.z = 0;

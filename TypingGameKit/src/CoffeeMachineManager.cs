@@ -96,7 +96,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
         {
             playerController = PlayerController.GetInstance();
         }
-        var holdableGameObject = playerController.GetHoldingObject();
+        var heldItem = playerController.GetHoldingObject();
         // Once coffee is ready the machine never takes new items; it only reminds the player about
         // the lid or that coffee is ready.
         if (coffeeMachineState == CoffeeMachineState.CoffeeReady)
@@ -112,7 +112,7 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
             }
             return;
         }
-        if (holdableGameObject == null)
+        if (heldItem == null)
         {
             // With water and pod in but no cup, an empty hand gets the cup hint before the generic
             // checks.
@@ -125,22 +125,22 @@ public class CoffeeMachineManager : MonoBehaviour, Iinteractable
             return;
         }
         // Creamer is rejected here; it belongs in the cup, not the machine.
-        if (holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsCreamer)
+        if (heldItem.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsCreamer)
         {
             SubTextManager.GetInstance().ShowSubText(F2FLocalizedText.GetLocalizedText("ep5_subs", "CreamerCoffeeMachine"));
             return;
         }
         // Tea and lid items show the condition hint, then still fall through to
         // ProcessCoffeeSequence below unless that click already started a brew.
-        if (holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsTea ||
-        holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsLid)
+        if (heldItem.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsTea ||
+        heldItem.GetComponent<ICoffeeSequenceItem>().coffeeItem == ICoffeeSequenceItem.CoffeeItem.IsLid)
         {
             HandleClickBasedOnCondition();
             if (brewingCoffee) return;
         }
         // Assumes every held object carries an ICoffeeSequenceItem component; GetComponent returns
         // null otherwise.
-        ProcessCoffeeSequence(holdableGameObject.GetComponent<ICoffeeSequenceItem>().coffeeItem, holdableGameObject, () => removedFromHand?.Invoke());
+        ProcessCoffeeSequence(heldItem.GetComponent<ICoffeeSequenceItem>().coffeeItem, heldItem, () => removedFromHand?.Invoke());
     }
 
     GameObject Iinteractable.gameObject => base.gameObject;

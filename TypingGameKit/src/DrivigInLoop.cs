@@ -18,22 +18,21 @@ public class DrivigInLoop : MonoBehaviour
     [SerializeField]
     private float runningSpeed;
 
-    private float movingSpeed;
+    private float distanceTravelled;
 
     // Update is called once per frame
     void Update()
     {
         if (runningOnLoop && !pauseRunning)
         {
-            // movingSpeed holds the distance travelled, not a speed, and restarts at 0 whenever
-            // looping is paused or turned off.
-            movingSpeed += runningSpeed * Time.deltaTime;
-            transform.position = path.path.GetPointAtDistance(movingSpeed);
-            transform.rotation = path.path.GetRotationAtDistance(movingSpeed);
+            // distanceTravelled restarts at 0 whenever looping is paused or turned off.
+            distanceTravelled += runningSpeed * Time.deltaTime;
+            transform.position = path.path.GetPointAtDistance(distanceTravelled);
+            transform.rotation = path.path.GetRotationAtDistance(distanceTravelled);
         }
         else
         {
-            movingSpeed = 0;
+            distanceTravelled = 0;
             transform.position = path.path.GetPointAtDistance(distance);
             transform.rotation = path.path.GetRotationAtDistance(distance);
         }

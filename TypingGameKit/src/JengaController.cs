@@ -287,9 +287,9 @@ using System.Collections;
             }
         }
 
-        private void HandleLeaning(bool condition = true)
+        private void HandleLeaning(bool canLean = true)
         {
-            if (condition)
+            if (canLean)
             {
                 if (Input.GetKeyDown(KeyCode.A))
                 {
@@ -572,19 +572,19 @@ using System.Collections;
 
         public bool IsTowerStable(int row, int column)
         {
-            int[,] original = new int[rows, columns];
+            int[,] gridAfterRemoval = new int[rows, columns];
             for (int r = 0; r < rows; r++)
             {
-                original[r, 0] = jengaPiecesArray[r, 0];
-                original[r, 1] = jengaPiecesArray[r, 1];
-                original[r, 2] = jengaPiecesArray[r, 2];
+                gridAfterRemoval[r, 0] = jengaPiecesArray[r, 0];
+                gridAfterRemoval[r, 1] = jengaPiecesArray[r, 1];
+                gridAfterRemoval[r, 2] = jengaPiecesArray[r, 2];
             }
 
             // The candidate removal is tested on a copy, so the live grid only changes once a
             // piece is actually taken out.
-            original[row, column] = 0;
+            gridAfterRemoval[row, column] = 0;
 
-            return IsTowerStable(original);
+            return IsTowerStable(gridAfterRemoval);
         }
 
         public bool IsTowerStable(int[,] piecesArray)

@@ -22,7 +22,7 @@ public class LockBox : MonoBehaviour, Iinteractable
     public BoxCollider slideDoorCollider;
     public Transform slideDoor;
     bool mouseDownSlideDoor;
-    private float finalY = -0.000304f;
+    private float finalZ = -0.000304f;
 
     public Transform opener;
     public Transform openerTip;
@@ -43,7 +43,7 @@ public class LockBox : MonoBehaviour, Iinteractable
     public Transform key;
 
     public float mouseYLastframe;
-    private float initialY;
+    private float initialZ;
 
     public CabinDoor cabinDoor;
     public Light openLight;
@@ -186,7 +186,7 @@ public class LockBox : MonoBehaviour, Iinteractable
                     {
                         // The ratio is the cover's travel as a fraction of the full slide; the
                         // sound plays only past 20 percent before the cover snaps shut.
-                        if (Mathf.Abs(slideDoor.localPosition.z / (initialY - finalY)) > 0.2f)
+                        if (Mathf.Abs(slideDoor.localPosition.z / (initialZ - finalZ)) > 0.2f)
                         {
                             sideDoorAS.Play();
                         }
@@ -215,12 +215,12 @@ public class LockBox : MonoBehaviour, Iinteractable
                     if (delta > 0f)
                     {
                         // Each pixel of downward movement moves the cover 1/150 of the remaining
-                        // way to finalY, so 75 px in one frame covers half the remaining gap.
-                        posZ = Mathf.Lerp(slideDoor.localPosition.z, finalY, delta/150);
+                        // way to finalZ, so 75 px in one frame covers half the remaining gap.
+                        posZ = Mathf.Lerp(slideDoor.localPosition.z, finalZ, delta/150);
 
                         // Once the cover has gone more than 60 percent of the way, it finishes the
                         // slide by itself and the drag ends.
-                        if (Mathf.Abs(slideDoor.localPosition.z / (initialY - finalY)) > 0.6f) 
+                        if (Mathf.Abs(slideDoor.localPosition.z / (initialZ - finalZ)) > 0.6f) 
                         {
                             SlideDoor();
                             mouseDownSlideDoor = false;
@@ -231,7 +231,7 @@ public class LockBox : MonoBehaviour, Iinteractable
                     else
                     {
                         // Moving back up closes faster: 1/100 of the gap per pixel.
-                        posZ = Mathf.Lerp(slideDoor.localPosition.z, initialY, -delta / 100f); //move towards start
+                        posZ = Mathf.Lerp(slideDoor.localPosition.z, initialZ, -delta / 100f); //move towards start
                     }
 
                     slideDoor.DOLocalMove(new Vector3(0f, 0f, posZ), 0.01f);
@@ -254,7 +254,7 @@ public class LockBox : MonoBehaviour, Iinteractable
         cabinUIManager.ShowControlsText(F2FLocalizedText.GetLocalizedText("ep5_controls", "RMBSpace"));
         sideDoorAS.Play();
         slideDoorCollider.GetComponent<BoxCollider>().enabled = false;
-        slideDoor.DOLocalMove(new Vector3(0f, 0f, finalY), 0.3f).SetEase(Ease.InSine);
+        slideDoor.DOLocalMove(new Vector3(0f, 0f, finalZ), 0.3f).SetEase(Ease.InSine);
     }
 
     public void Dial1Stopped()

@@ -343,8 +343,8 @@ public class MikeAfterHiding : MonoBehaviour, Iinteractable
         while (timer < duration)
         {
             timer += Time.deltaTime;
-            float at = Mathf.Lerp(initialWeight, weight, timer / duration);
-            head.weight = at;
+            float newWeight = Mathf.Lerp(initialWeight, weight, timer / duration);
+            head.weight = newWeight;
             yield return null;
         }
         head.weight = weight;

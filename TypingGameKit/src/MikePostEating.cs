@@ -623,9 +623,9 @@ public class MikePostEating : MonoBehaviour, Iinteractable
     {
         mikeOnStairs = onStairs;
     }
-    public void SetPlayerCloseToStairs(bool onStairs)
+    public void SetPlayerCloseToStairs(bool closeToStairs)
     {
-        playerCloseToStairs = onStairs;
+        playerCloseToStairs = closeToStairs;
     }
 
     public void TeleportToBasementDoor()

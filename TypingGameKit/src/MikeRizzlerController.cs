@@ -463,8 +463,8 @@ public class MikeRizzlerController : MonoBehaviour, Iinteractable
         LookAwayFromPhone();
         // The enum value is compared as an int; a PlayerToLookAt value other than the two cases
         // sets no head rig.
-        int headWeight = isPlayerSeated ? (int)sittingPlayerToLookAt : (int)PlayerToLookAt.StandingPlayer;
-        switch (headWeight)
+        int lookTarget = isPlayerSeated ? (int)sittingPlayerToLookAt : (int)PlayerToLookAt.StandingPlayer;
+        switch (lookTarget)
         {
             case (int)PlayerToLookAt.StandingPlayer:
 
@@ -545,13 +545,13 @@ public class MikeRizzlerController : MonoBehaviour, Iinteractable
 
     public void PlayRizzAmbience()
     {
-        IEnumerator PlayRizzTrailer()
+        IEnumerator PlayRizzAmbienceAfterDelay()
         {
             yield return new WaitForSeconds(1f);
             GenericAudioReferences.instance.rizzAmbience.Play();
         };
 
-        StartCoroutine(PlayRizzTrailer());
+        StartCoroutine(PlayRizzAmbienceAfterDelay());
     }
 
     public void PlayMikeAwkwardSFX()
@@ -797,8 +797,8 @@ public class MikeRizzlerController : MonoBehaviour, Iinteractable
         // Layer 0 only; the knock clip must be playing there and have reached normalizedTime 1
         // before the queued nextAnimationState is applied, and the flag is cleared first so the
         // switch happens once.
-        AnimatorStateInfo currentState = animator.GetCurrentAnimatorStateInfo(0);
-        if (currentState.IsName(currentPlayingAnimString) && currentState.normalizedTime >= 1f)
+        AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
+        if (stateInfo.IsName(currentPlayingAnimString) && stateInfo.normalizedTime >= 1f)
         {
             if (canExitTransitionFromAnimation)
             {
