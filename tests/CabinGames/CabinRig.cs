@@ -1,6 +1,6 @@
 // Test helper: the cabin scene's core as its scene file holds it: the cabin player, the scene
 // manager with its UI (phone, controls text, black fade), the subtitles and the crosshair reporter that
-// the player's clicks go through. A job adds its own objects in the scene callback, before Awake.
+// the player's clicks go through. A test adds its own objects in the scene callback, before Awake.
 using System;
 using System.Reflection;
 using Player;
@@ -72,7 +72,7 @@ namespace Tests.CabinGames
             });
             Engine.MoveMouse(new Vector3(Screen.width / 2f, Screen.height / 2f));
             Engine.Step();
-            // The day scene starts in the truck; these jobs come after the drive, on foot.
+            // The day scene starts in the truck; these tests come after the drive, on foot.
             rig.Manager.ChangePlayerState(CabinGameManager.PlayerState.Normal);
             return rig;
         }

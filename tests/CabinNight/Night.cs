@@ -1,4 +1,4 @@
-// Test helper: what both cabin scenes hold for the night's jobs (player, game and UI managers, the house,
+// Test helper: what both cabin scenes hold for the night's tests (player, game and UI managers, the house,
 // its rooms, the shared sounds, the death manager at night), built as the scene file sets it up.
 using System;
 using System.Collections;
@@ -30,7 +30,7 @@ namespace Tests.CabinNight
         public CabinDoor bedroomDoor;
 
         /// <summary>
-        /// Builds the scene; `scene` adds the job's own objects (inside the same build, so all wake together).
+        /// Builds the scene; `scene` adds the test's own objects (inside the same build, so all wake together).
         /// The dark scene starts at the chapter given (CabinSceneDarkChecklist.TestingMode), as the main menu's
         /// chapter select does; the day scene starts on its own.
         /// </summary>

@@ -205,7 +205,7 @@ namespace Tests.ParkingRoad
             lot.mike.ExitConversation();
         }
 
-        // ---------- rules the parking lot jobs rest on ----------
+        // ---------- rules the parking lot rests on ----------
 
         [Fact]
         public void StrangerKeepsLookingAtThePlayerThroughTheTalkAndHisHeadEasesOverASecond()

@@ -131,7 +131,7 @@ namespace Tests.ParkingRoad
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---------- rules the road trip jobs rest on ----------
+        // ---------- rules the road trip rests on ----------
 
         [Fact]
         public void PausedFirstTalkResumesAtItsEntryUnlessASightingComesFirst()

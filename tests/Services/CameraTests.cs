@@ -34,7 +34,7 @@ namespace Tests.Services
             Engine.Step();
             Engine.Press(KeyCode.Mouse1);
             Engine.Run(1.5f);
-            // Before the mend the way back ran in the same frames and the views stopped near 50.
+            // While the button is held the way back does not run in the same frames, so both views reach 40.
             Assert.Equal((40f, 40f), (Mathf.Round(desk.thisCam.fieldOfView), Mathf.Round(fishing.thisCam.fieldOfView)));
             Engine.Release(KeyCode.Mouse1);
             Engine.Run(1.5f);

@@ -61,7 +61,7 @@ namespace Tests.Services
             });
             line.text = "Hey buddy";
             Engine.Run(0.2f);
-            // Before the mend the tags were added again on every mesh rebuild.
+            // The tags are not added again on every mesh rebuild.
             Assert.Equal("<font=dogicapixelbold SDF><mark=#00000090>Hey buddy</mark>", line.text);
             line.text = "Next";
             Engine.Run(0.2f);

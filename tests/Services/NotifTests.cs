@@ -69,7 +69,7 @@ namespace Tests.Services
             Assert.False(noras.message[2].activeSelf);
             Assert.True(Engine.RunUntil(() => noras.message[2].activeSelf, 1.2f));
             Assert.Equal(3, Engine.Played.Count(p => p.clip == notifs.messageSentSound));
-            // Before the mend Rick's batch 1 was typed in place of Nora's.
+            // Rick's batch 1 is not typed in place of Nora's.
             Assert.DoesNotContain(notifs.characters[1].batches[1].message, m => m.activeSelf);
             Assert.Empty(Engine.Exceptions);
         }
@@ -94,7 +94,7 @@ namespace Tests.Services
             notifs.CreateNewNotif(1, 0);
             Engine.Run(0.6f);
             Assert.Equal(("Rick", "1 Text Message"), (labels.senderNameText.text, labels.notificationText.text));
-            // Before the mend Nora's messages were shown and her next batch queued.
+            // Rick's messages show; Nora's stay hidden and her next batch is not queued.
             Assert.True(notifs.characters[1].batches[0].message[0].activeSelf);
             Assert.False(notifs.characters[0].batches[0].message[0].activeSelf);
             Assert.True(notifs.characters[1].batches[1].pendingReply);
@@ -114,7 +114,7 @@ namespace Tests.Services
                 Set(dock, "dockUI", windows);
             });
             Engine.Run(0.3f);
-            // Before the mend a dock-at-start window stayed open.
+            // A dock-at-start window does not stay open.
             Assert.False(windows[0].open || windows[0].gameObject.activeSelf);
             Assert.Equal(new Vector3(-350, -350, 0), windows[0].transform.localPosition);
 

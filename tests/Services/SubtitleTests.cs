@@ -42,7 +42,7 @@ namespace Tests.Services
             Assert.True(Shown);
             Engine.Run(0.2f);
             Assert.False(Shown);
-            // onlyOnce: walking through again shows nothing (it showed on every entry before the mend).
+            // onlyOnce: walking through again shows nothing.
             Engine.Trigger(trigger.gameObject, player.GetComponent<Collider>());
             Assert.False(Shown);
             Assert.Empty(Engine.Exceptions);

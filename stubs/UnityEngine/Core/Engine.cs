@@ -40,7 +40,7 @@ namespace UnityEngine
         /// <summary>Empties the world: objects, clock, input, scenes, PlayerPrefs and the log.</summary>
         public static void Reset()
         {
-            // The world is unloaded as the player does on quitting: each object gets OnDisable and OnDestroy.
+            // The world is dropped at once: each object and component is only marked destroyed; no OnDisable or OnDestroy is sent.
             foreach (GameObject go in gameObjects.ToArray()) go.OnDestroyedByEngine();
             foreach (Component c in liveComponents.ToArray()) c.OnDestroyedByEngine();
             gameObjects.Clear();
