@@ -335,7 +335,7 @@ public class MikeInCar : MonoBehaviour, Iinteractable
     /// Marks the finished talk done and picks the next one. Spam timer and the talking flag are
     /// reset last, so no click is accepted until the bookkeeping is finished.
     /// </summary>
-    public void ExitConversation(Action firstConvoOver)
+    public void ExitConversation(Action convoOver)
     {
         StartCoroutine(_UpdateHeadRig(headRig, 0, 1));
         lookAtPlayerTimer = lookAtRoadTimer = 0;
@@ -343,7 +343,7 @@ public class MikeInCar : MonoBehaviour, Iinteractable
         if (currentConvo == MikeRoadTripConvoEnum.FirstConvo)
         {
             firstConvoComplete = true;
-            firstConvoOver();
+            convoOver();
 
             currentConvo = MikeRoadTripConvoEnum.SnowConvo;
             Debug.Log("Exited + First convo");
@@ -351,7 +351,7 @@ public class MikeInCar : MonoBehaviour, Iinteractable
         else if (currentConvo == MikeRoadTripConvoEnum.SnowConvo)
         {
             snowConvoComplete = true;
-            firstConvoOver();
+            convoOver();
 
             currentConvo = MikeRoadTripConvoEnum.NoConvo;
             Debug.Log("Exited + Snow convo");
@@ -361,7 +361,7 @@ public class MikeInCar : MonoBehaviour, Iinteractable
             finalConvoCompleted = true;
 
             currentConvo = MikeRoadTripConvoEnum.NoConvo;
-            firstConvoOver();
+            convoOver();
 
             Debug.Log("Exited + FINAL convo");
 
@@ -377,7 +377,7 @@ public class MikeInCar : MonoBehaviour, Iinteractable
             busConvoCompleted = true;
 
             roadTripGameManager.ToggleClickablesInteraction(false);
-            firstConvoOver();
+            convoOver();
             Debug.Log("Exited + Deer convo");
 
             currentConvo = MikeRoadTripConvoEnum.FinalConvo;
@@ -391,7 +391,7 @@ public class MikeInCar : MonoBehaviour, Iinteractable
             busConvoCompleted = true;
 
             firstConvoComplete = true;
-            firstConvoOver();
+            convoOver();
 
             currentConvo = MikeRoadTripConvoEnum.NoConvo;
 
@@ -503,11 +503,11 @@ public class MikeInCar : MonoBehaviour, Iinteractable
         {
             timer += Time.deltaTime;
 
-            // Time t passes 1 on the last frame, but Lerp clamps, and the weight is set exactly
-            // afterwards anyway.
-            float t = Mathf.Lerp(initialWeight, weight, timer / duration);
+            // timer / duration passes 1 on the last frame, but Lerp clamps, and the weight is set
+            // exactly afterwards anyway.
+            float newWeight = Mathf.Lerp(initialWeight, weight, timer / duration);
 
-            head.weight = t;
+            head.weight = newWeight;
             yield return null;
         }
 

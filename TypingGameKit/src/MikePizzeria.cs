@@ -1319,13 +1319,13 @@ public class MikePizzeria : MonoBehaviour, Iinteractable
         // Both Y samples use the same inputs and are equal. The arms' Y and Z offsets therefore
         // move together, and both arms share one offset.
         float distortionArm1Y = amplitudeArmY * (Mathf.PerlinNoise(1f, Time.time * frequencyArmY) - 0.5f);
-        float distortionArm2Y = amplitudeArmY * (Mathf.PerlinNoise(1f, Time.time * frequencyArmY) - 0.5f);
+        float distortionArmZ = amplitudeArmY * (Mathf.PerlinNoise(1f, Time.time * frequencyArmY) - 0.5f);
 
-        Vector3 newAngleArm1 = new Vector3(refAngleArm1.x + distortionArmX, refAngleArm1.y + distortionArm1Y, refAngleArm1.z + distortionArm2Y);
+        Vector3 newAngleArm1 = new Vector3(refAngleArm1.x + distortionArmX, refAngleArm1.y + distortionArm1Y, refAngleArm1.z + distortionArmZ);
 
         arm1.localRotation = Quaternion.Euler(newAngleArm1.x, newAngleArm1.y, newAngleArm1.z);
 
-        newAngleArm1 = new Vector3(refAngleArm2.x + distortionArmX, refAngleArm2.y + distortionArm1Y, refAngleArm2.z + distortionArm2Y);
+        newAngleArm1 = new Vector3(refAngleArm2.x + distortionArmX, refAngleArm2.y + distortionArm1Y, refAngleArm2.z + distortionArmZ);
 
 
         arm2.localRotation = Quaternion.Euler(newAngleArm1.x, newAngleArm1.y, newAngleArm1.z);

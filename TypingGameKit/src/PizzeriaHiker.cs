@@ -42,8 +42,8 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
     /// All of this character's talks live in one dialogue database and are picked by the index
     /// variable: 5 on approach, 10 standing, 11 sitting.
     /// </summary>
-    private const string mikeConvoDataBase = "Pizzeria Civilian";
-    private const string mikeConvoIndexVariable = "PizzeriaCivilianConversation";
+    private const string civilianConvoDataBase = "Pizzeria Civilian";
+    private const string civilianConvoIndexVariable = "PizzeriaCivilianConversation";
     public MikePizzeria mike;
     public Transform farawayTransform;
     public bool walkingOutside;
@@ -203,8 +203,8 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
 
         StartCoroutine(RigUtility.UpdateHeadRig(standingPlayerHeadRig, 1, 0.5f));
 
-        DialogueLua.SetVariable(mikeConvoIndexVariable, 10);
-        DialogueManager.StartConversation(mikeConvoDataBase);
+        DialogueLua.SetVariable(civilianConvoIndexVariable, 10);
+        DialogueManager.StartConversation(civilianConvoDataBase);
         StopToTalk();
 
         // prevents him from reacting at convo end
@@ -231,8 +231,8 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
 
         StartCoroutine(RigUtility.UpdateHeadRig(headRig, 1, 0.5f));
 
-        DialogueLua.SetVariable(mikeConvoIndexVariable, 11);
-        DialogueManager.StartConversation(mikeConvoDataBase);
+        DialogueLua.SetVariable(civilianConvoIndexVariable, 11);
+        DialogueManager.StartConversation(civilianConvoDataBase);
         StopToTalkSitting();
 
         // prevents him from reacting at convo end
@@ -416,8 +416,8 @@ public class PizzeriaHiker : MonoBehaviour, Iinteractable
 
         StartCoroutine(RigUtility.UpdateHeadRig(headRig, 1, 0.5f));
 
-        DialogueLua.SetVariable(mikeConvoIndexVariable, 5);
-        DialogueManager.StartConversation(mikeConvoDataBase);
+        DialogueLua.SetVariable(civilianConvoIndexVariable, 5);
+        DialogueManager.StartConversation(civilianConvoDataBase);
 
         mike.LookAtHiker();
         // Pauses mike's animation at its current pose.

@@ -118,7 +118,6 @@ public class Stool : Holdable, Iinteractable
         if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out var rayHit, dropDistance)
             && rayHit.collider.gameObject.layer == 20)
         {
-            var distance = Vector3.Distance(rayHit.point, cabinGameManager.playerController.firstPersonController.transform.position);
             Debug.Log("Stool put down " + rayHit.transform.gameObject.name);
 
             cabinGameManager.playerController.currentHoldingObject = null;

@@ -58,7 +58,7 @@ public class UIManagerMainMenu : MonoBehaviour
 
         // A verticalNormalizedPosition of 1 is the top of a scroll view, so every list opens
         // scrolled to its first entry.
-        SetAllScrollViewsValueToZero();
+        ScrollAllViewsToTop();
         
         AudioMixerManager.SetGameVolume(0f);
         AudioMixerManager.SetAmbience(0f);
@@ -137,7 +137,7 @@ public class UIManagerMainMenu : MonoBehaviour
     
     #endregion 
     
-    private void SetAllScrollViewsValueToZero()
+    private void ScrollAllViewsToTop()
     {
         foreach (var scrollView in scrollViews)
         {
