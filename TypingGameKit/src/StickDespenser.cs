@@ -27,8 +27,8 @@ public class StickDespenser : MonoBehaviour, Iinteractable
         }
         
         Stick fetchedStick = stickInstances[instanceIndex];
-        // Skips a stick still in use for the next slot, wrapping from 4 to 0; the replacement is
-        // not checked.
+        // Skips a stick still in use for the next slot, wrapping from 4 to 0; a replacement also
+        // in use is not handed out.
         if (!fetchedStick.gameObject.GetComponent<Holdable>().IsInUse())
         {
             fetchedStick.gameObject.SetActive(false);
@@ -40,6 +40,7 @@ public class StickDespenser : MonoBehaviour, Iinteractable
             if (instanceIndex < stickInstanceLength - 1)
             {
                 fetchedStick = stickInstances[++instanceIndex];
+                if (fetchedStick.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 fetchedStick.gameObject.SetActive(false);
                 playerController.HoldObject(fetchedStick);
 
@@ -48,6 +49,7 @@ public class StickDespenser : MonoBehaviour, Iinteractable
             {
                 instanceIndex = 0;
                 fetchedStick = stickInstances[instanceIndex];
+                if (fetchedStick.gameObject.GetComponent<Holdable>().IsInUse()) return;
                 fetchedStick.gameObject.SetActive(false);
                 playerController.HoldObject(fetchedStick);
             }
