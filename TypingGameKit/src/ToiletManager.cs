@@ -67,9 +67,7 @@ public class ToiletManager : MonoBehaviour
         cabinGameManager.inputManager.OnGetUp -= MoveToFPC;
         cabinGameManager.playerController.firstPersonController.gameObject.SetActive(true);
         sittingCameraParent.SetActive(false);
-        // After the fade, getting up sets the OnToilet state and sitting down sets Normal. The
-        // names look swapped, but the other scripts depend on this order.
-        cabinGameManager.ChangePlayerState(CabinGameManager.PlayerState.OnToilet);
+        cabinGameManager.ChangePlayerState(CabinGameManager.PlayerState.Normal);
     }));
     }
     public void MoveToToilet()
@@ -79,7 +77,7 @@ public class ToiletManager : MonoBehaviour
         cabinGameManager.playerController.firstPersonController.gameObject.SetActive(false);
         sittingCameraParent.SetActive(true);
 
-        cabinGameManager.ChangePlayerState(CabinGameManager.PlayerState.Normal);
+        cabinGameManager.ChangePlayerState(CabinGameManager.PlayerState.OnToilet);
         sittingCam.enabled = true;
         fovZoom.enabled = true;
         StartPeeing();

@@ -67,6 +67,7 @@ namespace Tests.CabinDay
             Assert.False(scene.body.gameObject.activeSelf);
             Assert.True(seated.activeSelf);
             Assert.True(Get<SittingCam>(toilet, "sittingCam").enabled);
+            Assert.Equal(CabinGameManager.PlayerState.OnToilet, scene.manager.currentPlayerState);
             Assert.True(scene.mike.doDialogueAfterPeeing);
             Assert.True(scene.house.triggerExitToiletMikeConversation.activeSelf);
 
@@ -93,6 +94,7 @@ namespace Tests.CabinDay
             Engine.Run(1.6f);
             Assert.True(scene.body.gameObject.activeSelf);
             Assert.False(seated.activeSelf);
+            Assert.Equal(CabinGameManager.PlayerState.Normal, scene.manager.currentPlayerState);
             Assert.Equal("", scene.controls.text);
             Assert.False(toilet.canPee);
             Assert.Empty(Engine.Exceptions);
