@@ -133,13 +133,12 @@ public class Stool : Holdable, Iinteractable
 
             (cabinGameManager.uiManager as CabinUIManager).dotRotate.SetRotation(false);
             canThrow = true;
-        }
-        // In the dark scene the host is told after 0.5 s, even when the ray missed and the stool
-        // was not placed.
-        if (cabinGameManager.currentCabinSceneType == CabinGameManager.CabinSceneType.CabinSceneDark
-            && cabinGameManager.hostEndGame.gameObject.activeSelf)
-        {
-            StartCoroutine(StoolWasPutDown());
+            // In the dark scene the host is told 0.5 s after the stool is placed.
+            if (cabinGameManager.currentCabinSceneType == CabinGameManager.CabinSceneType.CabinSceneDark
+                && cabinGameManager.hostEndGame.gameObject.activeSelf)
+            {
+                StartCoroutine(StoolWasPutDown());
+            }
         }
     }
 

@@ -116,6 +116,14 @@ namespace Tests.CabinGames
             floor.layer = 20;
             Engine.Step();
             Assert.True(rig.Ui.dotRotate.isRotating);
+            // Looking off the floor during the wait keeps the stool in hand, and the host hears nothing.
+            CabinRig.Press(KeyCode.Mouse0);
+            floor.layer = 0;
+            Engine.Run(3.7f);
+            Assert.Same(stool, rig.Player.currentHoldingObject);
+            Assert.False(rig.Manager.hostEndGame.stoolWasPutDown);
+            floor.layer = 20;
+            Engine.Step();
             CabinRig.Press(KeyCode.Mouse0);
             Assert.False(rig.Player.firstPersonController.enabled);
             Engine.Run(3.1f);
