@@ -264,18 +264,14 @@ public class RoadTripGameManager : GameManager
             roadTripUIManager.phoneUI.ClosePhone();
         }
 
-        autoStartConversation = false;
-        conversationTimer = 0;
-        playerTalking = true;
-
         LookAtFromCar.CameraLookAtItems cameraLook = LookAtFromCar.CameraLookAtItems.Mike;
 
         switch (convoEnum)
         {
             case MikeInCar.MikeRoadTripConvoEnum.BusConvo:
 
-                // This early return happens after playerTalking has been set, and it skips the
-                // camera and dialogue calls.
+                // A sighting already passed returns before the talk state is set, so it skips the
+                // camera and dialogue calls and leaves the auto start as it was.
                 if (mikeInCar.passedBus == true)
                 {
                     return;
@@ -308,6 +304,10 @@ public class RoadTripGameManager : GameManager
                 }
                 break;
         }
+
+        autoStartConversation = false;
+        conversationTimer = 0;
+        playerTalking = true;
 
         roadTripPlayerController.SetCameraForPlayer(cameraLook, () =>
         {
